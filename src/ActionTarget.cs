@@ -1,0 +1,6 @@
+[System.FlagsAttribute]
+public enum ActionTarget
+{
+	Picture = 1,
+	Puzzle = 2,
+}

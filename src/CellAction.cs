@@ -1,0 +1,9 @@
+public enum CellAction
+{
+    Idle,
+	Clear,
+	Color,
+	Cross,
+	Paint,
+	Mark,
+}

@@ -1,0 +1,7 @@
+public class CheckerResult
+{
+    public bool tooManyCombinations;
+    public bool logicallyResolvable;
+    public bool uniqueSolution;
+    public string text;
+}

@@ -1,0 +1,9 @@
+public enum CursorType
+{
+    Normal,
+    Pencil,
+    Eraser,
+    Move,
+    Fill,
+    PickColor,
+}

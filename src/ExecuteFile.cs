@@ -1,0 +1,1 @@
+public delegate bool ExecuteFile(string path, string filename);

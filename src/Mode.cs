@@ -1,0 +1,8 @@
+public enum Mode
+{
+	Draw,
+	Fill,
+	Move,
+    Erase,
+    PickColor,
+}

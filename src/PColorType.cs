@@ -1,0 +1,5 @@
+public enum PColorType
+{
+	Main,
+	Highlight,
+}

@@ -1,0 +1,10 @@
+using System;
+using DG.Tweening;
+using UnityEngine;
+
+[Serializable]
+public class Tabs
+{
+    public PToggleTab button;
+    public TTab panel;
+}
