@@ -25,7 +25,7 @@ public class EditorCell : Cell
 
 	public void Awake ()
 	{		
-		this.state = Cell.CellState.Painted;
+		this.state = CellState.Painted;
 		// Because the mouse state is static, every cell's Awake resets it to Idle for all cells.
 		Cell.mouseState = Cell.MouseState.Idle;
 		cellPainted.color = defaultColor;

@@ -15,7 +15,6 @@ using UnityEngine.Events;
 using Random = UnityEngine.Random;
 
 using DG.Tweening;
-using UnityStandardAssets.ImageEffects;
 
 // -----------------------------------------------------------------------------
 //

@@ -9,7 +9,6 @@
  */
 using UnityEngine;
 
-using UnityEngine.SceneManagement;
 
 using UnityEngine.UI;
 using UnityEngine.Events;
