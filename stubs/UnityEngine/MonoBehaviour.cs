@@ -1,0 +1,93 @@
+// Stands in for Unity's engine API: MonoBehaviour and coroutines.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken, on, started;
+
+        public static void print(object message) { Debug.Log(message); }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!go.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
+            Coroutine c = new Coroutine(this, routine);
+            c.Run();
+            if (!c.done) Engine.routines.Add(c);
+            return c;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in Engine.routines) if (c.owner == this && c.root == routine) c.done = true;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.owner == this) routine.done = true;
+        }
+
+        internal void StopAllCoroutines()
+        {
+            foreach (Coroutine c in Engine.routines) if (c.owner == this) c.done = true;
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal bool done, eof;
+        internal int frame;
+        internal double until;
+        internal Coroutine wait;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            return !done && eof == endOfFrame && frame <= Engine.frame && Engine.now + 1e-5 >= until && (wait == null || wait.done);
+        }
+
+        internal void Run()
+        {
+            while (!done)
+            {
+                if (stack.Count == 0) { done = true; return; }
+                IEnumerator top = stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Engine.Report(e); done = true; return; }
+                if (done) return;
+                if (!more) { stack.Pop(); continue; }
+                object y = top.Current;
+                if (y is IEnumerator) { stack.Push((IEnumerator)y); continue; }
+                frame = Engine.frame + 1;
+                eof = y is WaitForEndOfFrame;
+                if (eof && !Engine.eofDone) frame = Engine.frame;
+                WaitForSeconds w = y as WaitForSeconds;
+                until = w != null ? Engine.now + w.seconds : 0;
+                wait = y as Coroutine;
+                return;
+            }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+// Stands in for Unity's UnityEngine.Events API (UnityEvent, UnityAction).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		class Call { public Delegate d; public object[] args; }
+		List<Call> persistent = new List<Call>();
+		List<Delegate> calls = new List<Delegate>();
+
+		protected void Add(Delegate d) { calls.Add(d); }
+		protected void Remove(Delegate d) { calls.RemoveAll(c => c.Equals(d)); }
+		public void RemoveAllListeners() { calls.Clear(); }
+
+		// Host-facing: a listener as the scene's inspector binds it; it survives RemoveAllListeners and Instantiate copies it.
+		public void AddPersistentListener(UnityAction call) { persistent.Add(new Call { d = call }); }
+		public void AddPersistentListener<A>(UnityAction<A> call, A arg) { persistent.Add(new Call { d = call, args = new object[] { arg } }); }
+		protected void AddPersistent(Delegate d) { persistent.Add(new Call { d = d }); }
+
+		protected void Fire(object[] arg)
+		{
+			var list = new List<Call>(persistent);
+			foreach (var d in calls) list.Add(new Call { d = d, args = arg });
+			foreach (var c in list)
+			{
+				if (c.d.Target is Object o && o == null) continue;
+				try { c.d.DynamicInvoke(c.args ?? (c.d.Method.GetParameters().Length == 0 ? new object[0] : arg)); }
+				catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			}
+		}
+
+		internal UnityEventBase Clone(Func<Object, Object> remap)
+		{
+			var e = (UnityEventBase)MemberwiseClone();
+			e.calls = new List<Delegate>();
+			e.persistent = persistent.ConvertAll(c => new Call {
+				d = c.d.Target is Object o ? Delegate.CreateDelegate(c.d.GetType(), remap(o), c.d.Method) : c.d,
+				args = c.args == null ? null : Array.ConvertAll(c.args, a => a is Object ao ? remap(ao) : a) });
+			return e;
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { Add(call); }
+		public void RemoveListener(UnityAction call) { Remove(call); }
+		public void Invoke() { Fire(new object[0]); }
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+		public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
+		public void Invoke(T0 arg0) { Fire(new object[] { arg0 }); }
+	}
+}
