@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ButtonProfile : MonoBehaviour {
+public class ButtonProfile : PButton {
 
     public int index;
     public Text label;

@@ -15,7 +15,7 @@ public class PuzzlePicker
             int memMax = puzzles.Count < MAX_MEM ? puzzles.Count : MAX_MEM;
             List<string> ids = puzzles.ConvertAll(p => p.id);
 
-            if (lastPuzzlesPicked.Count == memMax)
+            while (lastPuzzlesPicked.Count >= memMax)
             {
                 lastPuzzlesPicked.RemoveAt(0);
             }

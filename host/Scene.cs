@@ -1,0 +1,313 @@
+// Builds the objects that the game's scene would hold, the way Unity loads a scene: one object for each screen,
+// panel and manager, serialized fields filled with child objects, prefab fields with templates, controls bound.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Scene
+{
+    public static GameObject root, prefabs;
+    static readonly Dictionary<Type, Component> singles = new Dictionary<Type, Component>();
+    static readonly Assembly game = typeof(Main).Assembly;
+    const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    // Components the scene gives an object beside its own, as the game takes them with GetComponent.
+    static readonly Dictionary<string, Type[]> with = new Dictionary<string, Type[]>
+    {
+        { "GameCell", new[] { typeof(Image) } },
+        { "EditorCell", new[] { typeof(Image) } },
+        { "Number", new[] { typeof(Text), typeof(Outline) } },
+        { "PButton", new[] { typeof(Image), typeof(Button) } },
+        { "PButtonSlot", new[] { typeof(Image), typeof(Button) } },
+        { "ButtonPuzzle", new[] { typeof(Image), typeof(Button) } },
+        { "PanelColors", new[] { typeof(ColorPicker) } },
+        { "Congratulations.textNormal", new[] { typeof(Outline) } },
+    };
+    // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
+    static readonly string[] unset = { "CellCursor.grid" };
+    static readonly string[] inactive = { "GameGrid.congratulations" };
+    // Components the scene adds to a screen, pointed at the screen's own parts.
+    static readonly Dictionary<Type, Type> parts = new Dictionary<Type, Type>
+    {
+        { typeof(ScreenTutorialBeginner), typeof(GridLineController) },
+        { typeof(ScreenTutorialExpert), typeof(GridLineController) },
+    };
+    // Prefab fields: the components of the template, where the field's name does not say it.
+    static readonly Dictionary<string, Type[]> templates = new Dictionary<string, Type[]>
+    {
+        { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
+        { "ScreenLevels.prefabPuzzlesGroup", new Type[0] },
+        { "PanelBrowser.prefabElement", new[] { typeof(BrowserElement) } },
+        { "ScreenCustomLevels.prefabElement", new[] { typeof(ElementPuzzleInfo) } },
+        { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
+    };
+    // Arrays the code indexes, with their sizes (the inspector's lists).
+    static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
+    {
+        { "ScreenProfiles.buttonSlots", 3 },
+        { "ParticlesManager.particles", 2 },
+        { "Awards.awards", 3 },
+        { "Awards.awardsBkg", 3 },
+    };
+    // Fields whose object sits in a box of its own (the code shows and hides the box).
+    static readonly string[] boxed = { "PanelMessage.button2" };
+    // Navigation lists whose order the code indexes.
+    static readonly Dictionary<string, string[]> navs = new Dictionary<string, string[]>
+    {
+        { "PanelGeneral", new[] { "buttonClose", "buttonSettings", "buttonInfo" } },
+        { "PanelMessage", new[] { "button1", "button2" } },
+    };
+    // The handler a component's own button calls, and the EventTrigger select handlers ("Class[.field]" -> method).
+    static readonly Dictionary<string, string> own = new Dictionary<string, string>
+    {
+        { "PButtonSlot", "OnClickSelect" },
+    };
+    static readonly Dictionary<string, string> onSelect = new Dictionary<string, string>
+    {
+        { "ButtonPuzzle", "OnSelect" },
+        { "PanelBrowser.inputFileName", "OnFocusInput" },
+    };
+    // Object names the code compares against.
+    static readonly Dictionary<string, string[]> names = new Dictionary<string, string[]>
+    {
+        { "ScreenProfiles.buttonSlots", new[] { "SLOT A", "SLOT B", "SLOT C" } },
+    };
+    // Values set in the inspector.
+    static readonly Dictionary<string, object> values = new Dictionary<string, object>
+    {
+    };
+    // Handlers whose name does not follow the control's: "Class.field" -> method.
+    static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
+    {
+    };
+
+    public static void Build(string dataPath, RuntimePlatform platform)
+    {
+        Engine.Reset();
+        Engine.dataPath = dataPath;
+        Engine.platform = platform;
+        singles.Clear();
+        root = new GameObject("Canvas");
+        root.SetActive(false);
+        prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var types = game.GetTypes().Concat(typeof(SteamManager).Assembly.GetTypes())
+            .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t))
+            .Concat(new[] { typeof(EventSystem) }).ToList();
+        foreach (var t in types)
+            singles[t] = Add(new GameObject(t.Name), t, root.transform);
+        foreach (var c in singles.Values.ToList())
+            Fill(c, 0);
+        foreach (var p in parts)
+        {
+            GridLineController line = (GridLineController)singles[p.Key].gameObject.AddComponent(p.Value);
+            line.grid = singles[p.Key].gameObject.GetComponentInChildren<TutoGrid>(true);
+        }
+        foreach (var screen in singles.Values.OfType<TScreen>().ToList())
+            foreach (var f in screen.GetType().GetFields(Inst).Where(Serialized))
+            {
+                Component part = f.GetValue(screen) as Component;
+                if (part != null && !(part is TScreen) && part.transform.parent == root.transform && singles.ContainsValue(part))
+                    part.transform.SetParent(screen.transform);
+            }
+        foreach (var n in navs)
+        {
+            Component c = singles.Values.First(x => x.GetType().Name == n.Key);
+            c.GetComponent<NavigationGroup>().selectables = n.Value.Select(f => c.GetType().GetField(f).GetValue(c))
+                .Select(v => v is PButton ? ((PButton)v).GetComponent<Button>() : (Selectable)v).ToArray();
+        }
+        ScreenManager sm = (ScreenManager)singles[typeof(ScreenManager)];
+        sm.screens = singles.Values.OfType<TScreen>().ToArray();
+        ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
+        foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
+            Bind(c);
+        root.SetActive(true);
+    }
+
+    // Screens, panels, managers and whatever the code reaches through a static field of its own type.
+    static bool InScene(Type t)
+    {
+        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager))
+            return true;
+        for (Type b = t.BaseType; b != null; b = b.BaseType)
+            if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
+                return true;
+        return t.GetFields(BindingFlags.Static | BindingFlags.Public).Any(f => f.FieldType == t) && t.Namespace == null
+            && !new[] { "Congratulations", "GroupTabs" }.Contains(t.Name);
+    }
+
+    static Component Add(GameObject go, Type t, Transform parent, string key = "")
+    {
+        if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
+        if (parent != null) go.transform.SetParent(parent);
+        if (inactive.Contains(key)) go.SetActive(false);
+        Type[] extra;
+        if (with.TryGetValue(t.Name, out extra) || with.TryGetValue(key, out extra))
+            foreach (var e in extra) if (go.GetComponent(e) == null) go.AddComponent(e);
+        if ((typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || typeof(TTab).IsAssignableFrom(t)) && go.GetComponent<NavigationGroup>() == null)
+            go.AddComponent<NavigationGroup>();
+        if (typeof(Selectable).IsAssignableFrom(t) && go.GetComponent<Image>() == null)
+            go.AddComponent<Image>();
+        Component c = go.GetComponent(t) ?? go.AddComponent(t);
+        if (extra != null)
+            foreach (var e in extra) if (e.Namespace == null) Fill(go.GetComponent(e), 1);
+        if (typeof(Selectable).IsAssignableFrom(t) && go.GetComponentInChildren<Text>(true) == null)
+            Add(new GameObject("Text"), typeof(Text), go.transform);
+        return c;
+    }
+
+    static bool Serialized(FieldInfo f)
+    {
+        return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsLiteral
+            && !f.IsDefined(typeof(HideInInspector), true) && !f.IsDefined(typeof(NonSerializedAttribute), true)
+            && !typeof(Delegate).IsAssignableFrom(f.FieldType);
+    }
+
+    // Fills the null serialized fields of obj (a component or a [Serializable] object held by owner).
+    static void Fill(object obj, int depth, Component owner = null)
+    {
+        owner = owner ?? (Component)obj;
+        if (depth > 4) return;
+        foreach (var f in obj.GetType().GetFields(Inst).Where(Serialized))
+        {
+            object v = f.GetValue(obj);
+            Type t = f.FieldType;
+            string key = owner.GetType().Name + "." + f.Name;
+            if (unset.Contains(key)) continue;
+            if (values.ContainsKey(key)) { f.SetValue(obj, values[key]); continue; }
+            if (t == typeof(string)) { if (v == null) f.SetValue(obj, ""); continue; }
+            if (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null && !(v is Array) && !(v is IList)) continue;
+            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                int n = sizes.ContainsKey(key) ? sizes[key] : 0;
+                if (v != null && ((IList)v).Count >= n) continue;
+                IList list = t.IsArray ? (IList)Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
+                for (int i = 0; i < n; i++)
+                {
+                    string name = names.ContainsKey(key) ? names[key][i] : f.Name + i;
+                    object item = Make(e, name, owner, depth, f, i);
+                    if (t.IsArray) list[i] = item; else list.Add(item);
+                }
+                f.SetValue(obj, list);
+            }
+            else f.SetValue(obj, Make(t, f.Name, owner, depth, f, -1));
+        }
+    }
+
+    static object Make(Type t, string name, Component owner, int depth, FieldInfo f, int index)
+    {
+        string key = owner.GetType().Name + "." + f.Name;
+        if (typeof(Component).IsAssignableFrom(t))
+        {
+            Component single = index < 0 ? singles.Values.Where(s => t.IsInstanceOfType(s)).SingleOrDefaultOrNull() : null;
+            if (single != null && single != owner) return single;
+            if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), owner.transform);
+            Transform parent = owner.transform;
+            if (boxed.Contains(key)) parent = Add(new GameObject(name + "Box"), typeof(RectTransform), parent).transform;
+            Component c = Add(new GameObject(name), t, parent, key);
+            FieldInfo idx = t.GetField("index");
+            if (index >= 0 && idx != null && idx.FieldType == typeof(int)) idx.SetValue(c, index);
+            FieldInfo label = t.GetField("textLabel");
+            if (label != null) label.SetValue(c, name);
+            Fill(c, depth + 1);
+            return c;
+        }
+        if (t == typeof(GameObject))
+        {
+            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), owner.transform).gameObject;
+            GameObject go = new GameObject(name);
+            Type[] comps;
+            if (!templates.TryGetValue(key, out comps))
+            {
+                string wanted = name.Replace("prefab", "").Replace("Prefab", "");
+                comps = game.GetTypes().Where(g => string.Equals(g.Name, wanted, StringComparison.OrdinalIgnoreCase)).ToArray();
+            }
+            Add(go, typeof(RectTransform), prefabs.transform);
+            foreach (var ct in comps) Fill(Add(go, ct, null), depth + 1);
+            return go;
+        }
+        if (t.IsClass && t.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null
+            && (t.Namespace == null || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)))
+        {
+            object o = Activator.CreateInstance(t);
+            if (t.Namespace == null) Fill(o, depth + 1, owner);
+            return o;
+        }
+        return null;
+    }
+
+    static T SingleOrDefaultOrNull<T>(this IEnumerable<T> items) where T : class
+    {
+        var list = items.Take(2).ToList();
+        return list.Count == 1 ? list[0] : null;
+    }
+
+    // The inspector's bindings: a control field named after an action calls its handler (buttonPlay -> OnClickPlay).
+    static void Bind(MonoBehaviour c)
+    {
+        string name = c.GetType().Name;
+        if (own.ContainsKey(name)) Bind(c.GetComponent<Button>(), c, c.GetType().GetMethod(own[name], Inst));
+        if (onSelect.ContainsKey(name)) Trigger(c.gameObject, c, onSelect[name]);
+        foreach (var f in c.GetType().GetFields(Inst).Where(Serialized))
+        {
+            object v = f.GetValue(c);
+            if (v is PButton) v = ((PButton)v).GetComponent<Button>();
+            Selectable s = v as Selectable;
+            if (s == null) continue;
+            if (onSelect.ContainsKey(name + "." + f.Name)) Trigger(s.gameObject, c, onSelect[name + "." + f.Name]);
+            string action = Action(f.Name);
+            string method;
+            if (!handlers.TryGetValue(c.GetType().Name + "." + f.Name, out method))
+                method = new[] { "OnClick" + action, "On" + action + "Changed", "On" + action + "ValueChanged", "OnEdit" + action, "On" + action }
+                    .FirstOrDefault(m => c.GetType().GetMethod(m, Inst) != null);
+            // A handler the component lacks is its owner's: the nearest object up the tree that has it.
+            MonoBehaviour at = c;
+            for (Transform up = c.transform; method == null && up != null; up = up.parent)
+                foreach (var owner in up.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m.transform == up))
+                    if (method == null && owner.GetType().GetMethod("OnClick" + action, Inst) != null) { at = owner; method = "OnClick" + action; }
+            if (method != null) Bind(s, at, at.GetType().GetMethod(method, Inst));
+        }
+    }
+
+    static void Trigger(GameObject go, MonoBehaviour c, string method)
+    {
+        SelectTrigger t = go.AddComponent<SelectTrigger>();
+        t.target = c;
+        t.method = method;
+    }
+
+    // A persistent call, as the inspector makes: no argument, the control itself, or the event's value.
+    static void Bind(Selectable s, MonoBehaviour c, MethodInfo m)
+    {
+        object ev = s is Button ? ((Button)s).onClick : s is Toggle ? ((Toggle)s).onValueChanged : s is Slider ? ((Slider)s).onValueChanged
+            : s is Dropdown ? ((Dropdown)s).onValueChanged : s is InputField ? (object)((InputField)s).onEndEdit : null;
+        if (ev == null) return;
+        ParameterInfo[] p = m.GetParameters();
+        if (p.Length == 0)
+            ((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
+        else if (typeof(Component).IsAssignableFrom(p[0].ParameterType))
+        {
+            Type a = typeof(UnityEngine.Events.UnityAction<>).MakeGenericType(p[0].ParameterType);
+            typeof(UnityEngine.Events.UnityEventBase).GetMethods().First(x => x.Name == "AddPersistentListener" && x.IsGenericMethod)
+                .MakeGenericMethod(p[0].ParameterType).Invoke(ev, new object[] { Delegate.CreateDelegate(a, c, m), s.GetComponent(p[0].ParameterType) });
+        }
+        else
+        {
+            Type a = typeof(UnityEngine.Events.UnityAction<>).MakeGenericType(p[0].ParameterType);
+            ev.GetType().GetMethod("AddPersistentListener", new[] { a }).Invoke(ev, new object[] { Delegate.CreateDelegate(a, c, m) });
+        }
+    }
+
+    static string Action(string field)
+    {
+        foreach (var p in new[] { "button", "toggle", "slider", "dropdown", "input" })
+            if (field.StartsWith(p) && field.Length > p.Length) return field.Substring(p.Length);
+        return char.ToUpper(field[0]) + field.Substring(1);
+    }
+}
