@@ -76,10 +76,20 @@ public static class Scene
     static readonly Dictionary<string, string[]> names = new Dictionary<string, string[]>
     {
         { "ScreenProfiles.buttonSlots", new[] { "SLOT A", "SLOT B", "SLOT C" } },
+        { "ScreenTutorialBeginner.stepsPart", Steps("Beginner") },
+        { "ScreenTutorialExpert.stepsPart", Steps("Expert") },
     };
+
+    // The tutorial's step parts, one named after each step in Resources.
+    static string[] Steps(string tuto)
+    {
+        string dir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Tuto", tuto);
+        return System.IO.Directory.GetFiles(dir, "*.json").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+    }
     // Values set in the inspector.
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
+        { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
@@ -92,6 +102,7 @@ public static class Scene
         Engine.dataPath = dataPath;
         Engine.platform = platform;
         singles.Clear();
+        bound.Clear();
         root = new GameObject("Canvas");
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");
@@ -126,6 +137,18 @@ public static class Scene
         ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
+        // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
+        foreach (var c in singles.Values.OfType<MonoBehaviour>().ToList())
+        {
+            var own = c.GetType().GetMethods().Where(m => m.Name.StartsWith("OnClick") && m.GetParameters().Length == 0 && !bound.Contains(c.GetType().Name + "." + m.Name)).ToList();
+            var made = own.Select(m => (PButton)Add(new GameObject("button" + m.Name.Substring(7)), typeof(PButton), c.transform)).ToList();
+            for (int i = 0; i < made.Count; i++)
+            {
+                Fill(made[i], 1);
+                Bind(made[i].GetComponent<Button>(), c, own[i]);
+            }
+            if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
+        }
         root.SetActive(true);
     }
 
@@ -185,7 +208,7 @@ public static class Scene
             if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
             {
                 Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                int n = sizes.ContainsKey(key) ? sizes[key] : 0;
+                int n = sizes.ContainsKey(key) ? sizes[key] : names.ContainsKey(key) ? names[key].Length : 0;
                 if (v != null && ((IList)v).Count >= n) continue;
                 IList list = t.IsArray ? (IList)Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
                 for (int i = 0; i < n; i++)
@@ -283,8 +306,11 @@ public static class Scene
     }
 
     // A persistent call, as the inspector makes: no argument, the control itself, or the event's value.
+    static readonly HashSet<string> bound = new HashSet<string>();
+
     static void Bind(Selectable s, MonoBehaviour c, MethodInfo m)
     {
+        bound.Add(c.GetType().Name + "." + m.Name);
         object ev = s is Button ? ((Button)s).onClick : s is Toggle ? ((Toggle)s).onValueChanged : s is Slider ? ((Slider)s).onValueChanged
             : s is Dropdown ? ((Dropdown)s).onValueChanged : s is InputField ? (object)((InputField)s).onEndEdit : null;
         if (ev == null) return;

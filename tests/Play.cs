@@ -15,6 +15,7 @@ public class Play : IDisposable
     {
         Directory.CreateDirectory(data);
         Environment.SetEnvironmentVariable("HOME", data);
+        PlayerManager.data = null;
         Scene.Build(data, platform);
         if (boot) Run("wait 12");
     }
@@ -22,6 +23,7 @@ public class Play : IDisposable
     // Rebuilds the scene on the same data folder, as a second run of the game.
     public void Restart(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
     {
+        PlayerManager.data = null;
         Scene.Build(data, platform);
         Run("wait 12");
     }
