@@ -25,6 +25,12 @@ public class TabHints : TTab
     {
         base.Open();
 
+        if (PlayerManager.profile == null)
+        {
+            toggleTheme.interactable = toggleHints.interactable = toggleNumbers.interactable = toggleUndo.interactable = false;
+            return;
+        }
+
         labelTheme.color = Color.white;
         toggleTheme.interactable = true;
         toggleTheme.isOn = PlayerManager.profile.themeShown;
