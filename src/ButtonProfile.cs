@@ -19,11 +19,11 @@ public class ButtonProfile : PButton {
     }
 
     public void OnClickSelect () {
+        PlayerManager.data.currentProfile = index;
         if(PlayerManager.data.profiles[index] == null) {
             PlayerManager.data.profiles[index] = new Profile();
             PlayerManager.Save();
         }
-        PlayerManager.data.currentProfile = index;
     }
 
     public void OnClickErase () {
