@@ -53,6 +53,7 @@ public static class Scene
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
+        { "ButtonPuzzle.iconsAwards", 3 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
     static readonly string[] boxed = { "PanelMessage.button2" };
@@ -86,6 +87,12 @@ public static class Scene
         string dir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Tuto", tuto);
         return System.IO.Directory.GetFiles(dir, "*.json").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
     }
+    // Tab groups: their tabs in the order the code indexes (toggle PToggle<name>, panel Tab<name> or a plain TTab).
+    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
+    {
+        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
+        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
+    };
     // Values set in the inspector.
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
@@ -94,6 +101,8 @@ public static class Scene
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
+        { "PanelMessage.button1", "OnClickButton1" },
+        { "PanelMessage.button2", "OnClickButton2" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -239,6 +248,8 @@ public static class Scene
             FieldInfo label = t.GetField("textLabel");
             if (label != null) label.SetValue(c, name);
             Fill(c, depth + 1);
+            if (tabs.ContainsKey(key)) ((GroupTabs)c).tabs = tabs[key].Select(n => new Tabs { button = (PToggleTab)Part("PToggle" + n, typeof(PToggleTab), c, depth),
+                panel = (TTab)Part("Tab" + n, game.GetType("Tab" + n) ?? typeof(TTab), c, depth) }).ToArray();
             return c;
         }
         if (t == typeof(GameObject))
@@ -263,6 +274,13 @@ public static class Scene
             return o;
         }
         return null;
+    }
+
+    static Component Part(string name, Type t, Component owner, int depth)
+    {
+        Component c = Add(new GameObject(name), t, owner.transform);
+        Fill(c, depth + 1);
+        return c;
     }
 
     static T SingleOrDefaultOrNull<T>(this IEnumerable<T> items) where T : class

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PuzzleTests
+{
+    static void Levels(Play game, string setup = "Beginner")
+    {
+        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/button" + setup, "wait 3");
+    }
+
+    // Opens the selected puzzle and wakes the mouse over the grid.
+    static void Open(Play game)
+    {
+        game.Run("click ScreenLevels/buttonPlay", "wait 3", "hover ScreenPuzzle/cell_4_4");
+    }
+
+    // Clicks cells with a mouse button; cells "x,y x,y ..."; a cell given as "x,y-x,y" is a drag.
+    static void Click(Play game, int button, string cells)
+    {
+        foreach (string c in cells.Split(' '))
+        {
+            var l = new List<string>();
+            foreach (string p in c.Split('-'))
+                l.Add("hover ScreenPuzzle/cell_" + p.Replace(',', '_'));
+            l.Insert(1, "mouse " + button + " down");
+            l.Add("mouse " + button + " up");
+            game.Run(l.ToArray());
+        }
+    }
+
+    // Colours the cells of the solution not yet coloured but the last one (or all).
+    static void Solve(Play game, bool all = true)
+    {
+        SPuzzleData d = PuzzleManager.currentSPuzzle;
+        List<GameCell> grid = game.Get<ScreenPuzzle>().grid.cells;
+        var cells = Enumerable.Range(0, d.values.Length).Where(i => d.values[i] && grid[i].state != CellState.Colored).Select(i => i % d.width + "," + i / d.width).ToList();
+        Click(game, 0, string.Join(" ", all ? cells : cells.Take(cells.Count - 1)));
+    }
+
+    static string Grid(Play game)
+    {
+        string s = game.Show("ScreenPuzzle/grid/container");
+        return s.Substring(s.IndexOf("grid:\n") + 6).Replace("\n", "|");
+    }
+
+    static PuzzleStatus Status(string id)
+    {
+        return PlayerManager.profile.puzzles.Find(s => s.id == id);
+    }
+
+    [Fact]
+    public void LevelBrowserPagesShowsSolvedOnesAndPlaysTheChosenPuzzle()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Solve(game);
+            game.Run("wait 4", "click ScreenPuzzle/grid/buttonBack", "wait 2");
+            ScreenLevels levels = game.Get<ScreenLevels>();
+            ButtonPuzzle first = levels.GetComponentsInChildren<ButtonPuzzle>()[0];
+            Assert.True(first.picture.activeSelf && first.groupAwards.activeSelf && first.iconsAwards[1].activeSelf && !first.iconsAwards[2].activeSelf);
+            Texture2D picture = (Texture2D)first.image.texture;
+            Assert.Equal(new[] { 0f, 1f }, new[] { picture.GetPixel(0, 4).a, picture.GetPixel(1, 4).a });
+            string info = game.Show("ScreenLevels/prefabPanelPuzzleInfo(Clone)");
+            Assert.Contains("textTitle \"Heart\"", info);
+            Assert.Contains("textTime \"00:00:0", info);
+            Assert.Equal(2, levels.GetComponentsInChildren<ButtonPuzzle>().Length / 15);
+            game.Run("click ScreenLevels/buttonNextGroup", "wait 1");
+            Assert.Equal(-1920, levels.panelPuzzles.transform.localPosition.x);
+            Input.SetAxis("Mouse ScrollWheel", 1);
+            game.Run("wait 0");
+            Input.SetAxis("Mouse ScrollWheel", 0);
+            game.Run("wait 1");
+            Assert.Equal(0, levels.panelPuzzles.transform.localPosition.x);
+            game.Run("key PageDown", "wait 1");
+            Assert.Equal(-1920, levels.panelPuzzles.transform.localPosition.x);
+            game.Run("click ScreenLevels/groupBrowserContent/prefabButtonPuzzlesGroup(Clone)", "wait 1");
+            Assert.Equal(0, levels.panelPuzzles.transform.localPosition.x);
+            game.Run("hover ScreenLevels/buttonPlay", "call ScreenLevels.OnClickButtonPuzzle 4", "call ScreenLevels.OnClickButtonPuzzle 4", "wait 2");
+            Assert.Equal("0005", PuzzleManager.currentSPuzzle.id);
+            Assert.Contains("<ScreenPuzzle>", game.Show());
+        }
+    }
+
+    [Fact]
+    public void LockRuleKeepsTenPuzzlesAheadOfTheSolvedCount()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            ScreenLevels levels = game.Get<ScreenLevels>();
+            bool[] locked = levels.GetComponentsInChildren<ButtonPuzzle>().Select(b => b.iconLock.activeSelf).ToArray();
+            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 10), locked);
+            game.Run("call ScreenLevels.OnClickButtonPuzzle 10");
+            Assert.Contains("buttonPlay [button] [off]", game.Show("ScreenLevels"));
+            foreach (string id in new[] { "0001", "0002", "0020" })
+                PlayerManager.profile.puzzles.Add(new PuzzleStatus(id) { resolved = true });
+            game.Run("click ScreenLevels/buttonBack", "wait 2", "click ScreenMain/buttonPlay", "wait 3");
+            ButtonPuzzle[] buttons = levels.GetComponentsInChildren<ButtonPuzzle>();
+            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 13 && i != 19), buttons.Select(b => b.iconLock.activeSelf));
+            Assert.True(buttons[19].picture.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void SolvingSavesBestTimeAwardsAndAchievementsThenContinues()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            string clues = string.Concat(game.Show("ScreenPuzzle/grid").Split('\n').Where(l => l.Contains("numberPrefab")).Select(l => l[l.Length - 2]));
+            Assert.Equal("11553124442", clues);
+            Click(game, 0, "0,1-1,1-2,1-3,1-4,1");
+            Assert.Equal(".....|#####|.....|.....|.....|", Grid(game));
+            game.Run("wait 2");
+            Solve(game);
+            Assert.Contains("buttonPause [button] [off]", game.Show("ScreenPuzzle"));
+            game.Run("wait 4");
+            Assert.Contains("grid/buttonContinue [button]", game.Show("ScreenPuzzle"));
+            game.Run("click ScreenPuzzle/grid/buttonContinue", "wait 1");
+            Assert.Equal("0002", PuzzleManager.currentSPuzzle.id);
+            Assert.Contains("puzzleSize \"Symbols\"", game.Show("ScreenPuzzle"));
+            game.Restart();
+            PuzzleStatus solved = Status("0001");
+            Assert.Equal("True 5 2 True", solved.resolved + " " + (int)solved.bestTime + " " + solved.nbAwards + " " + (solved.grid == null));
+            Assert.Equal(1, PlayerManager.profile.achievements.Find(a => a.id == "ACH_SOLVE_ALL_5X5").value);
+            Assert.True(PlayerManager.profile.achievements.Find(a => a.id == "ACH_FIRST_PUZZLE").completed);
+        }
+    }
+
+    [Fact]
+    public void SolvedWhenColouredCellsAreExactlyTheSolutionWhateverTheCrossesAndMarks()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Click(game, 1, "0,0 4,4");
+            Click(game, 2, "0,4");
+            Solve(game, false);
+            Click(game, 0, "4,0 2,4");
+            Assert.Equal("x#.##|#####|#####|.###.|m.#.x|", Grid(game));
+            Assert.Contains("buttonPause [button]\n", game.Show("ScreenPuzzle"));
+            Click(game, 0, "4,0");
+            Assert.Contains("buttonPause [button] [off]", game.Show("ScreenPuzzle"));
+        }
+    }
+
+    [Fact]
+    public void CluesLightWhereADeductionExistsAndFadeWhenTheGroupIsClosed()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Number[] n = game.Get<ScreenPuzzle>().GetComponentsInChildren<Number>();
+            Assert.Equal(new[] { false, false, true }, new[] { n[0].lighted, n[1].lighted, n[2].lighted });
+            Click(game, 0, "0,1-0,2");
+            Assert.True(n[6].lighted && !n[6].faded);
+            Click(game, 1, "0,0 0,3");
+            Assert.True(n[6].lighted && n[6].faded);
+            Click(game, 1, "0,4");
+            Assert.False(n[6].lighted);
+            Assert.Equal(0.35f, n[6].text.color.a);
+        }
+    }
+}
