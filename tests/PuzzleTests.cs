@@ -117,7 +117,8 @@ public class PuzzleTests
             Click(game, 0, "0,1-1,1-2,1-3,1-4,1");
             Assert.Equal(".....|#####|.....|.....|.....|", Grid(game));
             game.Run("wait 2");
-            Solve(game);
+            Solve(game, false);
+            game.Run("key DownArrow", "key LeftArrow", "key Space");
             Assert.Contains("buttonPause [button] [off]", game.Show("ScreenPuzzle"));
             game.Run("wait 4");
             Assert.Contains("grid/buttonContinue [button]", game.Show("ScreenPuzzle"));
@@ -126,9 +127,15 @@ public class PuzzleTests
             Assert.Contains("puzzleSize \"Symbols\"", game.Show("ScreenPuzzle"));
             game.Restart();
             PuzzleStatus solved = Status("0001");
-            Assert.Equal("True 5 2 True", solved.resolved + " " + (int)solved.bestTime + " " + solved.nbAwards + " " + (solved.grid == null));
+            Assert.True(solved.resolved && solved.nbAwards == 2 && solved.grid == null);
+            Assert.InRange(solved.bestTime, 5, 7);
             Assert.Equal(1, PlayerManager.profile.achievements.Find(a => a.id == "ACH_SOLVE_ALL_5X5").value);
             Assert.True(PlayerManager.profile.achievements.Find(a => a.id == "ACH_FIRST_PUZZLE").completed);
+            int stat;
+            bool first;
+            Steamworks.SteamUserStats.GetStat("NumPuzzles5x5", out stat);
+            Steamworks.SteamUserStats.GetAchievement("ACH_FIRST_PUZZLE", out first);
+            Assert.True(stat == 1 && first);
         }
     }
 
@@ -166,6 +173,105 @@ public class PuzzleTests
             Click(game, 1, "0,4");
             Assert.False(n[6].lighted);
             Assert.Equal(0.35f, n[6].text.color.a);
+        }
+    }
+
+    // An error colours a cell outside the solution.
+    static void Error(Play game)
+    {
+        int i = System.Array.IndexOf(PuzzleManager.currentSPuzzle.values, false);
+        Click(game, 0, i % 5 + "," + i / 5);
+        Click(game, 0, i % 5 + "," + i / 5);
+    }
+
+    [Fact]
+    public void AwardsDropOneForHintsAndOneForErrors()
+    {
+        using (var game = new Play())
+        {
+            Levels(game, "Expert");
+            Open(game);
+            Solve(game);
+            game.Run("wait 4", "click ScreenPuzzle/grid/buttonContinue", "wait 3", "hover ScreenPuzzle/cell_4_4");
+            Error(game);
+            Solve(game);
+            game.Run("wait 4", "click ScreenPuzzle/grid/buttonContinue", "wait 3", "click ScreenPuzzle/buttonPause", "click PanelPause/buttonSettings",
+                "set PanelGeneral/TabHints/toggleHints true", "click PanelGeneral/buttonClose", "click PanelPause/buttonResume", "wait 1", "hover ScreenPuzzle/cell_4_4");
+            Error(game);
+            Solve(game);
+            game.Run("wait 4");
+            Assert.Equal(1, game.Get<ScreenPuzzle>().grid.awards.awards.Count(a => a.enabled));
+            Assert.Equal(new[] { 3, 2, 1, 0 }, new[] { "0001", "0002", "0003", "0004" }.Select(id => Status(id) == null ? 0 : Status(id).nbAwards));
+        }
+    }
+
+    [Fact]
+    public void UndoAndRedoStepThroughChangesADragBeingOne()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Click(game, 0, "0,1-1,1-2,1");
+            Click(game, 1, "0,0");
+            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonUndo");
+            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
+            Assert.Contains("buttonUndo [button] [off]", game.Show("ScreenPuzzle"));
+            game.Run("click ScreenPuzzle/buttonRedo");
+            Assert.Equal(".....|###..|", Grid(game).Substring(0, 12));
+            Click(game, 2, "4,4");
+            Assert.Contains("buttonRedo [button] [off]", game.Show("ScreenPuzzle"));
+            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonRedo");
+            Assert.Equal(".....|###..|.....|.....|....m|", Grid(game));
+        }
+    }
+
+    [Fact]
+    public void PausePanelResumesRestartsAndGivesUpAndOpensOnFocusLossOrOverlay()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Click(game, 0, "0,1");
+            game.Run("call ScreenPuzzle.OnApplicationFocus False");
+            string time = game.Show("ScreenPuzzle/timer");
+            game.Run("wait 2", "click PanelPause/buttonSettings", "set PanelGeneral/TabGame/toggleSmartSlide true", "click PanelGeneral/buttonClose",
+                "click PanelPause/buttonAchievements", "click PanelAchievements/buttonBack", "click PanelPause/buttonRestart", "click PanelMessage/button2");
+            Assert.Equal(time, game.Show("ScreenPuzzle/timer"));
+            Assert.DoesNotContain("container grid", game.Show("ScreenPuzzle"));
+            game.Run("click PanelPause/buttonResume", "wait 1");
+            Click(game, 0, "0,2-1,2-2,3");
+            Assert.Equal(".....|#....|###..|", Grid(game).Substring(0, 18));
+            Assert.NotEqual(time, game.Show("ScreenPuzzle/timer"));
+            game.Run("call SteamFriends.ActivateGameOverlayToWebPage about:blank", "click PanelPause/buttonRestart", "click PanelMessage/button1", "wait 1");
+            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
+            Click(game, 0, "0,1");
+            game.Run("click ScreenPuzzle/buttonPause", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
+            Assert.Contains("<ScreenLevels>", game.Show());
+            Assert.Null(Status("0001").grid);
+        }
+    }
+
+    [Fact]
+    public void SuspendSavesGridTimeAndUndoForTheNextRun()
+    {
+        using (var game = new Play())
+        {
+            Levels(game);
+            Open(game);
+            Click(game, 0, "0,1-1,1");
+            Click(game, 1, "0,0");
+            game.Run("wait 2", "click ScreenPuzzle/buttonPause", "click PanelPause/buttonSuspend", "click PanelMessage/button1", "wait 2");
+            Assert.True(game.Get<ScreenLevels>().GetComponentsInChildren<ButtonPuzzle>()[0].iconDisk.activeSelf);
+            float time = Status("0001").time;
+            game.Restart();
+            game.Run("click ScreenMain/buttonPlay", "click PanelSetup/buttonBeginner", "wait 3");
+            Open(game);
+            Assert.Equal("x....|##...|", Grid(game).Substring(0, 12));
+            Assert.InRange(game.Get<ScreenPuzzle>().timer.time, time, time + 3.5f);
+            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonUndo");
+            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
         }
     }
 }
