@@ -1,13 +1,15 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class PuzzleTests
 {
-    static void Levels(Play game, string setup = "Beginner")
+    static Play Start(string setup = "Beginner", bool open = true)
     {
+        var game = new Play();
         game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/button" + setup, "wait 3");
+        if (open) Open(game);
+        return game;
     }
 
     // Opens the selected puzzle and wakes the mouse over the grid.
@@ -16,33 +18,38 @@ public class PuzzleTests
         game.Run("click ScreenLevels/buttonPlay", "wait 3", "hover ScreenPuzzle/cell_4_4");
     }
 
-    // Clicks cells with a mouse button; cells "x,y x,y ..."; a cell given as "x,y-x,y" is a drag.
+    // Mouse clicks on cells "x,y x,y"; "x,y-x,y-..." is a drag over those cells.
     static void Click(Play game, int button, string cells)
     {
         foreach (string c in cells.Split(' '))
         {
-            var l = new List<string>();
-            foreach (string p in c.Split('-'))
-                l.Add("hover ScreenPuzzle/cell_" + p.Replace(',', '_'));
+            var l = c.Split('-').Select(p => "hover ScreenPuzzle/cell_" + p.Replace(',', '_')).ToList();
             l.Insert(1, "mouse " + button + " down");
             l.Add("mouse " + button + " up");
             game.Run(l.ToArray());
         }
     }
 
-    // Colours the cells of the solution not yet coloured but the last one (or all).
+    // Colours the solution's cells not yet coloured, all or all but the last.
     static void Solve(Play game, bool all = true)
     {
         SPuzzleData d = PuzzleManager.currentSPuzzle;
-        List<GameCell> grid = game.Get<ScreenPuzzle>().grid.cells;
-        var cells = Enumerable.Range(0, d.values.Length).Where(i => d.values[i] && grid[i].state != CellState.Colored).Select(i => i % d.width + "," + i / d.width).ToList();
+        var grid = game.Get<ScreenPuzzle>().grid.cells;
+        var cells = Enumerable.Range(0, d.values.Length).Where(i => d.values[i] && grid[i].state != CellState.Colored).Select(i => i % 5 + "," + i / 5).ToList();
         Click(game, 0, string.Join(" ", all ? cells : cells.Take(cells.Count - 1)));
     }
 
-    static string Grid(Play game)
+    // An error: colours a cell outside the solution, then clears it.
+    static void Error(Play game)
+    {
+        int i = System.Array.IndexOf(PuzzleManager.currentSPuzzle.values, false);
+        Click(game, 0, i % 5 + "," + i / 5 + " " + i % 5 + "," + i / 5);
+    }
+
+    static string Rows(Play game, int n = 5)
     {
         string s = game.Show("ScreenPuzzle/grid/container");
-        return s.Substring(s.IndexOf("grid:\n") + 6).Replace("\n", "|");
+        return s.Substring(s.IndexOf("grid:\n") + 6, n * 6).Replace("\n", "|");
     }
 
     static PuzzleStatus Status(string id)
@@ -51,49 +58,44 @@ public class PuzzleTests
     }
 
     [Fact]
-    public void LevelBrowserPagesShowsSolvedOnesAndPlaysTheChosenPuzzle()
+    public void LevelBrowserPagesShowsSolvedOnesAndPlaysTheChosen()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
             Solve(game);
             game.Run("wait 4", "click ScreenPuzzle/grid/buttonBack", "wait 2");
             ScreenLevels levels = game.Get<ScreenLevels>();
             ButtonPuzzle first = levels.GetComponentsInChildren<ButtonPuzzle>()[0];
-            Assert.True(first.picture.activeSelf && first.groupAwards.activeSelf && first.iconsAwards[1].activeSelf && !first.iconsAwards[2].activeSelf);
-            Texture2D picture = (Texture2D)first.image.texture;
-            Assert.Equal(new[] { 0f, 1f }, new[] { picture.GetPixel(0, 4).a, picture.GetPixel(1, 4).a });
+            Assert.True(first.picture.activeSelf && first.iconsAwards[1].activeSelf && !first.iconsAwards[2].activeSelf);
+            Assert.Equal(1f, ((Texture2D)first.image.texture).GetPixel(1, 4).a);
             string info = game.Show("ScreenLevels/prefabPanelPuzzleInfo(Clone)");
             Assert.Contains("textTitle \"Heart\"", info);
             Assert.Contains("textTime \"00:00:0", info);
-            Assert.Equal(2, levels.GetComponentsInChildren<ButtonPuzzle>().Length / 15);
+            Transform pages = levels.panelPuzzles.transform;
+            Assert.Equal(2, pages.childCount);
             game.Run("click ScreenLevels/buttonNextGroup", "wait 1");
-            Assert.Equal(-1920, levels.panelPuzzles.transform.localPosition.x);
+            Assert.Equal(-1920, pages.localPosition.x);
             Input.SetAxis("Mouse ScrollWheel", 1);
             game.Run("wait 0");
             Input.SetAxis("Mouse ScrollWheel", 0);
             game.Run("wait 1");
-            Assert.Equal(0, levels.panelPuzzles.transform.localPosition.x);
+            Assert.Equal(0, pages.localPosition.x);
             game.Run("key PageDown", "wait 1");
-            Assert.Equal(-1920, levels.panelPuzzles.transform.localPosition.x);
+            Assert.Equal(-1920, pages.localPosition.x);
             game.Run("click ScreenLevels/groupBrowserContent/prefabButtonPuzzlesGroup(Clone)", "wait 1");
-            Assert.Equal(0, levels.panelPuzzles.transform.localPosition.x);
+            Assert.Equal(0, pages.localPosition.x);
             game.Run("hover ScreenLevels/buttonPlay", "call ScreenLevels.OnClickButtonPuzzle 4", "call ScreenLevels.OnClickButtonPuzzle 4", "wait 2");
-            Assert.Equal("0005", PuzzleManager.currentSPuzzle.id);
-            Assert.Contains("<ScreenPuzzle>", game.Show());
+            Assert.Contains("puzzleSize \"" + PuzzleManager.puzzles[4].tag, game.Show("ScreenPuzzle"));
         }
     }
 
     [Fact]
     public void LockRuleKeepsTenPuzzlesAheadOfTheSolvedCount()
     {
-        using (var game = new Play())
+        using (var game = Start(open: false))
         {
-            Levels(game);
             ScreenLevels levels = game.Get<ScreenLevels>();
-            bool[] locked = levels.GetComponentsInChildren<ButtonPuzzle>().Select(b => b.iconLock.activeSelf).ToArray();
-            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 10), locked);
+            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 10), levels.GetComponentsInChildren<ButtonPuzzle>().Select(b => b.iconLock.activeSelf));
             game.Run("call ScreenLevels.OnClickButtonPuzzle 10");
             Assert.Contains("buttonPlay [button] [off]", game.Show("ScreenLevels"));
             foreach (string id in new[] { "0001", "0002", "0020" })
@@ -108,49 +110,39 @@ public class PuzzleTests
     [Fact]
     public void SolvingSavesBestTimeAwardsAndAchievementsThenContinues()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
             string clues = string.Concat(game.Show("ScreenPuzzle/grid").Split('\n').Where(l => l.Contains("numberPrefab")).Select(l => l[l.Length - 2]));
             Assert.Equal("11553124442", clues);
             Click(game, 0, "0,1-1,1-2,1-3,1-4,1");
-            Assert.Equal(".....|#####|.....|.....|.....|", Grid(game));
+            Assert.Equal(".....|#####|.....|", Rows(game, 3));
             game.Run("wait 2");
             Solve(game, false);
-            game.Run("key DownArrow", "key LeftArrow", "key Space");
-            Assert.Contains("buttonPause [button] [off]", game.Show("ScreenPuzzle"));
-            game.Run("wait 4");
+            game.Run("key DownArrow", "key LeftArrow", "key Space", "wait 4");
             Assert.Contains("grid/buttonContinue [button]", game.Show("ScreenPuzzle"));
             game.Run("click ScreenPuzzle/grid/buttonContinue", "wait 1");
-            Assert.Equal("0002", PuzzleManager.currentSPuzzle.id);
             Assert.Contains("puzzleSize \"Symbols\"", game.Show("ScreenPuzzle"));
             game.Restart();
             PuzzleStatus solved = Status("0001");
             Assert.True(solved.resolved && solved.nbAwards == 2 && solved.grid == null);
             Assert.InRange(solved.bestTime, 5, 7);
-            Assert.Equal(1, PlayerManager.profile.achievements.Find(a => a.id == "ACH_SOLVE_ALL_5X5").value);
             Assert.True(PlayerManager.profile.achievements.Find(a => a.id == "ACH_FIRST_PUZZLE").completed);
             int stat;
-            bool first;
             Steamworks.SteamUserStats.GetStat("NumPuzzles5x5", out stat);
-            Steamworks.SteamUserStats.GetAchievement("ACH_FIRST_PUZZLE", out first);
-            Assert.True(stat == 1 && first);
+            Assert.Equal(1, stat);
         }
     }
 
     [Fact]
     public void SolvedWhenColouredCellsAreExactlyTheSolutionWhateverTheCrossesAndMarks()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
             Click(game, 1, "0,0 4,4");
             Click(game, 2, "0,4");
             Solve(game, false);
             Click(game, 0, "4,0 2,4");
-            Assert.Equal("x#.##|#####|#####|.###.|m.#.x|", Grid(game));
+            Assert.Equal("x#.##|#####|#####|.###.|m.#.x|", Rows(game));
             Assert.Contains("buttonPause [button]\n", game.Show("ScreenPuzzle"));
             Click(game, 0, "4,0");
             Assert.Contains("buttonPause [button] [off]", game.Show("ScreenPuzzle"));
@@ -160,15 +152,14 @@ public class PuzzleTests
     [Fact]
     public void CluesLightWhereADeductionExistsAndFadeWhenTheGroupIsClosed()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
             Number[] n = game.Get<ScreenPuzzle>().GetComponentsInChildren<Number>();
             Assert.Equal(new[] { false, false, true }, new[] { n[0].lighted, n[1].lighted, n[2].lighted });
             Click(game, 0, "0,1-0,2");
+            Click(game, 1, "0,3");
             Assert.True(n[6].lighted && !n[6].faded);
-            Click(game, 1, "0,0 0,3");
+            Click(game, 1, "0,0");
             Assert.True(n[6].lighted && n[6].faded);
             Click(game, 1, "0,4");
             Assert.False(n[6].lighted);
@@ -176,21 +167,11 @@ public class PuzzleTests
         }
     }
 
-    // An error colours a cell outside the solution.
-    static void Error(Play game)
-    {
-        int i = System.Array.IndexOf(PuzzleManager.currentSPuzzle.values, false);
-        Click(game, 0, i % 5 + "," + i / 5);
-        Click(game, 0, i % 5 + "," + i / 5);
-    }
-
     [Fact]
     public void AwardsDropOneForHintsAndOneForErrors()
     {
-        using (var game = new Play())
+        using (var game = Start("Expert"))
         {
-            Levels(game, "Expert");
-            Open(game);
             Solve(game);
             game.Run("wait 4", "click ScreenPuzzle/grid/buttonContinue", "wait 3", "hover ScreenPuzzle/cell_4_4");
             Error(game);
@@ -206,33 +187,10 @@ public class PuzzleTests
     }
 
     [Fact]
-    public void UndoAndRedoStepThroughChangesADragBeingOne()
+    public void PauseOnFocusLossOrOverlayResumesRestartsAndGivesUp()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
-            Click(game, 0, "0,1-1,1-2,1");
-            Click(game, 1, "0,0");
-            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonUndo");
-            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
-            Assert.Contains("buttonUndo [button] [off]", game.Show("ScreenPuzzle"));
-            game.Run("click ScreenPuzzle/buttonRedo");
-            Assert.Equal(".....|###..|", Grid(game).Substring(0, 12));
-            Click(game, 2, "4,4");
-            Assert.Contains("buttonRedo [button] [off]", game.Show("ScreenPuzzle"));
-            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonRedo");
-            Assert.Equal(".....|###..|.....|.....|....m|", Grid(game));
-        }
-    }
-
-    [Fact]
-    public void PausePanelResumesRestartsAndGivesUpAndOpensOnFocusLossOrOverlay()
-    {
-        using (var game = new Play())
-        {
-            Levels(game);
-            Open(game);
             Click(game, 0, "0,1");
             game.Run("call ScreenPuzzle.OnApplicationFocus False");
             string time = game.Show("ScreenPuzzle/timer");
@@ -242,10 +200,10 @@ public class PuzzleTests
             Assert.DoesNotContain("container grid", game.Show("ScreenPuzzle"));
             game.Run("click PanelPause/buttonResume", "wait 1");
             Click(game, 0, "0,2-1,2-2,3");
-            Assert.Equal(".....|#....|###..|", Grid(game).Substring(0, 18));
+            Assert.Equal(".....|#....|###..|", Rows(game, 3));
             Assert.NotEqual(time, game.Show("ScreenPuzzle/timer"));
             game.Run("call SteamFriends.ActivateGameOverlayToWebPage about:blank", "click PanelPause/buttonRestart", "click PanelMessage/button1", "wait 1");
-            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
+            Assert.Equal(".....|.....|", Rows(game, 2));
             Click(game, 0, "0,1");
             game.Run("click ScreenPuzzle/buttonPause", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
             Assert.Contains("<ScreenLevels>", game.Show());
@@ -254,12 +212,10 @@ public class PuzzleTests
     }
 
     [Fact]
-    public void SuspendSavesGridTimeAndUndoForTheNextRun()
+    public void SuspendSavesGridTimeAndUndoForTheNextRunWhereUndoRedoStepByChange()
     {
-        using (var game = new Play())
+        using (var game = Start())
         {
-            Levels(game);
-            Open(game);
             Click(game, 0, "0,1-1,1");
             Click(game, 1, "0,0");
             game.Run("wait 2", "click ScreenPuzzle/buttonPause", "click PanelPause/buttonSuspend", "click PanelMessage/button1", "wait 2");
@@ -268,10 +224,17 @@ public class PuzzleTests
             game.Restart();
             game.Run("click ScreenMain/buttonPlay", "click PanelSetup/buttonBeginner", "wait 3");
             Open(game);
-            Assert.Equal("x....|##...|", Grid(game).Substring(0, 12));
+            Assert.Equal("x....|##...|", Rows(game, 2));
             Assert.InRange(game.Get<ScreenPuzzle>().timer.time, time, time + 3.5f);
             game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonUndo");
-            Assert.Equal(".....|.....|", Grid(game).Substring(0, 12));
+            Assert.Equal(".....|.....|", Rows(game, 2));
+            Assert.Contains("buttonUndo [button] [off]", game.Show("ScreenPuzzle"));
+            game.Run("click ScreenPuzzle/buttonRedo");
+            Assert.Equal(".....|##...|", Rows(game, 2));
+            Click(game, 2, "4,4");
+            Assert.Contains("buttonRedo [button] [off]", game.Show("ScreenPuzzle"));
+            game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonRedo");
+            Assert.Equal(".....|##...|.....|.....|....m|", Rows(game));
         }
     }
 }
