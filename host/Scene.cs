@@ -29,7 +29,7 @@ public static class Scene
         { "Congratulations.textNormal", new[] { typeof(Outline) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
-    static readonly string[] unset = { "CellCursor.grid" };
+    static readonly string[] unset = { "CellCursor.grid", "Toggle.m_Group" };
     static readonly string[] inactive = { "GameGrid.congratulations" };
     // Components the scene adds to a screen, pointed at the screen's own parts.
     static readonly Dictionary<Type, Type> parts = new Dictionary<Type, Type>
@@ -87,22 +87,23 @@ public static class Scene
         string dir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Tuto", tuto);
         return System.IO.Directory.GetFiles(dir, "*.json").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
     }
-    // Tab groups: their tabs in the order the code indexes (toggle PToggle<name>, panel Tab<name> or a plain TTab).
-    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
-    {
-        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
-        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
-    };
     // Values set in the inspector.
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
         { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
+    };
+    // Tab groups: for each tab a toggle (named as the code compares it, in the group's ToggleGroup, the first on) and its tab, in order.
+    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
+    {
+        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
+        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
         { "PanelMessage.button1", "OnClickButton1" },
         { "PanelMessage.button2", "OnClickButton2" },
+        { "PanelGeneral.buttonClose", "Close" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -136,6 +137,17 @@ public static class Scene
                 if (part != null && !(part is TScreen) && part.transform.parent == root.transform && singles.ContainsValue(part))
                     part.transform.SetParent(screen.transform);
             }
+        foreach (var g in tabs)
+        {
+            string[] at = g.Key.Split('.');
+            Component c = singles.Values.First(x => x.GetType().Name == at[0]);
+            GroupTabs group = (GroupTabs)c.GetType().GetField(at[1]).GetValue(c);
+            ToggleGroup toggles = group.gameObject.AddComponent<ToggleGroup>();
+            group.tabs = g.Value.Select(n => new Tabs { button = (PToggleTab)Add(new GameObject("PToggle" + n), typeof(PToggleTab), group.transform),
+                panel = (TTab)Add(new GameObject("Tab" + n), game.GetType("Tab" + n) ?? typeof(TTab), group.transform) }).ToArray();
+            foreach (var t in group.tabs) { Fill(t.button, 1); Fill(t.panel, 1); t.button.toggle.group = toggles; }
+            group.tabs[0].button.toggle.isOn = true;
+        }
         foreach (var n in navs)
         {
             Component c = singles.Values.First(x => x.GetType().Name == n.Key);
@@ -148,7 +160,7 @@ public static class Scene
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
         // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
-        foreach (var c in singles.Values.OfType<MonoBehaviour>().ToList())
+        foreach (var c in singles.Values.OfType<MonoBehaviour>().Concat(root.GetComponentsInChildren<TTab>(true)).ToList())
         {
             var own = c.GetType().GetMethods().Where(m => m.Name.StartsWith("OnClick") && m.GetParameters().Length == 0 && !bound.Contains(c.GetType().Name + "." + m.Name)).ToList();
             var made = own.Select(m => (PButton)Add(new GameObject("button" + m.Name.Substring(7)), typeof(PButton), c.transform)).ToList();
@@ -182,7 +194,7 @@ public static class Scene
         Type[] extra;
         if (with.TryGetValue(t.Name, out extra) || with.TryGetValue(key, out extra))
             foreach (var e in extra) if (go.GetComponent(e) == null) go.AddComponent(e);
-        if ((typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || typeof(TTab).IsAssignableFrom(t)) && go.GetComponent<NavigationGroup>() == null)
+        if ((typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || typeof(TTab).IsAssignableFrom(t) && t != typeof(TTab)) && go.GetComponent<NavigationGroup>() == null)
             go.AddComponent<NavigationGroup>();
         if (typeof(Selectable).IsAssignableFrom(t) && go.GetComponent<Image>() == null)
             go.AddComponent<Image>();
@@ -249,8 +261,6 @@ public static class Scene
             FieldInfo label = t.GetField("textLabel");
             if (label != null) label.SetValue(c, name);
             Fill(c, depth + 1);
-            if (tabs.ContainsKey(key)) ((GroupTabs)c).tabs = tabs[key].Select(n => new Tabs { button = (PToggleTab)Part("PToggle" + n, typeof(PToggleTab), c, depth),
-                panel = (TTab)Part("Tab" + n, game.GetType("Tab" + n) ?? typeof(TTab), c, depth) }).ToArray();
             return c;
         }
         if (t == typeof(GameObject))
@@ -275,13 +285,6 @@ public static class Scene
             return o;
         }
         return null;
-    }
-
-    static Component Part(string name, Type t, Component owner, int depth)
-    {
-        Component c = Add(new GameObject(name), t, owner.transform);
-        Fill(c, depth + 1);
-        return c;
     }
 
     static T SingleOrDefaultOrNull<T>(this IEnumerable<T> items) where T : class
