@@ -53,6 +53,7 @@ public static class Scene
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
+        { "ButtonPuzzle.iconsAwards", 3 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
     static readonly string[] boxed = { "PanelMessage.button2" };
@@ -116,7 +117,8 @@ public static class Scene
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        var types = game.GetTypes().Concat(typeof(SteamManager).Assembly.GetTypes())
+        // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
+        var types = typeof(SteamManager).Assembly.GetTypes().Concat(game.GetTypes())
             .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t))
             .Concat(new[] { typeof(EventSystem) }).ToList();
         foreach (var t in types)
