@@ -27,9 +27,10 @@ public static class Scene
         { "ButtonPuzzle", new[] { typeof(Image), typeof(Button) } },
         { "PanelColors", new[] { typeof(ColorPicker) } },
         { "Congratulations.textNormal", new[] { typeof(Outline) } },
+        { "PanelBrowser", new[] { typeof(ToggleGroup) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
-    static readonly string[] unset = { "CellCursor.grid" };
+    static readonly string[] unset = { "CellCursor.grid", "Toggle.m_Group" };
     static readonly string[] inactive = { "GameGrid.congratulations" };
     // Components the scene adds to a screen, pointed at the screen's own parts.
     static readonly Dictionary<Type, Type> parts = new Dictionary<Type, Type>
@@ -42,9 +43,9 @@ public static class Scene
     {
         { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
         { "ScreenLevels.prefabPuzzlesGroup", new Type[0] },
-        { "PanelBrowser.prefabElement", new[] { typeof(BrowserElement) } },
         { "ScreenCustomLevels.prefabElement", new[] { typeof(ElementPuzzleInfo) } },
         { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
+        { "PanelBrowser.prefabElement", new[] { typeof(Toggle), typeof(Button), typeof(BrowserElement) } },
     };
     // Arrays the code indexes, with their sizes (the inspector's lists).
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
@@ -53,6 +54,7 @@ public static class Scene
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
+        { "PanelPalette.buttons", 8 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
     static readonly string[] boxed = { "PanelMessage.button2" };
@@ -66,6 +68,7 @@ public static class Scene
     static readonly Dictionary<string, string> own = new Dictionary<string, string>
     {
         { "PButtonSlot", "OnClickSelect" },
+        { "BrowserElement", "OnClick" },
     };
     static readonly Dictionary<string, string> onSelect = new Dictionary<string, string>
     {
@@ -90,10 +93,32 @@ public static class Scene
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
         { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
+        { "PanelPalette.paletteColors", new[] { Color.black, Color.white, new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 0), new Color(0, 1, 1), new Color(1, 0, 1) } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
+        { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
+        { "PanelEdit.toggleLayerPuzzle", "OnClickSwitchPuzzle" },
+        { "PanelEdit.sliderColumns", "OnNbColumnsChanged" },
+        { "PanelEdit.sliderRows", "OnNbRowsChanged" },
+        { "PanelEdit.inputPuzzleName", "OnEditTitle" },
+        { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
+        { "PanelMessage.button1", "OnClickButton1" },
+        { "PanelMessage.button2", "OnClickButton2" },
+    };
+    // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>; a field's object inside another's.
+    static readonly Dictionary<string, string[]> groups = new Dictionary<string, string[]>
+    {
+        { "PanelEdit", new[] { "toggleLayerPicture", "toggleLayerPuzzle" } },
+    };
+    static readonly Dictionary<string, string[]> toggles = new Dictionary<string, string[]>
+    {
+        { "PanelEdit.lastToggle", new[] { "ToolPencil", "ToolEraser", "ToolFill", "ToolMove", "ToolPickColor" } },
+    };
+    static readonly Dictionary<string, string> within = new Dictionary<string, string>
+    {
+        { "PanelEdit.lastToggle", "panel" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -114,6 +139,12 @@ public static class Scene
             singles[t] = Add(new GameObject(t.Name), t, root.transform);
         foreach (var c in singles.Values.ToList())
             Fill(c, 0);
+        foreach (var g in groups)
+        {
+            Component c = singles.Values.First(x => x.GetType().Name == g.Key);
+            ToggleGroup tg = c.gameObject.AddComponent<ToggleGroup>();
+            foreach (var f in g.Value) ((Toggle)c.GetType().GetField(f).GetValue(c)).group = tg;
+        }
         foreach (var p in parts)
         {
             GridLineController line = (GridLineController)singles[p.Key].gameObject.AddComponent(p.Value);
@@ -152,10 +183,10 @@ public static class Scene
         root.SetActive(true);
     }
 
-    // Screens, panels, managers and whatever the code reaches through a static field of its own type.
+    // Screens, panels, managers, the editor's test panel (its screen and edit panel share it) and whatever the code reaches through a static field of its own type.
     static bool InScene(Type t)
     {
-        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager))
+        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager) || t == typeof(PanelTest))
             return true;
         for (Type b = t.BaseType; b != null; b = b.BaseType)
             if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
@@ -192,7 +223,7 @@ public static class Scene
     }
 
     // Fills the null serialized fields of obj (a component or a [Serializable] object held by owner).
-    static void Fill(object obj, int depth, Component owner = null)
+    static void Fill(object obj, int depth, Component owner = null, Transform at = null)
     {
         owner = owner ?? (Component)obj;
         if (depth > 4) return;
@@ -214,36 +245,38 @@ public static class Scene
                 for (int i = 0; i < n; i++)
                 {
                     string name = names.ContainsKey(key) ? names[key][i] : f.Name + i;
-                    object item = Make(e, name, owner, depth, f, i);
+                    object item = Make(e, name, owner, depth, f, i, at);
                     if (t.IsArray) list[i] = item; else list.Add(item);
                 }
                 f.SetValue(obj, list);
             }
-            else f.SetValue(obj, Make(t, f.Name, owner, depth, f, -1));
+            else f.SetValue(obj, Make(t, f.Name, owner, depth, f, -1, at));
         }
     }
 
-    static object Make(Type t, string name, Component owner, int depth, FieldInfo f, int index)
+    static object Make(Type t, string name, Component owner, int depth, FieldInfo f, int index, Transform at)
     {
         string key = owner.GetType().Name + "." + f.Name;
+        at = at ?? owner.transform;
         if (typeof(Component).IsAssignableFrom(t))
         {
             Component single = index < 0 ? singles.Values.Where(s => t.IsInstanceOfType(s)).SingleOrDefaultOrNull() : null;
             if (single != null && single != owner) return single;
-            if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), owner.transform);
-            Transform parent = owner.transform;
+            if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), at);
+            Transform parent = within.ContainsKey(key) ? at.Cast<Transform>().First(x => x.name == within[key]) : at;
             if (boxed.Contains(key)) parent = Add(new GameObject(name + "Box"), typeof(RectTransform), parent).transform;
-            Component c = Add(new GameObject(name), t, parent, key);
+            Component c = Add(new GameObject(toggles.ContainsKey(key) ? "toggle" + toggles[key][0] : name), t, parent, key);
             FieldInfo idx = t.GetField("index");
             if (index >= 0 && idx != null && idx.FieldType == typeof(int)) idx.SetValue(c, index);
             FieldInfo label = t.GetField("textLabel");
             if (label != null) label.SetValue(c, name);
             Fill(c, depth + 1);
+            if (toggles.ContainsKey(key)) Tools((Toggle)c, (MonoBehaviour)owner, toggles[key]);
             return c;
         }
         if (t == typeof(GameObject))
         {
-            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), owner.transform).gameObject;
+            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), at).gameObject;
             GameObject go = new GameObject(name);
             Type[] comps;
             if (!templates.TryGetValue(key, out comps))
@@ -259,10 +292,22 @@ public static class Scene
             && (t.Namespace == null || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)))
         {
             object o = Activator.CreateInstance(t);
-            if (t.Namespace == null) Fill(o, depth + 1, owner);
+            // A group's parts sit in an object named after the group's field.
+            if (t.Namespace == null) Fill(o, depth + 1, owner, index < 0 ? Add(new GameObject(name), typeof(RectTransform), at).transform : at);
             return o;
         }
         return null;
+    }
+
+    static void Tools(Toggle first, MonoBehaviour owner, string[] tools)
+    {
+        ToggleGroup g = first.transform.parent.gameObject.AddComponent<ToggleGroup>();
+        for (int i = 0; i < tools.Length; i++)
+        {
+            Toggle t = i == 0 ? first : (Toggle)Add(new GameObject("toggle" + tools[i]), typeof(Toggle), first.transform.parent);
+            t.group = g;
+            Bind(t, owner, owner.GetType().GetMethod("OnClick" + tools[i], Inst));
+        }
     }
 
     static T SingleOrDefaultOrNull<T>(this IEnumerable<T> items) where T : class

@@ -260,8 +260,8 @@ public class PanelEdit : MonoBehaviour
             Vector2 v = m / activeUI.grid.cellSize;
             v.x += v.x > 0 ? 0.5f : -0.5f;
             v.y += v.y > 0 ? 0.5f : -0.5f;
-            Main.Get.currentWork.pictureOffset.x = startPictureOffset.x + v.x;
-            Main.Get.currentWork.pictureOffset.y = startPictureOffset.y - v.y;
+            Main.Get.currentWork.pictureOffset.x = startPictureOffset.x + (int)v.x;
+            Main.Get.currentWork.pictureOffset.y = startPictureOffset.y - (int)v.y;
             UpdateViews();
           }
         }
