@@ -93,6 +93,8 @@ public static class Scene
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
         { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
+        { "PanelEdit.maxColumns", 25 },
+        { "PanelEdit.maxRows", 25 },
         { "PanelPalette.paletteColors", new[] { Color.black, Color.white, new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 0), new Color(0, 1, 1), new Color(1, 0, 1) } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
@@ -119,6 +121,12 @@ public static class Scene
     static readonly Dictionary<string, string> within = new Dictionary<string, string>
     {
         { "PanelEdit.lastToggle", "panel" },
+    };
+    // Colours set in the inspector, by object path.
+    static readonly Dictionary<string, Color> colors = new Dictionary<string, Color>
+    {
+        { "PanelEdit/uiPuzzle/primaryColor/image", Color.black },
+        { "PanelEdit/uiPuzzle/secondaryColor/image", Color.clear },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -180,6 +188,7 @@ public static class Scene
             }
             if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
         }
+        foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
         root.SetActive(true);
     }
 

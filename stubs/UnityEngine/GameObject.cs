@@ -56,6 +56,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
+            // The object itself is searched even when inactive, as in Unity.
+            foreach (Component c in comps) if (c is T) return (T)(object)c;
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
