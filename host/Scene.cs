@@ -121,6 +121,9 @@ public static class Scene
     static readonly Dictionary<string, string> within = new Dictionary<string, string>
     {
         { "PanelEdit.lastToggle", "panel" },
+        { "PanelChecking.iconBad", "result" },
+        { "PanelChecking.iconGood", "result" },
+        { "PanelChecking.textResult", "result" },
     };
     // Colours set in the inspector, by object path.
     static readonly Dictionary<string, Color> colors = new Dictionary<string, Color>

@@ -15,22 +15,31 @@ namespace UnityEngine.Events
 		class Call { public Delegate d; public object[] args; }
 		List<Call> persistent = new List<Call>();
 		List<Delegate> calls = new List<Delegate>();
+		// As in Unity, the calls being run are rebuilt when the listeners changed, also by an Invoke nested in one of them.
+		List<Call> executing = new List<Call>();
+		bool dirty = true;
 
-		protected void Add(Delegate d) { calls.Add(d); }
-		protected void Remove(Delegate d) { calls.RemoveAll(c => c.Equals(d)); }
-		public void RemoveAllListeners() { calls.Clear(); }
+		protected void Add(Delegate d) { calls.Add(d); dirty = true; }
+		protected void Remove(Delegate d) { calls.RemoveAll(c => c.Equals(d)); dirty = true; }
+		public void RemoveAllListeners() { calls.Clear(); dirty = true; }
 
 		// Host-facing: a listener as the scene's inspector binds it; it survives RemoveAllListeners and Instantiate copies it.
-		public void AddPersistentListener(UnityAction call) { persistent.Add(new Call { d = call }); }
-		public void AddPersistentListener<A>(UnityAction<A> call, A arg) { persistent.Add(new Call { d = call, args = new object[] { arg } }); }
-		protected void AddPersistent(Delegate d) { persistent.Add(new Call { d = d }); }
+		public void AddPersistentListener(UnityAction call) { persistent.Add(new Call { d = call }); dirty = true; }
+		public void AddPersistentListener<A>(UnityAction<A> call, A arg) { persistent.Add(new Call { d = call, args = new object[] { arg } }); dirty = true; }
+		protected void AddPersistent(Delegate d) { persistent.Add(new Call { d = d }); dirty = true; }
 
 		protected void Fire(object[] arg)
 		{
-			var list = new List<Call>(persistent);
-			foreach (var d in calls) list.Add(new Call { d = d, args = arg });
-			foreach (var c in list)
+			if (dirty)
 			{
+				executing.Clear();
+				executing.AddRange(persistent);
+				foreach (var d in calls) executing.Add(new Call { d = d });
+				dirty = false;
+			}
+			for (int i = 0; i < executing.Count; i++)
+			{
+				Call c = executing[i];
 				if (c.d.Target is Object o && o == null) continue;
 				try { c.d.DynamicInvoke(c.args ?? (c.d.Method.GetParameters().Length == 0 ? new object[0] : arg)); }
 				catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
@@ -41,6 +50,8 @@ namespace UnityEngine.Events
 		{
 			var e = (UnityEventBase)MemberwiseClone();
 			e.calls = new List<Delegate>();
+			e.executing = new List<Call>();
+			e.dirty = true;
 			e.persistent = persistent.ConvertAll(c => new Call {
 				d = c.d.Target is Object o ? Delegate.CreateDelegate(c.d.GetType(), remap(o), c.d.Method) : c.d,
 				args = c.args == null ? null : Array.ConvertAll(c.args, a => a is Object ao ? remap(ao) : a) });
