@@ -304,8 +304,9 @@ public static class Scene
             && (t.Namespace == null || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)))
         {
             object o = Activator.CreateInstance(t);
-            // A group's parts sit in an object named after the group's field.
-            if (t.Namespace == null) Fill(o, depth + 1, owner, index < 0 ? Add(new GameObject(name), typeof(RectTransform), at).transform : at);
+            // A group of parts sits in an object named after the group's field.
+            bool group = index < 0 && t.GetFields().Any(g => typeof(Component).IsAssignableFrom(g.FieldType));
+            if (t.Namespace == null) Fill(o, depth + 1, owner, group ? Add(new GameObject(name), typeof(RectTransform), at).transform : at);
             return o;
         }
         return null;
