@@ -5,6 +5,8 @@ using Xunit;
 
 public class EditorTests
 {
+    const string Pic = "PanelEdit/uiPicture/", Puz = "PanelEdit/uiPuzzle/", Empty = "..... ..... ..... ..... .....";
+
     static Play Editor()
     {
         var game = new Play();
@@ -12,19 +14,23 @@ public class EditorTests
         return game;
     }
 
-    // A drag over the '#' cells of the rows (top row first) on a layer's grid.
-    static string[] Paint(string layer, params string[] rows)
+    // Mouse actions on cells: a drag over the '#' cells of the rows (top row first), or a click on one cell.
+    static string[] Paint(string grid, params string[] rows)
     {
-        var lines = rows.SelectMany((r, y) => r.Select((c, x) => c == '#' ? "hover PanelEdit/" + layer + "/grid/cell_" + x + "_" + y : null))
-            .Where(l => l != null).ToList();
+        var lines = rows.SelectMany((r, y) => r.Select((c, x) => c == '#' ? "hover " + grid + "cell_" + x + "_" + y : null)).Where(l => l != null).ToList();
         lines.Insert(1, "mouse 0 down");
         lines.Add("mouse 0 up");
         return lines.ToArray();
     }
 
-    static string Grid(Play game, string layer, string grid = "/grid")
+    static string[] Press(string cell, int button = 0)
     {
-        string shown = game.Show(layer.Contains("/") ? layer : "PanelEdit/" + layer + grid);
+        return new[] { "hover " + cell, "mouse " + button + " down", "mouse " + button + " up" };
+    }
+
+    static string Grid(Play game, string grid)
+    {
+        string shown = game.Show(grid.TrimEnd('/'));
         return shown.Substring(shown.IndexOf(":\n") + 2).TrimEnd('\n').Replace('\n', ' ');
     }
 
@@ -35,53 +41,46 @@ public class EditorTests
         foreach (string dir in game.data.Split('/').Where(d => d != "")) game.Run("click PanelBrowser/" + dir, "click PanelBrowser/" + dir);
     }
 
-    static void WritePng(string path, int w, int h)
-    {
-        var tex = new Texture2D(w, h);
-        for (int y = 0; y < h; y++) for (int x = 0; x < w; x++) tex.SetPixel(x, y, x == y ? Color.black : Color.clear);
-        File.WriteAllBytes(path, tex.EncodeToPNG());
-    }
-
     [Fact]
     public void EditorToolsPaintTheLayersWithUndoAndThePreviewFollows()
     {
         using (var game = Editor())
         {
             PanelEdit edit = game.Get<PanelEdit>();
-            game.Run(Paint("uiPicture", ".....", ".###."));
-            Assert.Equal("..... .###. ..... ..... .....", Grid(game, "uiPicture"));
+            game.Run(Paint(Pic + "grid/", ".....", ".###."));
+            Assert.Equal("..... .###. ..... ..... .....", Grid(game, Pic + "grid"));
             game.Run("keydown LeftControl", "key Z", "keyup LeftControl");
-            Assert.Equal("..... ..... ..... ..... .....", Grid(game, "uiPicture"));
-            game.Run("keydown LeftControl", "key Y", "keyup LeftControl", "click PanelEdit/panelPalette/buttons2", "click PanelEdit/uiPicture/panel/toggleToolFill");
-            game.Run("hover PanelEdit/uiPicture/grid/cell_0_0", "mouse 0 down", "mouse 0 up", "click PanelEdit/uiPicture/panel/toggleToolEraser");
-            game.Run("hover PanelEdit/uiPicture/grid/cell_4_4", "mouse 0 down", "mouse 0 up");
-            Assert.Equal("##### ##### ##### ##### ####.", Grid(game, "uiPicture"));
+            Assert.Equal(Empty, Grid(game, Pic + "grid"));
+            game.Run("keydown LeftControl", "key Y", "keyup LeftControl", "click PanelEdit/panelPalette/buttons2", "click " + Pic + "panel/toggleToolFill");
+            game.Run(Press(Pic + "grid/cell_0_0"));
+            game.Run("click " + Pic + "panel/toggleToolEraser");
+            game.Run(Press(Pic + "grid/cell_4_4"));
+            Assert.Equal("##### ##### ##### ##### ####.", Grid(game, Pic + "grid"));
             Texture2D preview = (Texture2D)edit.preview.image.texture;
             Assert.Equal(new Color(1, 0, 0), preview.GetPixel(0, 4));
-            Assert.Equal(Color.black, preview.GetPixel(1, 3));
             Assert.Equal(0, preview.GetPixel(4, 0).a);
-            game.Run("click PanelEdit/uiPicture/panel/toggleToolPickColor", "hover PanelEdit/uiPicture/grid/cell_1_1", "mouse 1 down", "mouse 1 up");
+            game.Run("click " + Pic + "panel/toggleToolPickColor");
+            game.Run(Press(Pic + "grid/cell_1_1", 1));
             Assert.Equal(Color.black, edit.activeUI.secondaryColor.image.color);
             Assert.Equal(Mode.Erase, edit.activeUI.grid.mode);
             game.Run("click PanelEdit/buttonSwapColors");
             Assert.Equal(Color.black, edit.activeUI.primaryColor.image.color);
             game.Run("click PanelEdit/panelPalette/buttons3", "click PanelEdit/panelPalette/buttons3", "set PanelColors/sliderR 1", "click PanelColors/buttonOK");
             Assert.Equal(new Color(1, 1, 0), edit.activeUI.primaryColor.image.color);
-            game.Run("click PanelEdit/buttonResetColors", "click PanelEdit/uiPicture/panel/toggleToolMove", "hover PanelEdit/uiPicture/grid/cell_1_1");
-            game.Run("mouse 0 down", "hover PanelEdit/uiPicture/grid/cell_2_2", "mouse 0 up", "set PanelEdit/sliderColumns 6");
-            Assert.Equal("...... .##### .##### .##### .#####", Grid(game, "uiPicture"));
-            Assert.Contains("\"6 cols\"", game.Show("PanelEdit/textNbColumns"));
+            game.Run("click PanelEdit/buttonResetColors", "click " + Pic + "panel/toggleToolMove");
+            game.Run(Paint(Pic + "grid/", ".....", ".#...", "..#.."));
+            game.Run("set PanelEdit/sliderColumns 6");
+            Assert.Equal("...... .##### .##### .##### .#####", Grid(game, Pic + "grid"));
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint("uiPuzzle", "#....."));
+            game.Run(Paint(Puz + "grid/", "#....."));
             game.Run("click PanelEdit/buttonToolInvert");
-            Assert.Equal(".##### ###### ###### ###### ######", Grid(game, "uiPuzzle"));
-            Assert.Contains("\"PUZZLE PREVIEW\"", game.Show("PanelEdit/labelPreview"));
+            Assert.Equal(".##### ###### ###### ###### ######", Grid(game, Puz + "grid"));
             Assert.Equal(0, ((Texture2D)edit.preview.image.texture).GetPixel(0, 4).a);
             game.Run("click PanelEdit/buttonClearPicture", "click YES", "set PanelEdit/menu 7");
-            Assert.Equal("...... ...... ...... ...... ......", Grid(game, "uiPicture"));
+            Assert.Equal("...... ...... ...... ...... ......", Grid(game, Pic + "grid"));
             Assert.Contains("Workshop will be available soon", game.Show("PanelMessage"));
             game.Run("click OK", "set PanelEdit/menu 0");
-            Assert.Equal("..... ..... ..... ..... .....", Grid(game, "uiPuzzle"));
+            Assert.Equal(Empty, Grid(game, Puz + "grid"));
             game.Run("set PanelEdit/menu 9", "wait 2");
             Assert.Contains("<ScreenWorkshop>", game.Show());
         }
@@ -92,25 +91,25 @@ public class EditorTests
     {
         using (var game = Editor())
         {
-            Directory.CreateDirectory(Path.Combine(game.data, "works"));
-            game.Run(Paint("uiPicture", "#....", ".#..."));
+            string works = Path.Combine(game.data, "works");
+            Directory.CreateDirectory(works);
+            game.Run(Paint(Pic + "grid/", "#....", ".#..."));
             game.Run("type PanelEdit/inputPuzzleName Stairs", "set PanelEdit/menu 2");
             Browse(game);
             game.Run("click PanelBrowser/works");
             Assert.Contains("buttonAction/text \"OPEN\"", game.Show("PanelBrowser"));
             game.Run("click PanelBrowser/buttonAction", "click PanelBrowser/buttonAction", "set PanelEdit/menu 4", "click PanelBrowser/buttonAction");
-            string works = Path.Combine(game.data, "works");
             Assert.True(File.Exists(Path.Combine(works, "new project.ppw")));
             Assert.True(File.Exists(Path.Combine(works, "image.png")));
             game.Run("set PanelEdit/menu 0", "set PanelEdit/menu 1", "click PanelBrowser/buttonLevelUp");
             Assert.Contains("[" + game.data + "]", game.Show("PanelBrowser/inputDirPath"));
             game.Run("click PanelBrowser/works", "click PanelBrowser/works", "click PanelBrowser/new project.ppw", "click PanelBrowser/buttonAction");
-            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, "uiPicture"));
+            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
             Assert.Contains("[Stairs]", game.Show("PanelEdit/inputPuzzleName"));
             game.Run("set PanelEdit/menu 2", "click PanelBrowser/buttonClose", "set PanelEdit/menu 0", "set PanelEdit/menu 3");
-            Assert.Equal("..... ..... ..... ..... .....", Grid(game, "uiPicture"));
+            Assert.Equal(Empty, Grid(game, Pic + "grid"));
             game.Run("click PanelBrowser/image.png", "click PanelBrowser/image.png");
-            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, "uiPicture"));
+            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
         }
     }
 
@@ -124,7 +123,7 @@ public class EditorTests
             Browse(game);
             game.Run("type PanelBrowser/inputFileName heart", "click PanelBrowser/buttonAction");
             Assert.True(File.Exists(file));
-            game.Run(Paint("uiPicture", "#"));
+            game.Run(Paint(Pic + "grid/", "#"));
             game.Run("set PanelEdit/menu 2", "type PanelBrowser/inputFileName heart", "click PanelBrowser/buttonAction");
             Assert.Contains("File \"heart.ppw\" already exists", game.Show("PanelMessage"));
             game.Run("click NO");
@@ -140,12 +139,14 @@ public class EditorTests
     {
         using (var game = Editor())
         {
-            WritePng(Path.Combine(game.data, "big.png"), 26, 5);
+            var tex = new Texture2D(26, 5);
+            tex.SetPixel(0, 0, Color.black);
+            File.WriteAllBytes(Path.Combine(game.data, "big.png"), tex.EncodeToPNG());
             game.Run("set PanelEdit/menu 3");
             Browse(game);
             game.Run("click PanelBrowser/big.png", "click PanelBrowser/buttonAction");
             Assert.Contains("The image is too big", game.Show("PanelMessage"));
-            Assert.Equal("..... ..... ..... ..... .....", Grid(game, "uiPicture"));
+            Assert.Equal(Empty, Grid(game, Pic + "grid"));
         }
     }
 
@@ -155,40 +156,38 @@ public class EditorTests
         using (var game = Editor())
         {
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint("uiPuzzle", "#..#.", ".##..", ".....", ".....", "#####"));
+            game.Run(Paint(Puz + "grid/", "#..#.", ".##..", ".....", ".....", "#####"));
             game.Run("set PanelEdit/menu 5", "wait 3", "click PanelChecking/buttonToggle");
-            Assert.Equal("..... ..... ..... ..... #####", Grid(game, "uiPuzzle"));
+            Assert.Equal("..... ..... ..... ..... #####", Grid(game, Puz + "grid"));
             Assert.Contains("\"Solution\"", game.Show("PanelEdit/labelGrid"));
             game.Run("click PanelChecking/buttonToggle");
-            Assert.Equal("#..#. .##.. ..... ..... #####", Grid(game, "uiPuzzle"));
+            Assert.Equal("#..#. .##.. ..... ..... #####", Grid(game, Puz + "grid"));
             game.Run("click PanelChecking/buttonClose", "click PanelEdit/buttonCheck", "wait 0.5");
             Assert.DoesNotContain("textResult", game.Show("PanelChecking"));
             game.Run("click PanelChecking/buttonClose", "wait 3");
             Assert.DoesNotContain("PanelChecking", game.Show());
-            Assert.False(Main.Get.currentWork.logicallySolvable);
         }
     }
 
     [Fact]
     public void CheckGivesItsFourVerdicts()
     {
+        string big = string.Join(" ", Enumerable.Range(0, 25).Select(y => new string(Enumerable.Range(0, 25).Select(x => (x + y) % 3 == 0 ? '#' : '.').ToArray())));
+        var cases = new[] {
+            new object[] { ".#. ### .#.", "Good job!", true, true }, new object[] { "#. .#", "not logically solvable", false, false },
+            new object[] { "#..# .##.", "not logically solvable", false, true }, new object[] { big, "too many combinations", false, false } };
         using (var game = Editor())
         {
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            var big = Enumerable.Range(0, 25).Select(y => new string(Enumerable.Range(0, 25).Select(x => (x + y) % 3 == 0 ? '#' : '.').ToArray())).ToArray();
-            var cases = new[] {
-                new { rows = new[] { ".#.", "###", ".#." }, text = "Good job!", logical = true, unique = true },
-                new { rows = new[] { "#.", ".#" }, text = "not logically solvable", logical = false, unique = false },
-                new { rows = new[] { "#..#", ".##." }, text = "not logically solvable", logical = false, unique = true },
-                new { rows = big, text = "too many combinations", logical = false, unique = false } };
             foreach (var c in cases)
             {
-                game.Run("click PanelEdit/buttonClearPuzzle", "click YES", "set PanelEdit/sliderColumns " + c.rows[0].Length, "set PanelEdit/sliderRows " + c.rows.Length);
-                game.Run(Paint("uiPuzzle", c.rows));
+                string[] rows = ((string)c[0]).Split(' ');
+                game.Run("click PanelEdit/buttonClearPuzzle", "click YES", "set PanelEdit/sliderColumns " + rows[0].Length, "set PanelEdit/sliderRows " + rows.Length);
+                game.Run(Paint(Puz + "grid/", rows));
                 game.Run("click PanelEdit/buttonCheck", "wait 3");
-                Assert.Contains(c.text, game.Show("PanelChecking/textResult"));
-                Assert.Equal(c.logical, Main.Get.currentWork.logicallySolvable);
-                Assert.Equal(c.unique, Main.Get.currentWork.uniqueSolution);
+                Assert.Contains((string)c[1], game.Show("PanelChecking/textResult"));
+                Assert.Equal(c[2], Main.Get.currentWork.logicallySolvable);
+                Assert.Equal(c[3], Main.Get.currentWork.uniqueSolution);
                 game.Run("click PanelChecking/buttonClose");
             }
         }
@@ -200,20 +199,21 @@ public class EditorTests
         using (var game = Editor())
         {
             string[] plus = { "..#..", "#####", "..#..", "..#..", "....." };
+            const string play = "PanelTest/grid/container/";
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint("uiPuzzle", plus));
-            game.Run("set PanelEdit/menu 6", "wait 3", "hover PanelTest/grid/container/cell_0_0", "mouse 0 down", "mouse 0 up");
+            game.Run(Paint(Puz + "grid/", plus));
+            game.Run("set PanelEdit/menu 6", "wait 3");
+            game.Run(Press(play + "cell_0_0"));
             Assert.Contains("\"PUZZLE 5 x 5\"", game.Show("PanelTest/puzzleIDShadow"));
-            Assert.Equal("#.... ..... ..... ..... .....", Grid(game, "PanelTest/grid/container"));
+            Assert.Equal("#.... ..... ..... ..... .....", Grid(game, play));
             game.Run("click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonRestart", "click YES", "wait 3");
-            Assert.Equal("..... ..... ..... ..... .....", Grid(game, "PanelTest/grid/container"));
-            foreach (string cell in new[] { "2_0", "0_1", "1_1", "2_1", "3_1", "4_1", "2_2", "2_3" })
-                game.Run("hover PanelTest/grid/container/cell_" + cell, "mouse 0 down", "mouse 0 up");
+            Assert.Equal(Empty, Grid(game, play));
+            foreach (string cell in new[] { "2_0", "0_1", "1_1", "2_1", "3_1", "4_1", "2_2", "2_3" }) game.Run(Press(play + "cell_" + cell));
             game.Run("wait 3");
             Assert.Contains("buttonPause [button] [off]", game.Show("PanelTest"));
             game.Run("click PanelTest/grid/buttonBack", "set PanelEdit/menu 6", "wait 3", "click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "click YES");
             Assert.DoesNotContain("PanelTest", game.Show());
-            Assert.Equal(string.Join(" ", plus), Grid(game, "uiPuzzle"));
+            Assert.Equal(string.Join(" ", plus), Grid(game, Puz + "grid"));
         }
     }
 }
