@@ -27,6 +27,9 @@ public static class Scene
         { "ButtonPuzzle", new[] { typeof(Image), typeof(Button) } },
         { "PanelColors", new[] { typeof(ColorPicker) } },
         { "Congratulations.textNormal", new[] { typeof(Outline) } },
+        { "ScreenTutorialBeginner.stepsPart", new[] { typeof(StepInputTexts) } },
+        { "ScreenTutorialExpert.stepsPart", new[] { typeof(StepInputTexts) } },
+        { "ScreenPuzzle", new[] { typeof(MouseBlocker) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
     static readonly string[] unset = { "CellCursor.grid" };
@@ -53,9 +56,10 @@ public static class Scene
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
+        { "ButtonPuzzle.iconsAwards", 3 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
-    static readonly string[] boxed = { "PanelMessage.button2" };
+    static readonly string[] boxed = { "PanelMessage.button2", "PanelPause.buttonSuspend" };
     // Navigation lists whose order the code indexes.
     static readonly Dictionary<string, string[]> navs = new Dictionary<string, string[]>
     {
@@ -72,12 +76,13 @@ public static class Scene
         { "ButtonPuzzle", "OnSelect" },
         { "PanelBrowser.inputFileName", "OnFocusInput" },
     };
-    // Object names the code compares against.
+    // Object names the code compares against, and the scene's name of an object whose field says another (the lock on the expert lesson).
     static readonly Dictionary<string, string[]> names = new Dictionary<string, string[]>
     {
         { "ScreenProfiles.buttonSlots", new[] { "SLOT A", "SLOT B", "SLOT C" } },
         { "ScreenTutorialBeginner.stepsPart", Steps("Beginner") },
         { "ScreenTutorialExpert.stepsPart", Steps("Expert") },
+        { "ScreenTutorial.buttonBeginner", new[] { "buttonExpert" } },
     };
 
     // The tutorial's step parts, one named after each step in Resources.
@@ -86,14 +91,36 @@ public static class Scene
         string dir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Tuto", tuto);
         return System.IO.Directory.GetFiles(dir, "*.json").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
     }
+    // Tab groups: their tabs in the order the code indexes (toggle PToggle<name>, panel Tab<name> or a plain TTab).
+    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
+    {
+        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
+        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
+    };
     // Values set in the inspector.
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
         { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
+        { "PanelShuffle.screen", typeof(ScreenLevels) },
+        { "PanelRandom.screen", typeof(ScreenPlay) },
+    };
+    // Sliders' inspector range (min, max; whole numbers).
+    static readonly Dictionary<string, float[]> ranges = new Dictionary<string, float[]>
+    {
+        { "PanelShuffle.sliderSizeMin", new[] { 5f, 25f } },
+        { "PanelShuffle.sliderSizeMax", new[] { 5f, 25f } },
+        { "PanelRandom.sliderSizeMin", new[] { 5f, 25f } },
+        { "PanelRandom.sliderSizeMax", new[] { 5f, 25f } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
+        { "PanelMessage.button1", "OnClickButton1" },
+        { "PanelMessage.button2", "OnClickButton2" },
+        { "PanelAwards.buttonClose", "Close" },
+        { "ScreenTutorial.buttonBeginner", "OnClickExpert" },
+        { "ScreenTutorialBeginner.buttonContinue", "OnClickNextStep" },
+        { "ScreenTutorialExpert.buttonContinue", "OnClickNextStep" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -107,7 +134,8 @@ public static class Scene
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        var types = game.GetTypes().Concat(typeof(SteamManager).Assembly.GetTypes())
+        // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
+        var types = typeof(SteamManager).Assembly.GetTypes().Concat(game.GetTypes())
             .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t))
             .Concat(new[] { typeof(EventSystem) }).ToList();
         foreach (var t in types)
@@ -147,15 +175,16 @@ public static class Scene
                 Fill(made[i], 1);
                 Bind(made[i].GetComponent<Button>(), c, own[i]);
             }
-            if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
+            // A screen lists its buttons, the locked ones too (Open runs their lock's Check).
+            if (c is TScreen) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).Concat(c.GetType().GetFields().Select(f => f.GetValue(c)).OfType<PButtonLock>()).ToArray();
         }
         root.SetActive(true);
     }
 
-    // Screens, panels, managers and whatever the code reaches through a static field of its own type.
+    // Screens, panels, managers, whatever the code reaches through a static field of its own type, and the scene's listeners.
     static bool InScene(Type t)
     {
-        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager))
+        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager) || t == typeof(AchievementListener))
             return true;
         for (Type b = t.BaseType; b != null; b = b.BaseType)
             if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
@@ -202,7 +231,7 @@ public static class Scene
             Type t = f.FieldType;
             string key = owner.GetType().Name + "." + f.Name;
             if (unset.Contains(key)) continue;
-            if (values.ContainsKey(key)) { f.SetValue(obj, values[key]); continue; }
+            if (values.ContainsKey(key)) { f.SetValue(obj, values[key] is Type ? singles[(Type)values[key]] : values[key]); continue; }
             if (t == typeof(string)) { if (v == null) f.SetValue(obj, ""); continue; }
             if (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null && !(v is Array) && !(v is IList)) continue;
             if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
@@ -219,7 +248,7 @@ public static class Scene
                 }
                 f.SetValue(obj, list);
             }
-            else f.SetValue(obj, Make(t, f.Name, owner, depth, f, -1));
+            else f.SetValue(obj, Make(t, names.ContainsKey(key) ? names[key][0] : f.Name, owner, depth, f, -1));
         }
     }
 
@@ -239,11 +268,14 @@ public static class Scene
             FieldInfo label = t.GetField("textLabel");
             if (label != null) label.SetValue(c, name);
             Fill(c, depth + 1);
+            if (tabs.ContainsKey(key)) ((GroupTabs)c).tabs = tabs[key].Select(n => new Tabs { button = (PToggleTab)Part("PToggle" + n, typeof(PToggleTab), c, depth),
+                panel = (TTab)Part("Tab" + n, game.GetType("Tab" + n) ?? typeof(TTab), c, depth) }).ToArray();
+            if (ranges.ContainsKey(key)) { Slider sl = (Slider)c; sl.wholeNumbers = true; sl.minValue = ranges[key][0]; sl.maxValue = ranges[key][1]; }
             return c;
         }
         if (t == typeof(GameObject))
         {
-            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), owner.transform).gameObject;
+            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), owner.transform, key).gameObject;
             GameObject go = new GameObject(name);
             Type[] comps;
             if (!templates.TryGetValue(key, out comps))
@@ -263,6 +295,13 @@ public static class Scene
             return o;
         }
         return null;
+    }
+
+    static Component Part(string name, Type t, Component owner, int depth)
+    {
+        Component c = Add(new GameObject(name), t, owner.transform);
+        Fill(c, depth + 1);
+        return c;
     }
 
     static T SingleOrDefaultOrNull<T>(this IEnumerable<T> items) where T : class

@@ -1,0 +1,176 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ModesTests
+{
+    // Colours a solution's cells with the mouse: wakes the mouse, then a click on each coloured cell.
+    static void Solve(Play game, string screen, bool[] values, int width)
+    {
+        game.Run("hover " + screen + "/buttonPause");
+        foreach (int i in Enumerable.Range(0, values.Length).Where(i => values[i]))
+            game.Run("hover " + screen + "/cell_" + i % width + "_" + i / width, "mouse 0 down", "mouse 0 up");
+    }
+
+    static Play Levels()
+    {
+        var game = new Play();
+        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/buttonBeginner", "wait 3");
+        return game;
+    }
+
+    [Fact]
+    public void ShuffleFiltersPicksContinuesAndKeepsItsSettings()
+    {
+        using (var game = Levels())
+        {
+            game.Run("click ScreenLevels/buttonShuffle", "wait 1");
+            Assert.Contains("labelPuzzlesAvailable \"30 puzzles available\"", game.Show("PanelShuffle"));
+            game.Run("set PanelShuffle/sliderSizeMin 10");
+            Assert.Contains("\"15 puzzles available\"", game.Show("PanelShuffle"));
+            game.Run("set PanelShuffle/sliderSizeMax 5");
+            string shown = game.Show("PanelShuffle");
+            Assert.Contains("labelSizeMinValue \"5\"", shown);
+            Assert.Contains("\"15 puzzles available\"", shown);
+            game.Run("click PanelShuffle/buttonPlay", "wait 2");
+            SPuzzleData first = PuzzleManager.currentSPuzzle;
+            Assert.True(Main.Get.randomMode);
+            Assert.Contains("puzzleID \"<color=#FFAE00FF>PUZZLE</color> 5 x 5\"", game.Show("ScreenPuzzle"));
+            Solve(game, "ScreenPuzzle", first.values, 5);
+            game.Run("wait 6", "click ScreenPuzzle/grid/buttonContinue", "wait 2");
+            Assert.NotEqual(first.id, PuzzleManager.currentSPuzzle.id);
+            Assert.Equal(5, PuzzleManager.currentSPuzzle.width);
+            game.Run("click ScreenPuzzle/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "wait 1", "click PanelMessage/button1", "wait 2");
+            shown = game.Show("PanelShuffle");
+            Assert.Contains("sliderSizeMax [5]", shown);
+            Assert.Contains("\"14 puzzles available\"", shown);
+            game.Run("set PanelShuffle/toggleSolvedPuzzles true");
+            Assert.Contains("\"15 puzzles available\"", game.Show("PanelShuffle"));
+            game.Run("click PanelShuffle/buttonBack", "wait 1");
+            string prefs = File.ReadAllText(Path.Combine(game.data, "PlayerPrefs.json"));
+            Assert.Contains("\"RandomSizeMax\": 5", prefs);
+            Assert.Contains("\"RandomSolvedPuzzle\": 1", prefs);
+        }
+    }
+
+    [Fact]
+    public void ARandomPickIsNotAmongTheLastOnesPicked()
+    {
+        using (var game = Levels())
+        {
+            game.Run("click ScreenLevels/buttonShuffle", "wait 1", "set PanelShuffle/sliderSizeMax 5");
+            var picks = Enumerable.Range(0, 40).Select(i => PuzzleManager.PickPuzzle(false).id).ToList();
+            for (int i = 0; i < picks.Count; i++)
+            {
+                Assert.True(int.Parse(picks[i]) <= 15);
+                Assert.DoesNotContain(picks[i], picks.Skip(i - 4 < 0 ? 0 : i - 4).Take(i < 4 ? i : 4));
+            }
+            Assert.Equal(5, PuzzleManager.lastPuzzlesPicked.Count);
+        }
+    }
+
+    [Fact]
+    public void ChallengeModeNeedsSixtySolvedThenPlaysOneOfThem()
+    {
+        using (var game = new Play())
+        {
+            game.Run("click SLOT A", "wait 2", "call ScreenManager.Open ScreenPlay", "wait 1", "click ScreenPlay/buttonRandom", "wait 1");
+            Assert.Contains("\"Solve at least 60 puzzles in Classic mode to play Challenge mode!\"", game.Show("PanelMessage"));
+            game.Run("click PanelMessage/button1");
+            PlayerManager.profile.puzzles.AddRange(Enumerable.Range(1, 60).Select(i => new PuzzleStatus(i.ToString("0000")) { resolved = true }));
+            game.Run("click ScreenPlay/buttonRandom", "wait 1");
+            Assert.Contains("\"30 puzzles available\"", game.Show("PanelRandom"));
+            game.Run("set PanelRandom/sliderSizeMin 10", "click PanelRandom/buttonPlay", "wait 2");
+            Assert.Equal(10, PuzzleManager.currentSPuzzle.width);
+            Assert.Contains("<ScreenPuzzle>", game.Show());
+        }
+    }
+
+    [Fact]
+    public void BeginnerTutorialStepsPauseRestartQuitAndFirstCompletion()
+    {
+        using (var game = new Play())
+        {
+            const string S = "ScreenTutorialBeginner";
+            game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonTutorial", "wait 2");
+            Assert.Contains("buttonExpert [button] [off]", game.Show("ScreenTutorial"));
+            game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            Assert.Contains("STEP</color> 03/06", game.Show(S));
+            game.Run("key Escape", "wait 1", "click PanelPause/buttonResume", "wait 1");
+            game.Run("key Space", "key RightArrow", "key Space");
+            Assert.Contains("##...", game.Show(S + "/grid"));
+            game.Run("key Escape", "wait 1", "click PanelPause/buttonRestart", "wait 2");
+            Assert.Contains("STEP</color> 01/06", game.Show(S));
+            game.Run("key Escape", "wait 1", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
+            Assert.Contains("<ScreenTutorial>", game.Show());
+            game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            foreach (STutoStepData step in Resources.LoadAll<STutoStepData>("Tuto/Beginner").Where(s => s.width > 0))
+            {
+                Solve(game, S, step.values, step.width);
+                game.Run("wait 4.5");
+            }
+            game.Run("click " + S + "/buttonContinue", "wait 3");
+            Assert.Contains("buttonExpert [button]\n", game.Show("ScreenTutorial"));
+            game.Restart();
+            Assert.True(PlayerManager.profile.tutoBeginnerFinished);
+        }
+    }
+
+    [Fact]
+    public void SolvingCountsTowardAchievementsShowsAPopupAndStoresThemThroughSteam()
+    {
+        using (var game = Levels())
+        {
+            game.Run("click ScreenLevels/buttonPlay", "wait 2");
+            Assert.False(game.Get<MouseBlocker>().image.raycastTarget);
+            Solve(game, "ScreenPuzzle", PuzzleManager.currentSPuzzle.values, 5);
+            game.Run("wait 1");
+            Assert.True(game.Get<MouseBlocker>().image.raycastTarget);
+            Assert.Contains("AchievementListener/prefabAchievementPopup(Clone)/labelTitle \"First picture\"", game.Show());
+            game.Run("wait 8");
+            Assert.DoesNotContain("AchievementListener/", game.Show());
+            string stats = File.ReadAllText(Path.Combine(game.data, "steam", "stats.json"));
+            Assert.Contains("\"ACH_FIRST_PUZZLE\"", stats);
+            Assert.Contains("\"NumPuzzles5x5\": 1", stats);
+            game.Restart();
+            game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1");
+            string list = game.Show("PanelAchievements");
+            Assert.Contains("labelTitle \"Small pictures\"", list);
+            Assert.Contains("labelProgress \"1/15\"", list);
+            AchievementPopup first = game.Get<PanelAchievements>().content.GetComponentsInChildren<AchievementPopup>().First(p => p.labelTitle.text == "First picture");
+            Assert.True(first.imageOn.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void InputDeviceSwitchesModeCursorSelectionAndHints()
+    {
+        using (var game = new Play())
+        {
+            game.Run("click SLOT A", "wait 2", "hover ScreenMain/buttonPlay", "wait 0.1");
+            Assert.True(Cursor.visible);
+            game.Run("key DownArrow");
+            Assert.Equal(UIController.InputType.Keyboard, UIController.Get.inputType);
+            Assert.False(Cursor.visible);
+            Assert.Equal("buttonTutorial", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+            Input.SetAxis("VerticalDpad", -1);
+            game.Run("wait 0.1");
+            Input.SetAxis("VerticalDpad", 0);
+            Assert.Equal(UIController.InputType.Joypad, UIController.Get.inputType);
+            Assert.Equal("buttonPlay", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+            game.Run("click ScreenMain/buttonTutorial", "wait 2", "key JoystickButton1", "wait 2");
+            Assert.Contains("<ScreenMain>", game.Show());
+            const string S = "ScreenTutorialBeginner";
+            game.Run("click ScreenMain/buttonTutorial", "wait 2", "click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            StepInputTexts hints = Scene.root.GetComponentsInChildren<StepInputTexts>().Single();
+            Assert.True(hints.textJoypad.activeSelf && !hints.textMouse.activeSelf);
+            game.Run("key RightArrow");
+            Assert.True(hints.textKeyboard.activeSelf && !hints.textJoypad.activeSelf);
+            game.Run("hover " + S + "/buttonPause", "wait 0.1");
+            Assert.True(hints.textMouse.activeSelf && !hints.textKeyboard.activeSelf);
+            game.Run("key JoystickButton7", "wait 1");
+            Assert.Contains("<PanelPause>", game.Show());
+        }
+    }
+}
