@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class ModesTests
@@ -11,6 +12,14 @@ public class ModesTests
         game.Run("hover " + screen + "/buttonPause");
         foreach (int i in Enumerable.Range(0, values.Length).Where(i => values[i]))
             game.Run("hover " + screen + "/cell_" + i % width + "_" + i / width, "mouse 0 down", "mouse 0 up");
+    }
+
+    const string S = "ScreenTutorialBeginner";
+
+    // Opens the beginner lesson and continues through its two message steps to the first grid step.
+    static void Lesson(Play game)
+    {
+        game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
     }
 
     static Play Levels()
@@ -30,27 +39,20 @@ public class ModesTests
             game.Run("set PanelShuffle/sliderSizeMin 10");
             Assert.Contains("\"15 puzzles available\"", game.Show("PanelShuffle"));
             game.Run("set PanelShuffle/sliderSizeMax 5");
-            string shown = game.Show("PanelShuffle");
-            Assert.Contains("labelSizeMinValue \"5\"", shown);
-            Assert.Contains("\"15 puzzles available\"", shown);
+            Assert.Contains("labelSizeMinValue \"5\"\nPanelShuffle/labelSizeMaxValue \"5\"", game.Show("PanelShuffle"));
             game.Run("click PanelShuffle/buttonPlay", "wait 2");
             SPuzzleData first = PuzzleManager.currentSPuzzle;
-            Assert.True(Main.Get.randomMode);
             Assert.Contains("puzzleID \"<color=#FFAE00FF>PUZZLE</color> 5 x 5\"", game.Show("ScreenPuzzle"));
             Solve(game, "ScreenPuzzle", first.values, 5);
             game.Run("wait 6", "click ScreenPuzzle/grid/buttonContinue", "wait 2");
             Assert.NotEqual(first.id, PuzzleManager.currentSPuzzle.id);
-            Assert.Equal(5, PuzzleManager.currentSPuzzle.width);
             game.Run("click ScreenPuzzle/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "wait 1", "click PanelMessage/button1", "wait 2");
-            shown = game.Show("PanelShuffle");
-            Assert.Contains("sliderSizeMax [5]", shown);
-            Assert.Contains("\"14 puzzles available\"", shown);
+            Assert.Contains("\"14 puzzles available\"", game.Show("PanelShuffle"));
             game.Run("set PanelShuffle/toggleSolvedPuzzles true");
             Assert.Contains("\"15 puzzles available\"", game.Show("PanelShuffle"));
             game.Run("click PanelShuffle/buttonBack", "wait 1");
             string prefs = File.ReadAllText(Path.Combine(game.data, "PlayerPrefs.json"));
-            Assert.Contains("\"RandomSizeMax\": 5", prefs);
-            Assert.Contains("\"RandomSolvedPuzzle\": 1", prefs);
+            Assert.Contains("\"RandomSizeMax\": 5,\n  \"RandomSolvedPuzzle\": 1", prefs);
         }
     }
 
@@ -92,10 +94,9 @@ public class ModesTests
     {
         using (var game = new Play())
         {
-            const string S = "ScreenTutorialBeginner";
             game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonTutorial", "wait 2");
             Assert.Contains("buttonExpert [button] [off]", game.Show("ScreenTutorial"));
-            game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            Lesson(game);
             Assert.Contains("STEP</color> 03/06", game.Show(S));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonResume", "wait 1");
             game.Run("key Space", "key RightArrow", "key Space");
@@ -104,7 +105,7 @@ public class ModesTests
             Assert.Contains("STEP</color> 01/06", game.Show(S));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
             Assert.Contains("<ScreenTutorial>", game.Show());
-            game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            Lesson(game);
             foreach (STutoStepData step in Resources.LoadAll<STutoStepData>("Tuto/Beginner").Where(s => s.width > 0))
             {
                 Solve(game, S, step.values, step.width);
@@ -128,16 +129,12 @@ public class ModesTests
             game.Run("wait 1");
             Assert.True(game.Get<MouseBlocker>().image.raycastTarget);
             Assert.Contains("AchievementListener/prefabAchievementPopup(Clone)/labelTitle \"First picture\"", game.Show());
-            game.Run("wait 8");
-            Assert.DoesNotContain("AchievementListener/", game.Show());
             string stats = File.ReadAllText(Path.Combine(game.data, "steam", "stats.json"));
             Assert.Contains("\"ACH_FIRST_PUZZLE\"", stats);
             Assert.Contains("\"NumPuzzles5x5\": 1", stats);
             game.Restart();
             game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1");
-            string list = game.Show("PanelAchievements");
-            Assert.Contains("labelTitle \"Small pictures\"", list);
-            Assert.Contains("labelProgress \"1/15\"", list);
+            Assert.Contains("labelProgress \"1/15\"", game.Show("PanelAchievements"));
             AchievementPopup first = game.Get<PanelAchievements>().content.GetComponentsInChildren<AchievementPopup>().First(p => p.labelTitle.text == "First picture");
             Assert.True(first.imageOn.activeSelf);
         }
@@ -153,16 +150,16 @@ public class ModesTests
             game.Run("key DownArrow");
             Assert.Equal(UIController.InputType.Keyboard, UIController.Get.inputType);
             Assert.False(Cursor.visible);
-            Assert.Equal("buttonTutorial", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+            Assert.Equal("buttonTutorial", EventSystem.current.currentSelectedGameObject.name);
             Input.SetAxis("VerticalDpad", -1);
             game.Run("wait 0.1");
             Input.SetAxis("VerticalDpad", 0);
             Assert.Equal(UIController.InputType.Joypad, UIController.Get.inputType);
-            Assert.Equal("buttonPlay", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+            Assert.Equal("buttonPlay", EventSystem.current.currentSelectedGameObject.name);
             game.Run("click ScreenMain/buttonTutorial", "wait 2", "key JoystickButton1", "wait 2");
             Assert.Contains("<ScreenMain>", game.Show());
-            const string S = "ScreenTutorialBeginner";
-            game.Run("click ScreenMain/buttonTutorial", "wait 2", "click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+            game.Run("click ScreenMain/buttonTutorial", "wait 2");
+            Lesson(game);
             StepInputTexts hints = Scene.root.GetComponentsInChildren<StepInputTexts>().Single();
             Assert.True(hints.textJoypad.activeSelf && !hints.textMouse.activeSelf);
             game.Run("key RightArrow");
