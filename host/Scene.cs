@@ -28,6 +28,9 @@ public static class Scene
         { "PanelColors", new[] { typeof(ColorPicker) } },
         { "Congratulations.textNormal", new[] { typeof(Outline) } },
         { "PanelBrowser", new[] { typeof(ToggleGroup) } },
+        { "ScreenTutorialBeginner.stepsPart", new[] { typeof(StepInputTexts) } },
+        { "ScreenTutorialExpert.stepsPart", new[] { typeof(StepInputTexts) } },
+        { "ScreenPuzzle", new[] { typeof(MouseBlocker) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
     static readonly string[] unset = { "CellCursor.grid", "Toggle.m_Group" };
@@ -58,7 +61,7 @@ public static class Scene
         { "PanelPalette.buttons", 8 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
-    static readonly string[] boxed = { "PanelMessage.button2" };
+    static readonly string[] boxed = { "PanelMessage.button2", "PanelPause.buttonSuspend" };
     // Navigation lists whose order the code indexes.
     static readonly Dictionary<string, string[]> navs = new Dictionary<string, string[]>
     {
@@ -76,12 +79,13 @@ public static class Scene
         { "ButtonPuzzle", "OnSelect" },
         { "PanelBrowser.inputFileName", "OnFocusInput" },
     };
-    // Object names the code compares against.
+    // Object names the code compares against, and the scene's name of an object whose field says another (the lock on the expert lesson).
     static readonly Dictionary<string, string[]> names = new Dictionary<string, string[]>
     {
         { "ScreenProfiles.buttonSlots", new[] { "SLOT A", "SLOT B", "SLOT C" } },
         { "ScreenTutorialBeginner.stepsPart", Steps("Beginner") },
         { "ScreenTutorialExpert.stepsPart", Steps("Expert") },
+        { "ScreenTutorial.buttonBeginner", new[] { "buttonExpert" } },
     };
 
     // The tutorial's step parts, one named after each step in Resources.
@@ -90,6 +94,12 @@ public static class Scene
         string dir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Tuto", tuto);
         return System.IO.Directory.GetFiles(dir, "*.json").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
     }
+    // Tab groups: their tabs in the order the code indexes (toggle PToggle<name>, panel Tab<name> or a plain TTab).
+    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
+    {
+        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
+        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
+    };
     // Values set in the inspector.
     static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
@@ -97,12 +107,16 @@ public static class Scene
         { "PanelEdit.maxColumns", 25 },
         { "PanelEdit.maxRows", 25 },
         { "PanelPalette.paletteColors", new[] { Color.black, Color.white, new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 0), new Color(0, 1, 1), new Color(1, 0, 1) } },
+        { "PanelShuffle.screen", typeof(ScreenLevels) },
+        { "PanelRandom.screen", typeof(ScreenPlay) },
     };
-    // Tab groups: for each tab a toggle (named as the code compares it, in the group's ToggleGroup, the first on) and its tab, in order.
-    static readonly Dictionary<string, string[]> tabs = new Dictionary<string, string[]>
+    // Sliders' inspector range (min, max; whole numbers).
+    static readonly Dictionary<string, float[]> ranges = new Dictionary<string, float[]>
     {
-        { "PanelGeneral.groupSettings", new[] { "Hints", "Game", "Graphics", "Audio" } },
-        { "PanelGeneral.groupInfo", new[] { "Controls", "Awards" } },
+        { "PanelShuffle.sliderSizeMin", new[] { 5f, 25f } },
+        { "PanelShuffle.sliderSizeMax", new[] { 5f, 25f } },
+        { "PanelRandom.sliderSizeMin", new[] { 5f, 25f } },
+        { "PanelRandom.sliderSizeMax", new[] { 5f, 25f } },
     };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
@@ -116,6 +130,10 @@ public static class Scene
         { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
         { "PanelMessage.button1", "OnClickButton1" },
         { "PanelMessage.button2", "OnClickButton2" },
+        { "PanelAwards.buttonClose", "Close" },
+        { "ScreenTutorial.buttonBeginner", "OnClickExpert" },
+        { "ScreenTutorialBeginner.buttonContinue", "OnClickNextStep" },
+        { "ScreenTutorialExpert.buttonContinue", "OnClickNextStep" },
     };
     // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>; a field's object inside another's.
     static readonly Dictionary<string, string[]> groups = new Dictionary<string, string[]>
@@ -209,16 +227,17 @@ public static class Scene
                 Fill(made[i], 1);
                 Bind(made[i].GetComponent<Button>(), c, own[i]);
             }
-            if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
+            // A screen lists its buttons, the locked ones too (Open runs their lock's Check).
+            if (c is TScreen) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).Concat(c.GetType().GetFields().Select(f => f.GetValue(c)).OfType<PButtonLock>()).ToArray();
         }
         foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
         root.SetActive(true);
     }
 
-    // Screens, panels, managers, the editor's test panel (its screen and edit panel share it) and whatever the code reaches through a static field of its own type.
+    // Screens, panels, managers, the editor's test panel (its screen and edit panel share it), the scene's listeners and whatever the code reaches through a static field of its own type.
     static bool InScene(Type t)
     {
-        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager) || t == typeof(PanelTest))
+        if (typeof(TScreen).IsAssignableFrom(t) || typeof(TPanel).IsAssignableFrom(t) || t == typeof(SteamManager) || t == typeof(PanelTest) || t == typeof(AchievementListener))
             return true;
         for (Type b = t.BaseType; b != null; b = b.BaseType)
             if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
@@ -265,7 +284,7 @@ public static class Scene
             Type t = f.FieldType;
             string key = owner.GetType().Name + "." + f.Name;
             if (unset.Contains(key)) continue;
-            if (values.ContainsKey(key)) { f.SetValue(obj, values[key]); continue; }
+            if (values.ContainsKey(key)) { f.SetValue(obj, values[key] is Type ? singles[(Type)values[key]] : values[key]); continue; }
             if (t == typeof(string)) { if (v == null) f.SetValue(obj, ""); continue; }
             if (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null && !(v is Array) && !(v is IList)) continue;
             if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
@@ -282,7 +301,7 @@ public static class Scene
                 }
                 f.SetValue(obj, list);
             }
-            else f.SetValue(obj, Make(t, f.Name, owner, depth, f, -1, at));
+            else f.SetValue(obj, Make(t, names.ContainsKey(key) ? names[key][0] : f.Name, owner, depth, f, -1, at));
         }
     }
 
@@ -304,11 +323,12 @@ public static class Scene
             if (label != null) label.SetValue(c, name);
             Fill(c, depth + 1);
             if (toggles.ContainsKey(key)) Tools((Toggle)c, (MonoBehaviour)owner, toggles[key]);
+            if (ranges.ContainsKey(key)) { Slider sl = (Slider)c; sl.wholeNumbers = true; sl.minValue = ranges[key][0]; sl.maxValue = ranges[key][1]; }
             return c;
         }
         if (t == typeof(GameObject))
         {
-            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), at).gameObject;
+            if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), at, key).gameObject;
             GameObject go = new GameObject(name);
             Type[] comps;
             if (!templates.TryGetValue(key, out comps))
