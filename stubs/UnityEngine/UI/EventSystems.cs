@@ -21,6 +21,13 @@ namespace UnityEngine.EventSystems
 		protected override void OnEnable() { systems.Remove(this); systems.Add(this); }
 		protected override void OnDisable() { systems.Remove(this); }
 
+		// The input module on this object: Submit (Return, joypad A) presses the selected control.
+		void Update()
+		{
+			if (currentSelectedGameObject != null && currentSelectedGameObject.activeInHierarchy && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.JoystickButton0)))
+				ExecuteEvents.Execute(currentSelectedGameObject, new PointerEventData(this) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerClickHandler);
+		}
+
 		public void SetSelectedGameObject(GameObject selected)
 		{
 			if (selected == currentSelectedGameObject) return;
