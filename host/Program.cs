@@ -9,13 +9,16 @@ public static class Program
     {
         string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".picture-logic");
         RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
+        bool memoryTest = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--platform") platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i], true);
+            else if (args[i] == "--memory-test") memoryTest = true;
         }
         Directory.CreateDirectory(data);
         Scene.Build(data, platform);
+        if (memoryTest) Scene.AddMemoryTests();
         Commands.Wait(0.1f);
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
