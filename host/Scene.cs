@@ -37,6 +37,11 @@ public static class Scene
         { typeof(ScreenTutorialBeginner), typeof(GridLineController) },
         { typeof(ScreenTutorialExpert), typeof(GridLineController) },
     };
+    // Objects' positions set in the inspector.
+    static readonly Dictionary<string, Vector3> positions = new Dictionary<string, Vector3>
+    {
+        { "ScreenCredits.content", new Vector3(0, 900, 0) },
+    };
     // Prefab fields: the components of the template, where the field's name does not say it.
     static readonly Dictionary<string, Type[]> templates = new Dictionary<string, Type[]>
     {
@@ -50,11 +55,11 @@ public static class Scene
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
     {
         { "ScreenProfiles.buttonSlots", 3 },
+        { "ScreenCustomLevels.elements", 50 },
+        { "PuzzleRating.stars", 5 },
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
-        { "ScreenCustomLevels.elements", 50 },
-        { "PuzzleRating.stars", 5 },
     };
     // Fields whose object sits in a box of its own (the code shows and hides the box).
     static readonly string[] boxed = { "PanelMessage.button2" };
@@ -93,16 +98,13 @@ public static class Scene
     {
         { "Main.bonusPuzzlesId", new[] { "0151", "0152", "0153" } },
     };
-    // Objects' positions set in the inspector.
-    static readonly Dictionary<string, Vector3> positions = new Dictionary<string, Vector3>
-    {
-        { "ScreenCredits.content", new Vector3(0, 900, 0) },
-    };
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
         { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
         { "PanelEdit.toggleLayerPuzzle", "OnClickSwitchPuzzle" },
+        { "PanelEdit.inputPuzzleName", "OnEditTitle" },
+        { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -158,16 +160,12 @@ public static class Scene
             }
             if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
         }
+        foreach (var p in positions)
+        {
+            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
+            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
+        }
         root.SetActive(true);
-    }
-
-    // The memory test components a test scene holds (host option --memory-test): Enter or Space starts them.
-    public static void AddMemoryTests()
-    {
-        GameObject go = new GameObject("MemoryTest");
-        go.transform.SetParent(root.transform);
-        go.AddComponent<ThreadTest>();
-        go.AddComponent<NoThreadTest>();
     }
 
     // Screens, panels, managers and whatever the code reaches through a static field of its own type.
@@ -248,12 +246,7 @@ public static class Scene
         {
             Component single = index < 0 ? singles.Values.Where(s => t.IsInstanceOfType(s)).SingleOrDefaultOrNull() : null;
             if (single != null && single != owner) return single;
-            if (t == typeof(Transform) || t == typeof(RectTransform))
-            {
-                Component tr = Add(new GameObject(name), typeof(RectTransform), owner.transform);
-                if (positions.ContainsKey(key)) tr.transform.localPosition = positions[key];
-                return tr;
-            }
+            if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), owner.transform);
             Transform parent = owner.transform;
             if (boxed.Contains(key)) parent = Add(new GameObject(name + "Box"), typeof(RectTransform), parent).transform;
             Component c = Add(new GameObject(name), t, parent, key);
@@ -358,5 +351,14 @@ public static class Scene
         foreach (var p in new[] { "button", "toggle", "slider", "dropdown", "input" })
             if (field.StartsWith(p) && field.Length > p.Length) return field.Substring(p.Length);
         return char.ToUpper(field[0]) + field.Substring(1);
+    }
+
+    // The memory test components a test scene holds (host option --memory-test): Enter or Space starts them.
+    public static void AddMemoryTests()
+    {
+        GameObject go = new GameObject("MemoryTest");
+        go.transform.SetParent(root.transform);
+        go.AddComponent<ThreadTest>();
+        go.AddComponent<NoThreadTest>();
     }
 }
