@@ -77,7 +77,9 @@ public class ExtrasTests
         using (var game = Editor(5, 5, "0_0"))
         {
             Publish(game, 0, "Small");
-            game.Run("click PanelEdit/buttonBack", "click YES", "wait 2", "click ScreenWorkshop/buttonCreate", "wait 2");
+            game.Run("click PanelEdit/buttonBack", "click YES", "wait 2", "click ScreenWorkshop/buttonPlay");
+            Assert.Contains("available soon", game.Show("PanelMessage"));
+            game.Run("click PanelMessage/button1", "click ScreenWorkshop/buttonCreate", "wait 2");
             Work(game, 10, 8, "0_0", "1_0");
             Publish(game, 0, "Medium");
             Assert.Equal(2, Items(game).Count);
@@ -89,6 +91,7 @@ public class ExtrasTests
             Assert.DoesNotContain("elements1", shown);
         }
     }
+
     [Fact]
     public void CreditsScrollAndTheSecretCodeUnlocksTheBonusLevels()
     {
