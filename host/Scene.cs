@@ -118,7 +118,8 @@ public static class Scene
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        var types = game.GetTypes().Concat(typeof(SteamManager).Assembly.GetTypes())
+        // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
+        var types = typeof(SteamManager).Assembly.GetTypes().Concat(game.GetTypes())
             .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t))
             .Concat(new[] { typeof(EventSystem) }).ToList();
         foreach (var t in types)

@@ -7,13 +7,10 @@ public class SteamManager : MonoBehaviour
 	static SteamManager s_instance;
 	bool m_bInitialized;
 
-	static SteamManager Instance { get { return s_instance != null ? s_instance : new GameObject("SteamManager").AddComponent<SteamManager>(); } }
-
-	public static bool Initialized { get { return Instance.m_bInitialized; } }
+	public static bool Initialized { get { return s_instance != null && s_instance.m_bInitialized; } }
 
 	void Awake()
 	{
-		if (s_instance != null) { Destroy(gameObject); return; }
 		s_instance = this;
 		m_bInitialized = SteamAPI.Init();
 	}
