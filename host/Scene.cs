@@ -101,10 +101,6 @@ public static class Scene
     // Handlers whose name does not follow the control's: "Class.field" -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
-        { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
-        { "PanelEdit.toggleLayerPuzzle", "OnClickSwitchPuzzle" },
-        { "PanelEdit.inputPuzzleName", "OnEditTitle" },
-        { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
     };
 
     public static void Build(string dataPath, RuntimePlatform platform)
@@ -147,6 +143,11 @@ public static class Scene
         ScreenManager sm = (ScreenManager)singles[typeof(ScreenManager)];
         sm.screens = singles.Values.OfType<TScreen>().ToArray();
         ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
+        foreach (var p in positions)
+        {
+            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
+            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
+        }
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
         // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
@@ -160,11 +161,6 @@ public static class Scene
                 Bind(made[i].GetComponent<Button>(), c, own[i]);
             }
             if (c is TScreen && made.Count > 0) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).ToArray();
-        }
-        foreach (var p in positions)
-        {
-            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
-            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
         }
         root.SetActive(true);
     }
