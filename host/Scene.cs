@@ -41,6 +41,11 @@ public static class Scene
         { typeof(ScreenTutorialBeginner), typeof(GridLineController) },
         { typeof(ScreenTutorialExpert), typeof(GridLineController) },
     };
+    // Objects' positions set in the inspector.
+    static readonly Dictionary<string, Vector3> positions = new Dictionary<string, Vector3>
+    {
+        { "ScreenCredits.content", new Vector3(0, 900, 0) },
+    };
     // Prefab fields: the components of the template, where the field's name does not say it.
     static readonly Dictionary<string, Type[]> templates = new Dictionary<string, Type[]>
     {
@@ -54,6 +59,8 @@ public static class Scene
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
     {
         { "ScreenProfiles.buttonSlots", 3 },
+        { "ScreenCustomLevels.elements", 50 },
+        { "PuzzleRating.stars", 5 },
         { "ParticlesManager.particles", 2 },
         { "Awards.awards", 3 },
         { "Awards.awardsBkg", 3 },
@@ -215,6 +222,11 @@ public static class Scene
         ScreenManager sm = (ScreenManager)singles[typeof(ScreenManager)];
         sm.screens = singles.Values.OfType<TScreen>().ToArray();
         ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
+        foreach (var p in positions)
+        {
+            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
+            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
+        }
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
         // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
@@ -433,5 +445,14 @@ public static class Scene
         foreach (var p in new[] { "button", "toggle", "slider", "dropdown", "input" })
             if (field.StartsWith(p) && field.Length > p.Length) return field.Substring(p.Length);
         return char.ToUpper(field[0]) + field.Substring(1);
+    }
+
+    // The memory test components a test scene holds (host option --memory-test): Enter or Space starts them.
+    public static void AddMemoryTests()
+    {
+        GameObject go = new GameObject("MemoryTest");
+        go.transform.SetParent(root.transform);
+        go.AddComponent<ThreadTest>();
+        go.AddComponent<NoThreadTest>();
     }
 }
