@@ -7,25 +7,10 @@ public class EditorTests
 {
     const string Pic = "PanelEdit/uiPicture/", Puz = "PanelEdit/uiPuzzle/", Empty = "..... ..... ..... ..... .....";
 
-    static Play Editor()
+    // A drag over the '#' cells of the rows (top row first) of the layer's grid.
+    static void Paint(Play game, string layer, params string[] rows)
     {
-        var game = new Play();
-        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonEditor", "wait 2");
-        return game;
-    }
-
-    // Mouse actions on cells: a drag over the '#' cells of the rows (top row first), or a click on one cell.
-    static string[] Paint(string grid, params string[] rows)
-    {
-        var lines = rows.SelectMany((r, y) => r.Select((c, x) => c == '#' ? "hover " + grid + "cell_" + x + "_" + y : null)).Where(l => l != null).ToList();
-        lines.Insert(1, "mouse 0 down");
-        lines.Add("mouse 0 up");
-        return lines.ToArray();
-    }
-
-    static string[] Press(string cell, int button = 0)
-    {
-        return new[] { "hover " + cell, "mouse " + button + " down", "mouse " + button + " up" };
+        game.Drag(0, rows.SelectMany((r, y) => r.Select((c, x) => c == '#' ? layer + "grid/cell_" + x + "_" + y : null)).Where(l => l != null).ToArray());
     }
 
     static string Grid(Play game, string grid)
@@ -44,23 +29,23 @@ public class EditorTests
     [Fact]
     public void EditorToolsPaintTheLayersWithUndoAndThePreviewFollows()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             PanelEdit edit = game.Get<PanelEdit>();
-            game.Run(Paint(Pic + "grid/", ".....", ".###."));
+            Paint(game, Pic, ".....", ".###.");
             Assert.Equal("..... .###. ..... ..... .....", Grid(game, Pic + "grid"));
             game.Run("keydown LeftControl", "key Z", "keyup LeftControl");
             Assert.Equal(Empty, Grid(game, Pic + "grid"));
             game.Run("keydown LeftControl", "key Y", "keyup LeftControl", "click PanelEdit/panelPalette/buttons2", "click " + Pic + "panel/toggleToolFill");
-            game.Run(Press(Pic + "grid/cell_0_0"));
+            game.Drag(0, Pic + "grid/cell_0_0");
             game.Run("click " + Pic + "panel/toggleToolEraser");
-            game.Run(Press(Pic + "grid/cell_4_4"));
+            game.Drag(0, Pic + "grid/cell_4_4");
             Assert.Equal("##### ##### ##### ##### ####.", Grid(game, Pic + "grid"));
             Texture2D preview = (Texture2D)edit.preview.image.texture;
             Assert.Equal(new Color(1, 0, 0), preview.GetPixel(0, 4));
             Assert.Equal(0, preview.GetPixel(4, 0).a);
             game.Run("click " + Pic + "panel/toggleToolPickColor");
-            game.Run(Press(Pic + "grid/cell_1_1", 1));
+            game.Drag(1, Pic + "grid/cell_1_1");
             Assert.Equal(Color.black, edit.activeUI.secondaryColor.image.color);
             Assert.Equal(Mode.Erase, edit.activeUI.grid.mode);
             game.Run("click PanelEdit/buttonSwapColors");
@@ -68,11 +53,11 @@ public class EditorTests
             game.Run("click PanelEdit/panelPalette/buttons3", "click PanelEdit/panelPalette/buttons3", "set PanelColors/sliderR 1", "click PanelColors/buttonOK");
             Assert.Equal(new Color(1, 1, 0), edit.activeUI.primaryColor.image.color);
             game.Run("click PanelEdit/buttonResetColors", "click " + Pic + "panel/toggleToolMove");
-            game.Run(Paint(Pic + "grid/", ".....", ".#...", "..#.."));
+            Paint(game, Pic, ".....", ".#...", "..#..");
             game.Run("set PanelEdit/sliderColumns 6");
             Assert.Equal("...... .##### .##### .##### .#####", Grid(game, Pic + "grid"));
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint(Puz + "grid/", "#....."));
+            Paint(game, Puz, "#.....");
             game.Run("click PanelEdit/buttonToolInvert");
             Assert.Equal(".##### ###### ###### ###### ######", Grid(game, Puz + "grid"));
             Assert.Equal(0, ((Texture2D)edit.preview.image.texture).GetPixel(0, 4).a);
@@ -89,11 +74,11 @@ public class EditorTests
     [Fact]
     public void EditorSavesLoadsExportsAndImportsInTheFoldersItBrowses()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             string works = Path.Combine(game.data, "works");
             Directory.CreateDirectory(works);
-            game.Run(Paint(Pic + "grid/", "#....", ".#..."));
+            Paint(game, Pic, "#....", ".#...");
             game.Run("type PanelEdit/inputPuzzleName Stairs", "set PanelEdit/menu 2");
             Browse(game);
             game.Run("click PanelBrowser/works");
@@ -116,14 +101,14 @@ public class EditorTests
     [Fact]
     public void SavingATypedNameAddsTheExtensionAndAsksBeforeOverwriting()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             string file = Path.Combine(game.data, "heart.ppw");
             game.Run("set PanelEdit/menu 2");
             Browse(game);
             game.Run("type PanelBrowser/inputFileName heart", "click PanelBrowser/buttonAction");
             Assert.True(File.Exists(file));
-            game.Run(Paint(Pic + "grid/", "#"));
+            Paint(game, Pic, "#");
             game.Run("set PanelEdit/menu 2", "type PanelBrowser/inputFileName heart", "click PanelBrowser/buttonAction");
             Assert.Contains("File \"heart.ppw\" already exists", game.Show("PanelMessage"));
             game.Run("click NO");
@@ -137,7 +122,7 @@ public class EditorTests
     [Fact]
     public void ImportingAPngBiggerThanTheEditorIsRefused()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             var tex = new Texture2D(26, 5);
             tex.SetPixel(0, 0, Color.black);
@@ -153,10 +138,10 @@ public class EditorTests
     [Fact]
     public void CheckTogglesTheSolversCellsAndCloseCancels()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint(Puz + "grid/", "#..#.", ".##..", ".....", ".....", "#####"));
+            Paint(game, Puz, "#..#.", ".##..", ".....", ".....", "#####");
             game.Run("set PanelEdit/menu 5", "wait 3", "click PanelChecking/buttonToggle");
             Assert.Equal("..... ..... ..... ..... #####", Grid(game, Puz + "grid"));
             Assert.Contains("\"Solution\"", game.Show("PanelEdit/labelGrid"));
@@ -176,14 +161,14 @@ public class EditorTests
         var cases = new[] {
             new object[] { ".#. ### .#.", "Good job!", true, true }, new object[] { "#. .#", "not logically solvable", false, false },
             new object[] { "#..# .##.", "not logically solvable", false, true }, new object[] { big, "too many combinations", false, false } };
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             game.Run("click PanelEdit/toggleLayerPuzzle");
             foreach (var c in cases)
             {
                 string[] rows = ((string)c[0]).Split(' ');
                 game.Run("click PanelEdit/buttonClearPuzzle", "click YES", "set PanelEdit/sliderColumns " + rows[0].Length, "set PanelEdit/sliderRows " + rows.Length);
-                game.Run(Paint(Puz + "grid/", rows));
+                Paint(game, Puz, rows);
                 game.Run("click PanelEdit/buttonCheck", "wait 3");
                 Assert.Contains((string)c[1], game.Show("PanelChecking/textResult"));
                 Assert.Equal(c[2], Main.Get.currentWork.logicallySolvable);
@@ -196,19 +181,19 @@ public class EditorTests
     [Fact]
     public void PlayTestsThePuzzleWithPauseRestartAndQuitBackToTheWork()
     {
-        using (var game = Editor())
+        using (var game = new Play().Editor())
         {
             string[] plus = { "..#..", "#####", "..#..", "..#..", "....." };
             const string play = "PanelTest/grid/container/";
             game.Run("click PanelEdit/toggleLayerPuzzle");
-            game.Run(Paint(Puz + "grid/", plus));
+            Paint(game, Puz, plus);
             game.Run("set PanelEdit/menu 6", "wait 3");
-            game.Run(Press(play + "cell_0_0"));
+            game.Drag(0, play + "cell_0_0");
             Assert.Contains("\"PUZZLE 5 x 5\"", game.Show("PanelTest/puzzleIDShadow"));
             Assert.Equal("#.... ..... ..... ..... .....", Grid(game, play));
             game.Run("click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonRestart", "click YES", "wait 3");
             Assert.Equal(Empty, Grid(game, play));
-            foreach (string cell in new[] { "2_0", "0_1", "1_1", "2_1", "3_1", "4_1", "2_2", "2_3" }) game.Run(Press(play + "cell_" + cell));
+            foreach (string cell in new[] { "2_0", "0_1", "1_1", "2_1", "3_1", "4_1", "2_2", "2_3" }) game.Drag(0, play + "cell_" + cell);
             game.Run("wait 3");
             Assert.Contains("buttonPause [button] [off]", game.Show("PanelTest"));
             game.Run("click PanelTest/grid/buttonBack", "set PanelEdit/menu 6", "wait 3", "click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "click YES");

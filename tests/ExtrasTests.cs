@@ -10,8 +10,7 @@ public class ExtrasTests
     // The editor opened on a work of the given size, title and theme, with these cells painted on the puzzle layer.
     static Play Editor(int cols, int rows, params string[] cells)
     {
-        var game = new Play();
-        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonEditor", "wait 2");
+        var game = new Play().Editor();
         Work(game, cols, rows, cells);
         return game;
     }
@@ -25,7 +24,7 @@ public class ExtrasTests
 
     static void Paint(Play game, params string[] cells)
     {
-        foreach (string c in cells) game.Run("hover PanelEdit/uiPuzzle/grid/cell_" + c, "mouse 0 down", "mouse 0 up");
+        foreach (string c in cells) game.Drag(0, "PanelEdit/uiPuzzle/grid/cell_" + c);
     }
 
     // A test play (which hands the puzzle on), then the publish settings with the check's verdicts, then an upload.
@@ -95,9 +94,9 @@ public class ExtrasTests
     [Fact]
     public void CreditsScrollAndTheSecretCodeUnlocksTheBonusLevels()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonCredits", "wait 4");
+            game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonCredits", "wait 4");
             Assert.Contains("<ScreenCredits>", game.Show());
             Transform content = game.Get<ScreenCredits>().content;
             float y = content.localPosition.y;
@@ -110,6 +109,7 @@ public class ExtrasTests
             Assert.Contains("ACH_SCANNER", File.ReadAllText(Path.Combine(game.data, "steam", "stats.json")));
             game.Restart();
             Assert.True(PlayerManager.profile.bonusLevelsUnlocked);
+            Assert.Contains(game.Get<AchievementManager>().achievementsProgress, a => a.id == "ACH_SCANNER" && a.completed);
             game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1");
             Assert.Contains("\"Find the secret code.\"", game.Show("PanelAchievements"));
         }

@@ -5,10 +5,8 @@ using Xunit;
 
 public class MenusTests
 {
-    static readonly string[] konami = { "key UpArrow", "key UpArrow", "key DownArrow", "key DownArrow", "key LeftArrow", "key RightArrow", "key LeftArrow", "key RightArrow", "key B", "key A", "wait 1" };
-
     [Fact]
-    public void SaveSlotsAreCreatedReadBackWithAchievementsAndErased()
+    public void SaveSlotsAreCreatedReadBackAndErased()
     {
         using (var game = new Play())
         {
@@ -16,9 +14,6 @@ public class MenusTests
             Assert.Contains("ScreenMain/buttonSlot/textAlt \"SLOT B\"", game.Show());
             game.Restart();
             Assert.Contains("ScreenMain/buttonSlot/textAlt \"SLOT B\"", game.Show());
-            game.Run(konami);
-            game.Restart();
-            Assert.Contains(game.Get<AchievementManager>().achievementsProgress, a => a.id == "ACH_SCANNER" && a.completed);
             game.Run("click ScreenMain/buttonProfiles", "wait 2", "click SLOT B/buttonErase");
             Assert.Contains("labelCaption \"Delete save\"", game.Show("PanelMessage"));
             game.Run("click PanelMessage/button2");
@@ -34,9 +29,8 @@ public class MenusTests
     [Fact]
     public void MainMenuButtonsOpenTheirScreensLinksAndQuit()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2");
             foreach (string screen in new[] { "Tutorial", "Workshop", "Extra", "Profiles" })
             {
                 game.Run("click ScreenMain/button" + screen, "wait 1");
@@ -65,9 +59,9 @@ public class MenusTests
     [Fact]
     public void FirstPlayAsksTheLevelAndSetsTheProfile()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "wait 1");
+            game.Run("click ScreenMain/buttonPlay", "wait 1");
             Assert.Contains("PanelSetup/buttonIntermediate", game.Show());
             game.Run("click PanelSetup/buttonIntermediate", "wait 2");
             string shown = game.Show();
@@ -81,9 +75,9 @@ public class MenusTests
     [Fact]
     public void SettingsTabsShowApplyAndSaveTheirValues()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonSettings", "wait 1");
+            game.Run("click ScreenMain/buttonSettings", "wait 1");
             Assert.Contains("TabHints/toggleNumbers [on]", game.Show("PanelGeneral"));
             game.Run("click PanelGeneral/TabHints/toggleNumbers", "click PanelGeneral/PToggleGame/toggle", "click PanelGeneral/TabGame/toggleSmartSlide",
                 "wait 0.2", "key JoystickButton5", "set PanelGeneral/TabGraphics/toggleVSync false", "click PanelGeneral/TabGraphics/buttonApply",

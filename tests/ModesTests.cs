@@ -11,7 +11,7 @@ public class ModesTests
     {
         game.Run("hover " + screen + "/buttonPause");
         foreach (int i in Enumerable.Range(0, values.Length).Where(i => values[i]))
-            game.Run("hover " + screen + "/cell_" + i % width + "_" + i / width, "mouse 0 down", "mouse 0 up");
+            game.Drag(0, screen + "/cell_" + i % width + "_" + i / width);
     }
 
     const string S = "ScreenTutorialBeginner";
@@ -22,17 +22,10 @@ public class ModesTests
         game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
     }
 
-    static Play Levels()
-    {
-        var game = new Play();
-        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/buttonBeginner", "wait 3");
-        return game;
-    }
-
     [Fact]
     public void ShuffleFiltersPicksContinuesAndKeepsItsSettings()
     {
-        using (var game = Levels())
+        using (var game = new Play().Levels())
         {
             game.Run("click ScreenLevels/buttonShuffle", "wait 1");
             Assert.Contains("labelPuzzlesAvailable \"30 puzzles available\"", game.Show("PanelShuffle"));
@@ -59,7 +52,7 @@ public class ModesTests
     [Fact]
     public void ARandomPickIsNotAmongTheLastOnesPicked()
     {
-        using (var game = Levels())
+        using (var game = new Play().Levels())
         {
             game.Run("click ScreenLevels/buttonShuffle", "wait 1", "set PanelShuffle/sliderSizeMax 5");
             var picks = Enumerable.Range(0, 40).Select(i => PuzzleManager.PickPuzzle(false).id).ToList();
@@ -75,9 +68,9 @@ public class ModesTests
     [Fact]
     public void ChallengeModeNeedsSixtySolvedThenPlaysOneOfThem()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "call ScreenManager.Open ScreenPlay", "wait 1", "click ScreenPlay/buttonRandom", "wait 1");
+            game.Run("call ScreenManager.Open ScreenPlay", "wait 1", "click ScreenPlay/buttonRandom", "wait 1");
             Assert.Contains("\"Solve at least 60 puzzles in Classic mode to play Challenge mode!\"", game.Show("PanelMessage"));
             game.Run("click PanelMessage/button1");
             PlayerManager.profile.puzzles.AddRange(Enumerable.Range(1, 60).Select(i => new PuzzleStatus(i.ToString("0000")) { resolved = true }));
@@ -92,9 +85,9 @@ public class ModesTests
     [Fact]
     public void BeginnerTutorialStepsPauseRestartQuitAndFirstCompletion()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonTutorial", "wait 2");
+            game.Run("click ScreenMain/buttonTutorial", "wait 2");
             Assert.Contains("buttonExpert [button] [off]", game.Show("ScreenTutorial"));
             Lesson(game);
             Assert.Contains("STEP</color> 03/06", game.Show(S));
@@ -121,7 +114,7 @@ public class ModesTests
     [Fact]
     public void SolvingCountsTowardAchievementsShowsAPopupAndStoresThemThroughSteam()
     {
-        using (var game = Levels())
+        using (var game = new Play().Levels())
         {
             game.Run("click ScreenLevels/buttonPlay", "wait 2");
             Assert.False(game.Get<MouseBlocker>().image.raycastTarget);
@@ -143,9 +136,9 @@ public class ModesTests
     [Fact]
     public void InputDeviceSwitchesModeCursorSelectionAndHints()
     {
-        using (var game = new Play())
+        using (var game = new Play().Slot())
         {
-            game.Run("click SLOT A", "wait 2", "hover ScreenMain/buttonPlay", "wait 0.1");
+            game.Run("hover ScreenMain/buttonPlay", "wait 0.1");
             Assert.True(Cursor.visible);
             game.Run("key DownArrow");
             Assert.Equal(UIController.InputType.Keyboard, UIController.Get.inputType);

@@ -15,17 +15,43 @@ public class Play : IDisposable
     {
         Directory.CreateDirectory(data);
         Environment.SetEnvironmentVariable("HOME", data);
+        Restart(platform, boot);
+    }
+
+    // Rebuilds the scene on the same data folder, as a second run of the game.
+    public void Restart(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, bool boot = true)
+    {
         PlayerManager.data = null;
         Scene.Build(data, platform);
         if (boot) Run("wait 12");
     }
 
-    // Rebuilds the scene on the same data folder, as a second run of the game.
-    public void Restart(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
+    // Slot A (a new profile) to the main menu; then the first play's setup to the level browser, or the editor.
+    public Play Slot()
     {
-        PlayerManager.data = null;
-        Scene.Build(data, platform);
-        Run("wait 12");
+        Run("click SLOT A", "wait 2");
+        return this;
+    }
+
+    public Play Levels(string setup = "Beginner")
+    {
+        Slot().Run("click ScreenMain/buttonPlay", "click PanelSetup/button" + setup, "wait 3");
+        return this;
+    }
+
+    public Play Editor()
+    {
+        Slot().Run("click ScreenMain/buttonEditor", "wait 2");
+        return this;
+    }
+
+    // A mouse press with this button over the first object, dragged over the others, released over the last.
+    public void Drag(int button, params string[] paths)
+    {
+        var lines = paths.Select(p => "hover " + p).ToList();
+        lines.Insert(1, "mouse " + button + " down");
+        lines.Add("mouse " + button + " up");
+        Run(lines.ToArray());
     }
 
     // Runs the commands, one a line; fails on a command error or an exception the engine caught.

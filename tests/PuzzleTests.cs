@@ -6,8 +6,7 @@ public class PuzzleTests
 {
     static Play Start(string setup = "Beginner", bool open = true)
     {
-        var game = new Play();
-        game.Run("click SLOT A", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/button" + setup, "wait 3");
+        var game = new Play().Levels(setup);
         if (open) Open(game);
         return game;
     }
@@ -22,12 +21,7 @@ public class PuzzleTests
     static void Click(Play game, int button, string cells)
     {
         foreach (string c in cells.Split(' '))
-        {
-            var l = c.Split('-').Select(p => "hover ScreenPuzzle/cell_" + p.Replace(',', '_')).ToList();
-            l.Insert(1, "mouse " + button + " down");
-            l.Add("mouse " + button + " up");
-            game.Run(l.ToArray());
-        }
+            game.Drag(button, c.Split('-').Select(p => "ScreenPuzzle/cell_" + p.Replace(',', '_')).ToArray());
     }
 
     // Colours the solution's cells not yet coloured, all or all but the last.
