@@ -34,8 +34,9 @@ public class MenusTests
             foreach (string screen in new[] { "Tutorial", "Workshop", "Extra", "Profiles" })
             {
                 game.Run("click ScreenMain/button" + screen, "wait 1");
-                Assert.Contains("<Screen" + screen + ">", game.Show());
-                Assert.DoesNotContain("<ScreenMain>", game.Show());
+                string shown = game.Show();
+                Assert.Contains("<Screen" + screen + ">", shown);
+                Assert.DoesNotContain("<ScreenMain>", shown);
                 game.Run("call ScreenManager.Close Screen" + screen, "call ScreenManager.Open ScreenMain", "wait 1");
             }
             var links = new StringWriter();

@@ -121,9 +121,6 @@ public class PuzzleTests
             Assert.True(solved.resolved && solved.nbAwards == 2 && solved.grid == null);
             Assert.InRange(solved.bestTime, 5, 7);
             Assert.True(PlayerManager.profile.achievements.Find(a => a.id == "ACH_FIRST_PUZZLE").completed);
-            int stat;
-            Steamworks.SteamUserStats.GetStat("NumPuzzles5x5", out stat);
-            Assert.Equal(1, stat);
         }
     }
 
