@@ -16,7 +16,8 @@ public static class Scene
     static readonly Assembly game = typeof(Main).Assembly;
     const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // Components the scene gives an object beside its own, as the game takes them with GetComponent.
+    // Components the scene gives an object ("Class" or "Class.field") beside its own, as the game takes them with GetComponent;
+    // for a prefab field, its template's components where the field's name does not say them.
     static readonly Dictionary<string, Type[]> with = new Dictionary<string, Type[]>
     {
         { "GameCell", new[] { typeof(Image) } },
@@ -31,29 +32,19 @@ public static class Scene
         { "ScreenTutorialBeginner.stepsPart", new[] { typeof(StepInputTexts) } },
         { "ScreenTutorialExpert.stepsPart", new[] { typeof(StepInputTexts) } },
         { "ScreenPuzzle", new[] { typeof(MouseBlocker) } },
+        { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
+        { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
+        { "PanelBrowser.prefabElement", new[] { typeof(Toggle), typeof(Button), typeof(BrowserElement) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
     static readonly string[] unset = { "CellCursor.grid", "Toggle.m_Group" };
     static readonly string[] inactive = { "GameGrid.congratulations" };
-    // Components the scene adds to a screen, pointed at the screen's own parts.
-    static readonly Dictionary<Type, Type> parts = new Dictionary<Type, Type>
-    {
-        { typeof(ScreenTutorialBeginner), typeof(GridLineController) },
-        { typeof(ScreenTutorialExpert), typeof(GridLineController) },
-    };
+    // Screens with a GridLineController beside them, pointed at their TutoGrid.
+    static readonly Type[] lines = { typeof(ScreenTutorialBeginner), typeof(ScreenTutorialExpert) };
     // Objects' positions set in the inspector.
     static readonly Dictionary<string, Vector3> positions = new Dictionary<string, Vector3>
     {
         { "ScreenCredits.content", new Vector3(0, 900, 0) },
-    };
-    // Prefab fields: the components of the template, where the field's name does not say it.
-    static readonly Dictionary<string, Type[]> templates = new Dictionary<string, Type[]>
-    {
-        { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
-        { "ScreenLevels.prefabPuzzlesGroup", new Type[0] },
-        { "ScreenCustomLevels.prefabElement", new[] { typeof(ElementPuzzleInfo) } },
-        { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
-        { "PanelBrowser.prefabElement", new[] { typeof(Toggle), typeof(Button), typeof(BrowserElement) } },
     };
     // Arrays the code indexes, with their sizes (the inspector's lists).
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
@@ -67,8 +58,6 @@ public static class Scene
         { "ButtonPuzzle.iconsAwards", 3 },
         { "PanelPalette.buttons", 8 },
     };
-    // Fields whose object sits in a box of its own (the code shows and hides the box).
-    static readonly string[] boxed = { "PanelMessage.button2", "PanelPause.buttonSuspend" };
     // Navigation lists whose order the code indexes.
     static readonly Dictionary<string, string[]> navs = new Dictionary<string, string[]>
     {
@@ -142,7 +131,8 @@ public static class Scene
         { "ScreenTutorialBeginner.buttonContinue", "OnClickNextStep" },
         { "ScreenTutorialExpert.buttonContinue", "OnClickNextStep" },
     };
-    // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>; a field's object inside another's.
+    // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>;
+    // a field's object inside another object of its owner (a sibling field's, or a box the code shows and hides), made if missing.
     static readonly Dictionary<string, string[]> groups = new Dictionary<string, string[]>
     {
         { "PanelEdit", new[] { "toggleLayerPicture", "toggleLayerPuzzle" } },
@@ -157,6 +147,8 @@ public static class Scene
         { "PanelChecking.iconBad", "result" },
         { "PanelChecking.iconGood", "result" },
         { "PanelChecking.textResult", "result" },
+        { "PanelMessage.button2", "button2Box" },
+        { "PanelPause.buttonSuspend", "buttonSuspendBox" },
     };
     // Colours set in the inspector, by object path.
     static readonly Dictionary<string, Color> colors = new Dictionary<string, Color>
@@ -186,15 +178,12 @@ public static class Scene
             Fill(c, 0);
         foreach (var g in groups)
         {
-            Component c = singles.Values.First(x => x.GetType().Name == g.Key);
+            Component c = Single(g.Key);
             ToggleGroup tg = c.gameObject.AddComponent<ToggleGroup>();
             foreach (var f in g.Value) ((Toggle)c.GetType().GetField(f).GetValue(c)).group = tg;
         }
-        foreach (var p in parts)
-        {
-            GridLineController line = (GridLineController)singles[p.Key].gameObject.AddComponent(p.Value);
-            line.grid = singles[p.Key].gameObject.GetComponentInChildren<TutoGrid>(true);
-        }
+        foreach (var t in lines)
+            singles[t].gameObject.AddComponent<GridLineController>().grid = singles[t].gameObject.GetComponentInChildren<TutoGrid>(true);
         foreach (var screen in singles.Values.OfType<TScreen>().ToList())
             foreach (var f in screen.GetType().GetFields(Inst).Where(Serialized))
             {
@@ -204,9 +193,7 @@ public static class Scene
             }
         foreach (var g in tabs)
         {
-            string[] at = g.Key.Split('.');
-            Component c = singles.Values.First(x => x.GetType().Name == at[0]);
-            GroupTabs group = (GroupTabs)c.GetType().GetField(at[1]).GetValue(c);
+            GroupTabs group = (GroupTabs)Field(g.Key);
             ToggleGroup toggles = group.gameObject.AddComponent<ToggleGroup>();
             group.tabs = g.Value.Select(n => new Tabs { button = (PToggleTab)Add(new GameObject("PToggle" + n), typeof(PToggleTab), group.transform),
                 panel = (TTab)Add(new GameObject("Tab" + n), game.GetType("Tab" + n) ?? typeof(TTab), group.transform) }).ToArray();
@@ -215,18 +202,14 @@ public static class Scene
         }
         foreach (var n in navs)
         {
-            Component c = singles.Values.First(x => x.GetType().Name == n.Key);
+            Component c = Single(n.Key);
             c.GetComponent<NavigationGroup>().selectables = n.Value.Select(f => c.GetType().GetField(f).GetValue(c))
                 .Select(v => v is PButton ? ((PButton)v).GetComponent<Button>() : (Selectable)v).ToArray();
         }
         ScreenManager sm = (ScreenManager)singles[typeof(ScreenManager)];
         sm.screens = singles.Values.OfType<TScreen>().ToArray();
         ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
-        foreach (var p in positions)
-        {
-            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
-            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
-        }
+        foreach (var p in positions) ((Component)Field(p.Key)).transform.localPosition = p.Value;
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
         // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
@@ -244,6 +227,18 @@ public static class Scene
         }
         foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
         root.SetActive(true);
+    }
+
+    // The scene's object of the named class, and the value of a "Class.field" in it.
+    static Component Single(string name)
+    {
+        return singles.Values.First(x => x.GetType().Name == name);
+    }
+
+    static object Field(string key)
+    {
+        Component c = Single(key.Split('.')[0]);
+        return c.GetType().GetField(key.Split('.')[1]).GetValue(c);
     }
 
     // Screens, panels, managers, the editor's test panel (its screen and edit panel share it), the scene's listeners and whatever the code reaches through a static field of its own type.
@@ -326,8 +321,8 @@ public static class Scene
             Component single = index < 0 ? singles.Values.Where(s => t.IsInstanceOfType(s)).SingleOrDefaultOrNull() : null;
             if (single != null && single != owner) return single;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), at);
-            Transform parent = within.ContainsKey(key) ? at.Cast<Transform>().First(x => x.name == within[key]) : at;
-            if (boxed.Contains(key)) parent = Add(new GameObject(name + "Box"), typeof(RectTransform), parent).transform;
+            Transform parent = !within.ContainsKey(key) ? at : at.Cast<Transform>().FirstOrDefault(x => x.name == within[key])
+                ?? Add(new GameObject(within[key]), typeof(RectTransform), at).transform;
             Component c = Add(new GameObject(toggles.ContainsKey(key) ? "toggle" + toggles[key][0] : name), t, parent, key);
             FieldInfo idx = t.GetField("index");
             if (index >= 0 && idx != null && idx.FieldType == typeof(int)) idx.SetValue(c, index);
@@ -343,7 +338,7 @@ public static class Scene
             if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), at, key).gameObject;
             GameObject go = new GameObject(name);
             Type[] comps;
-            if (!templates.TryGetValue(key, out comps))
+            if (!with.TryGetValue(key, out comps))
             {
                 string wanted = name.Replace("prefab", "").Replace("Prefab", "");
                 comps = game.GetTypes().Where(g => string.Equals(g.Name, wanted, StringComparison.OrdinalIgnoreCase)).ToArray();
