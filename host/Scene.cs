@@ -118,15 +118,13 @@ public static class Scene
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
         { "PanelGeneral.buttonClose", "Close" },
+        { "PanelAwards.buttonClose", "Close" },
         { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
         { "PanelEdit.toggleLayerPuzzle", "OnClickSwitchPuzzle" },
         { "PanelEdit.sliderColumns", "OnNbColumnsChanged" },
         { "PanelEdit.sliderRows", "OnNbRowsChanged" },
         { "PanelEdit.inputPuzzleName", "OnEditTitle" },
         { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
-        { "PanelMessage.button1", "OnClickButton1" },
-        { "PanelMessage.button2", "OnClickButton2" },
-        { "PanelAwards.buttonClose", "Close" },
         { "ScreenTutorial.buttonBeginner", "OnClickExpert" },
         { "ScreenTutorialBeginner.buttonContinue", "OnClickNextStep" },
         { "ScreenTutorialExpert.buttonContinue", "OnClickNextStep" },
@@ -178,9 +176,8 @@ public static class Scene
             Fill(c, 0);
         foreach (var g in groups)
         {
-            Component c = Single(g.Key);
-            ToggleGroup tg = c.gameObject.AddComponent<ToggleGroup>();
-            foreach (var f in g.Value) ((Toggle)c.GetType().GetField(f).GetValue(c)).group = tg;
+            ToggleGroup tg = Single(g.Key).gameObject.AddComponent<ToggleGroup>();
+            foreach (var f in g.Value) ((Toggle)Field(g.Key + "." + f)).group = tg;
         }
         foreach (var t in lines)
             singles[t].gameObject.AddComponent<GridLineController>().grid = singles[t].gameObject.GetComponentInChildren<TutoGrid>(true);
@@ -435,10 +432,11 @@ public static class Scene
         }
     }
 
+    // The action a control's field names: the word after its kind (buttonPlay -> Play), else the whole name (button1 -> Button1).
     static string Action(string field)
     {
         foreach (var p in new[] { "button", "toggle", "slider", "dropdown", "input" })
-            if (field.StartsWith(p) && field.Length > p.Length) return field.Substring(p.Length);
+            if (field.StartsWith(p) && field.Length > p.Length && char.IsUpper(field[p.Length])) return field.Substring(p.Length);
         return char.ToUpper(field[0]) + field.Substring(1);
     }
 
