@@ -64,12 +64,7 @@ public static class Scene
         { "PanelGeneral", new[] { "buttonClose", "buttonSettings", "buttonInfo" } },
         { "PanelMessage", new[] { "button1", "button2" } },
     };
-    // The handler a component's own button calls, and the EventTrigger select handlers ("Class[.field]" -> method).
-    static readonly Dictionary<string, string> own = new Dictionary<string, string>
-    {
-        { "PButtonSlot", "OnClickSelect" },
-        { "BrowserElement", "OnClick" },
-    };
+    // The EventTrigger select handlers ("Class[.field]" -> method).
     static readonly Dictionary<string, string> onSelect = new Dictionary<string, string>
     {
         { "ButtonPuzzle", "OnSelect" },
@@ -114,9 +109,11 @@ public static class Scene
         { "PanelRandom.sliderSizeMin", new[] { 5f, 25f } },
         { "PanelRandom.sliderSizeMax", new[] { 5f, 25f } },
     };
-    // Handlers whose name does not follow the control's: "Class.field" -> method.
+    // Handlers whose name does not follow the control's: "Class.field" (or "Class": the component's own button) -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
+        { "PButtonSlot", "OnClickSelect" },
+        { "BrowserElement", "OnClick" },
         { "PanelGeneral.buttonClose", "Close" },
         { "PanelAwards.buttonClose", "Close" },
         { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
@@ -377,7 +374,7 @@ public static class Scene
     static void Bind(MonoBehaviour c)
     {
         string name = c.GetType().Name;
-        if (own.ContainsKey(name)) Bind(c.GetComponent<Button>(), c, c.GetType().GetMethod(own[name], Inst));
+        if (handlers.ContainsKey(name)) Bind(c.GetComponent<Button>(), c, c.GetType().GetMethod(handlers[name], Inst));
         if (onSelect.ContainsKey(name)) Trigger(c.gameObject, c, onSelect[name]);
         foreach (var f in c.GetType().GetFields(Inst).Where(Serialized))
         {
@@ -388,7 +385,7 @@ public static class Scene
             if (onSelect.ContainsKey(name + "." + f.Name)) Trigger(s.gameObject, c, onSelect[name + "." + f.Name]);
             string action = Action(f.Name);
             string method;
-            if (!handlers.TryGetValue(c.GetType().Name + "." + f.Name, out method))
+            if (!handlers.TryGetValue(name + "." + f.Name, out method))
                 method = new[] { "OnClick" + action, "On" + action + "Changed", "On" + action + "ValueChanged", "OnEdit" + action, "On" + action }
                     .FirstOrDefault(m => c.GetType().GetMethod(m, Inst) != null);
             // A handler the component lacks is its owner's: the nearest object up the tree that has it.
