@@ -16,7 +16,8 @@ public static class Scene
     static readonly Assembly game = typeof(Main).Assembly;
     const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // Components the scene gives an object beside its own, as the game takes them with GetComponent.
+    // Components the scene gives an object ("Class" or "Class.field") beside its own, as the game takes them with GetComponent;
+    // for a prefab field, its template's components where the field's name does not say them.
     static readonly Dictionary<string, Type[]> with = new Dictionary<string, Type[]>
     {
         { "GameCell", new[] { typeof(Image) } },
@@ -31,29 +32,19 @@ public static class Scene
         { "ScreenTutorialBeginner.stepsPart", new[] { typeof(StepInputTexts) } },
         { "ScreenTutorialExpert.stepsPart", new[] { typeof(StepInputTexts) } },
         { "ScreenPuzzle", new[] { typeof(MouseBlocker) } },
+        { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
+        { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
+        { "PanelBrowser.prefabElement", new[] { typeof(Toggle), typeof(Button), typeof(BrowserElement) } },
     };
     // Fields the scene leaves empty (the code sets them), and objects the scene holds inactive.
     static readonly string[] unset = { "CellCursor.grid", "Toggle.m_Group" };
     static readonly string[] inactive = { "GameGrid.congratulations" };
-    // Components the scene adds to a screen, pointed at the screen's own parts.
-    static readonly Dictionary<Type, Type> parts = new Dictionary<Type, Type>
-    {
-        { typeof(ScreenTutorialBeginner), typeof(GridLineController) },
-        { typeof(ScreenTutorialExpert), typeof(GridLineController) },
-    };
+    // Screens with a GridLineController beside them, pointed at their TutoGrid.
+    static readonly Type[] lines = { typeof(ScreenTutorialBeginner), typeof(ScreenTutorialExpert) };
     // Objects' positions set in the inspector.
     static readonly Dictionary<string, Vector3> positions = new Dictionary<string, Vector3>
     {
         { "ScreenCredits.content", new Vector3(0, 900, 0) },
-    };
-    // Prefab fields: the components of the template, where the field's name does not say it.
-    static readonly Dictionary<string, Type[]> templates = new Dictionary<string, Type[]>
-    {
-        { "ScreenLevels.prefabButtonPuzzlesGroup", new[] { typeof(Image), typeof(Button) } },
-        { "ScreenLevels.prefabPuzzlesGroup", new Type[0] },
-        { "ScreenCustomLevels.prefabElement", new[] { typeof(ElementPuzzleInfo) } },
-        { "EditorGrid.cellPrefab", new[] { typeof(EditorCell) } },
-        { "PanelBrowser.prefabElement", new[] { typeof(Toggle), typeof(Button), typeof(BrowserElement) } },
     };
     // Arrays the code indexes, with their sizes (the inspector's lists).
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
@@ -67,20 +58,13 @@ public static class Scene
         { "ButtonPuzzle.iconsAwards", 3 },
         { "PanelPalette.buttons", 8 },
     };
-    // Fields whose object sits in a box of its own (the code shows and hides the box).
-    static readonly string[] boxed = { "PanelMessage.button2", "PanelPause.buttonSuspend" };
     // Navigation lists whose order the code indexes.
     static readonly Dictionary<string, string[]> navs = new Dictionary<string, string[]>
     {
         { "PanelGeneral", new[] { "buttonClose", "buttonSettings", "buttonInfo" } },
         { "PanelMessage", new[] { "button1", "button2" } },
     };
-    // The handler a component's own button calls, and the EventTrigger select handlers ("Class[.field]" -> method).
-    static readonly Dictionary<string, string> own = new Dictionary<string, string>
-    {
-        { "PButtonSlot", "OnClickSelect" },
-        { "BrowserElement", "OnClick" },
-    };
+    // The EventTrigger select handlers ("Class[.field]" -> method).
     static readonly Dictionary<string, string> onSelect = new Dictionary<string, string>
     {
         { "ButtonPuzzle", "OnSelect" },
@@ -125,24 +109,25 @@ public static class Scene
         { "PanelRandom.sliderSizeMin", new[] { 5f, 25f } },
         { "PanelRandom.sliderSizeMax", new[] { 5f, 25f } },
     };
-    // Handlers whose name does not follow the control's: "Class.field" -> method.
+    // Handlers whose name does not follow the control's: "Class.field" (or "Class": the component's own button) -> method.
     static readonly Dictionary<string, string> handlers = new Dictionary<string, string>
     {
+        { "PButtonSlot", "OnClickSelect" },
+        { "BrowserElement", "OnClick" },
         { "PanelGeneral.buttonClose", "Close" },
+        { "PanelAwards.buttonClose", "Close" },
         { "PanelEdit.toggleLayerPicture", "OnClickSwitchPicture" },
         { "PanelEdit.toggleLayerPuzzle", "OnClickSwitchPuzzle" },
         { "PanelEdit.sliderColumns", "OnNbColumnsChanged" },
         { "PanelEdit.sliderRows", "OnNbRowsChanged" },
         { "PanelEdit.inputPuzzleName", "OnEditTitle" },
         { "PanelEdit.inputPuzzleTheme", "OnEditTag" },
-        { "PanelMessage.button1", "OnClickButton1" },
-        { "PanelMessage.button2", "OnClickButton2" },
-        { "PanelAwards.buttonClose", "Close" },
         { "ScreenTutorial.buttonBeginner", "OnClickExpert" },
         { "ScreenTutorialBeginner.buttonContinue", "OnClickNextStep" },
         { "ScreenTutorialExpert.buttonContinue", "OnClickNextStep" },
     };
-    // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>; a field's object inside another's.
+    // Toggles in one ToggleGroup; a tool toggle with its siblings, in a group, each calling OnClick<name>;
+    // a field's object inside another object of its owner (a sibling field's, or a box the code shows and hides), made if missing.
     static readonly Dictionary<string, string[]> groups = new Dictionary<string, string[]>
     {
         { "PanelEdit", new[] { "toggleLayerPicture", "toggleLayerPuzzle" } },
@@ -157,6 +142,8 @@ public static class Scene
         { "PanelChecking.iconBad", "result" },
         { "PanelChecking.iconGood", "result" },
         { "PanelChecking.textResult", "result" },
+        { "PanelMessage.button2", "button2Box" },
+        { "PanelPause.buttonSuspend", "buttonSuspendBox" },
     };
     // Colours set in the inspector, by object path.
     static readonly Dictionary<string, Color> colors = new Dictionary<string, Color>
@@ -186,15 +173,11 @@ public static class Scene
             Fill(c, 0);
         foreach (var g in groups)
         {
-            Component c = singles.Values.First(x => x.GetType().Name == g.Key);
-            ToggleGroup tg = c.gameObject.AddComponent<ToggleGroup>();
-            foreach (var f in g.Value) ((Toggle)c.GetType().GetField(f).GetValue(c)).group = tg;
+            ToggleGroup tg = Single(g.Key).gameObject.AddComponent<ToggleGroup>();
+            foreach (var f in g.Value) ((Toggle)Field(g.Key + "." + f)).group = tg;
         }
-        foreach (var p in parts)
-        {
-            GridLineController line = (GridLineController)singles[p.Key].gameObject.AddComponent(p.Value);
-            line.grid = singles[p.Key].gameObject.GetComponentInChildren<TutoGrid>(true);
-        }
+        foreach (var t in lines)
+            singles[t].gameObject.AddComponent<GridLineController>().grid = singles[t].gameObject.GetComponentInChildren<TutoGrid>(true);
         foreach (var screen in singles.Values.OfType<TScreen>().ToList())
             foreach (var f in screen.GetType().GetFields(Inst).Where(Serialized))
             {
@@ -204,9 +187,7 @@ public static class Scene
             }
         foreach (var g in tabs)
         {
-            string[] at = g.Key.Split('.');
-            Component c = singles.Values.First(x => x.GetType().Name == at[0]);
-            GroupTabs group = (GroupTabs)c.GetType().GetField(at[1]).GetValue(c);
+            GroupTabs group = (GroupTabs)Field(g.Key);
             ToggleGroup toggles = group.gameObject.AddComponent<ToggleGroup>();
             group.tabs = g.Value.Select(n => new Tabs { button = (PToggleTab)Add(new GameObject("PToggle" + n), typeof(PToggleTab), group.transform),
                 panel = (TTab)Add(new GameObject("Tab" + n), game.GetType("Tab" + n) ?? typeof(TTab), group.transform) }).ToArray();
@@ -215,18 +196,14 @@ public static class Scene
         }
         foreach (var n in navs)
         {
-            Component c = singles.Values.First(x => x.GetType().Name == n.Key);
+            Component c = Single(n.Key);
             c.GetComponent<NavigationGroup>().selectables = n.Value.Select(f => c.GetType().GetField(f).GetValue(c))
                 .Select(v => v is PButton ? ((PButton)v).GetComponent<Button>() : (Selectable)v).ToArray();
         }
         ScreenManager sm = (ScreenManager)singles[typeof(ScreenManager)];
         sm.screens = singles.Values.OfType<TScreen>().ToArray();
         ((PanelManager)singles[typeof(PanelManager)]).panels = singles.Values.OfType<TPanel>().ToArray();
-        foreach (var p in positions)
-        {
-            Component c = singles.Values.First(x => x.GetType().Name == p.Key.Split('.')[0]);
-            ((Component)c.GetType().GetField(p.Key.Split('.')[1]).GetValue(c)).transform.localPosition = p.Value;
-        }
+        foreach (var p in positions) ((Component)Field(p.Key)).transform.localPosition = p.Value;
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             Bind(c);
         // A screen's or panel's click handler that no field's control reaches has a button of its own (a screen lists it in buttons).
@@ -244,6 +221,18 @@ public static class Scene
         }
         foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
         root.SetActive(true);
+    }
+
+    // The scene's object of the named class, and the value of a "Class.field" in it.
+    static Component Single(string name)
+    {
+        return singles.Values.First(x => x.GetType().Name == name);
+    }
+
+    static object Field(string key)
+    {
+        Component c = Single(key.Split('.')[0]);
+        return c.GetType().GetField(key.Split('.')[1]).GetValue(c);
     }
 
     // Screens, panels, managers, the editor's test panel (its screen and edit panel share it), the scene's listeners and whatever the code reaches through a static field of its own type.
@@ -326,8 +315,8 @@ public static class Scene
             Component single = index < 0 ? singles.Values.Where(s => t.IsInstanceOfType(s)).SingleOrDefaultOrNull() : null;
             if (single != null && single != owner) return single;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return Add(new GameObject(name), typeof(RectTransform), at);
-            Transform parent = within.ContainsKey(key) ? at.Cast<Transform>().First(x => x.name == within[key]) : at;
-            if (boxed.Contains(key)) parent = Add(new GameObject(name + "Box"), typeof(RectTransform), parent).transform;
+            Transform parent = !within.ContainsKey(key) ? at : at.Cast<Transform>().FirstOrDefault(x => x.name == within[key])
+                ?? Add(new GameObject(within[key]), typeof(RectTransform), at).transform;
             Component c = Add(new GameObject(toggles.ContainsKey(key) ? "toggle" + toggles[key][0] : name), t, parent, key);
             FieldInfo idx = t.GetField("index");
             if (index >= 0 && idx != null && idx.FieldType == typeof(int)) idx.SetValue(c, index);
@@ -343,7 +332,7 @@ public static class Scene
             if (!name.ToLower().Contains("prefab")) return Add(new GameObject(name), typeof(RectTransform), at, key).gameObject;
             GameObject go = new GameObject(name);
             Type[] comps;
-            if (!templates.TryGetValue(key, out comps))
+            if (!with.TryGetValue(key, out comps))
             {
                 string wanted = name.Replace("prefab", "").Replace("Prefab", "");
                 comps = game.GetTypes().Where(g => string.Equals(g.Name, wanted, StringComparison.OrdinalIgnoreCase)).ToArray();
@@ -385,7 +374,7 @@ public static class Scene
     static void Bind(MonoBehaviour c)
     {
         string name = c.GetType().Name;
-        if (own.ContainsKey(name)) Bind(c.GetComponent<Button>(), c, c.GetType().GetMethod(own[name], Inst));
+        if (handlers.ContainsKey(name)) Bind(c.GetComponent<Button>(), c, c.GetType().GetMethod(handlers[name], Inst));
         if (onSelect.ContainsKey(name)) Trigger(c.gameObject, c, onSelect[name]);
         foreach (var f in c.GetType().GetFields(Inst).Where(Serialized))
         {
@@ -396,7 +385,7 @@ public static class Scene
             if (onSelect.ContainsKey(name + "." + f.Name)) Trigger(s.gameObject, c, onSelect[name + "." + f.Name]);
             string action = Action(f.Name);
             string method;
-            if (!handlers.TryGetValue(c.GetType().Name + "." + f.Name, out method))
+            if (!handlers.TryGetValue(name + "." + f.Name, out method))
                 method = new[] { "OnClick" + action, "On" + action + "Changed", "On" + action + "ValueChanged", "OnEdit" + action, "On" + action }
                     .FirstOrDefault(m => c.GetType().GetMethod(m, Inst) != null);
             // A handler the component lacks is its owner's: the nearest object up the tree that has it.
@@ -440,10 +429,11 @@ public static class Scene
         }
     }
 
+    // The action a control's field names: the word after its kind (buttonPlay -> Play), else the whole name (button1 -> Button1).
     static string Action(string field)
     {
         foreach (var p in new[] { "button", "toggle", "slider", "dropdown", "input" })
-            if (field.StartsWith(p) && field.Length > p.Length) return field.Substring(p.Length);
+            if (field.StartsWith(p) && field.Length > p.Length && char.IsUpper(field[p.Length])) return field.Substring(p.Length);
         return char.ToUpper(field[0]) + field.Substring(1);
     }
 
