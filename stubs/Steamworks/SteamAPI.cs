@@ -182,16 +182,16 @@ namespace Steamworks
 	public enum EUserUGCListSortOrder { }
 
 	public struct GameOverlayActivated_t { public byte m_bActive; }
-	public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; public CSteamID m_steamIDUser; }
+	public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; }
 	public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
 	public struct UserAchievementStored_t { public ulong m_nGameID; public string m_rgchAchievementName; public uint m_nCurProgress; public uint m_nMaxProgress; }
 	public struct CreateItemResult_t { public const int k_iCallback = 3403; public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; }
 	public struct SubmitItemUpdateResult_t { public const int k_iCallback = 3404; public EResult m_eResult; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; public PublishedFileId_t m_nPublishedFileId; }
-	public struct SteamUGCQueryCompleted_t { public UGCQueryHandle_t m_handle; public EResult m_eResult; public uint m_unNumResultsReturned; public uint m_unTotalMatchingResults; }
+	public struct SteamUGCQueryCompleted_t { public EResult m_eResult; public uint m_unNumResultsReturned; }
 	public struct SteamUGCDetails_t
 	{
 		public PublishedFileId_t m_nPublishedFileId;
-		public string m_rgchTitle, m_rgchDescription, m_rgchTags;
+		public string m_rgchTitle;
 		public ulong m_ulSteamIDOwner;
 		public uint m_rtimeCreated, m_unVotesUp, m_unVotesDown;
 		public float m_flScore;

@@ -211,9 +211,8 @@ namespace Steamworks
 		{
 			Query q;
 			if (!queries.TryGetValue(handle.m_UGCQueryHandle, out q)) return default(SteamAPICall_t);
-			List<Item> found = items.Where(i => Matches(q, i)).OrderByDescending(i => i.created).ToList();
-			q.results = q.totalOnly ? new List<Item>() : found.Skip((int)(System.Math.Max(q.page, 1) - 1) * 50).Take(50).ToList();
-			return SteamAPI.Call(new SteamUGCQueryCompleted_t { m_handle = handle, m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = (uint)q.results.Count, m_unTotalMatchingResults = (uint)found.Count });
+			q.results = q.totalOnly ? new List<Item>() : items.Where(i => Matches(q, i)).OrderByDescending(i => i.created).Skip((int)(System.Math.Max(q.page, 1) - 1) * 50).Take(50).ToList();
+			return SteamAPI.Call(new SteamUGCQueryCompleted_t { m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = (uint)q.results.Count });
 		}
 
 		public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
@@ -223,8 +222,6 @@ namespace Steamworks
 			if (i == null) return false;
 			pDetails.m_nPublishedFileId = new PublishedFileId_t(i.id);
 			pDetails.m_rgchTitle = i.title;
-			pDetails.m_rgchDescription = i.description;
-			pDetails.m_rgchTags = string.Join(",", i.tags);
 			pDetails.m_ulSteamIDOwner = i.owner;
 			pDetails.m_rtimeCreated = i.created;
 			pDetails.m_unVotesUp = i.votesUp;

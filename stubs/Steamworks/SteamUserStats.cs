@@ -28,7 +28,7 @@ namespace Steamworks
 		public static bool RequestCurrentStats()
 		{
 			if (!SteamAPI.inited) return false;
-			SteamAPI.Post(new UserStatsReceived_t { m_nGameID = Game, m_eResult = EResult.k_EResultOK, m_steamIDUser = SteamAPI.user });
+			SteamAPI.Post(new UserStatsReceived_t { m_nGameID = Game, m_eResult = EResult.k_EResultOK });
 			return true;
 		}
 

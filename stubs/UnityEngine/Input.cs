@@ -54,15 +54,14 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Delete = 127,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        A = 97, B, C, X = 120, Y, Z,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow, PageUp = 280, PageDown = 281,
         RightControl = 305, LeftControl = 306,
         JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
         JoystickButton6, JoystickButton7
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {

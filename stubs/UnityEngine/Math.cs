@@ -63,10 +63,9 @@ namespace UnityEngine
 
     public struct Rect
     {
-        internal float x, y;
         public float width { get; private set; }
         public float height { get; private set; }
-        public Rect(float x, float y, float width, float height) : this() { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height) : this() { this.width = width; this.height = height; }
     }
 
     public static class Mathf

@@ -30,8 +30,6 @@ namespace UnityEngine
             return Engine.comps.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
         public static T Instantiate<T>(T original) where T : Object { return Cloner.Clone(original); }
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }

@@ -6,11 +6,7 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-    }
+    public class ScriptableObject : Object { }
 
     public static class Resources
     {
@@ -20,7 +16,7 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return new T[0];
             return Directory.GetFiles(dir, "*.json").OrderBy(Path.GetFileName, StringComparer.Ordinal).Select(f =>
             {
-                T o = (T)(object)ScriptableObject.CreateInstance(typeof(T));
+                T o = (T)Activator.CreateInstance(typeof(T), true);
                 JsonConvert.PopulateObject(File.ReadAllText(f), o);
                 o.name = Path.GetFileNameWithoutExtension(f);
                 return o;

@@ -11,14 +11,9 @@ namespace UnityEngine
             get { return new[] { new Resolution(1024, 768), new Resolution(1280, 720), new Resolution(1366, 768), new Resolution(1600, 900), new Resolution(1920, 1080) }; }
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
+        public static void SetResolution(int w, int h, bool fullscreen)
         {
             fullScreen = fullscreen;
-            SetSize(width, height);
-        }
-
-        public static void SetSize(int w, int h)
-        {
             if (w == width && h == height) return;
             width = w;
             height = h;

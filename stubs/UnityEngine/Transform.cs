@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
@@ -40,7 +39,6 @@ namespace UnityEngine
             _parent = p;
             if (p != null) p.children.Add(this); else Engine.roots.Add(go);
         }
-
 
         public int GetSiblingIndex()
         {

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 {
 	public struct Navigation
 	{
-		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		public enum Mode { None = 0, Automatic = 3 }
 		[SerializeField] Mode m_Mode;
 		public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
 	}
@@ -42,8 +42,7 @@ namespace UnityEngine.UI
 		// Without layout, navigation follows the hierarchy: Down/Right go to the next usable Selectable, Up/Left to the previous.
 		void IMoveHandler.OnMove(AxisEventData e)
 		{
-			bool h = e.moveDir == MoveDirection.Left || e.moveDir == MoveDirection.Right;
-			if (e.moveDir == MoveDirection.None || (m_Navigation.mode & (h ? Navigation.Mode.Horizontal : Navigation.Mode.Vertical)) == 0) return;
+			if (e.moveDir == MoveDirection.None || m_Navigation.mode == Navigation.Mode.None) return;
 			all.RemoveAll(s => s == null);
 			var list = all.Where(s => s == this || s.Usable && s.m_Navigation.mode != Navigation.Mode.None).OrderBy(s => Path(s.transform), Comparer<List<int>>.Create(Cmp)).ToList();
 			int i = list.IndexOf(this) + (e.moveDir == MoveDirection.Down || e.moveDir == MoveDirection.Right ? 1 : -1);
@@ -89,7 +88,7 @@ namespace UnityEngine.UI
 			{
 				if (m_IsOn == value) return;
 				m_IsOn = value;
-				if (m_Group != null && isActiveAndEnabled && (m_IsOn || !m_Group.allowSwitchOff && !m_Group.ActiveToggles().Any()))
+				if (m_Group != null && isActiveAndEnabled && (m_IsOn || !m_Group.ActiveToggles().Any()))
 				{
 					m_IsOn = true;
 					m_Group.NotifyToggleOn(this);
@@ -116,8 +115,6 @@ namespace UnityEngine.UI
 	public class ToggleGroup : UIBehaviour
 	{
 		internal List<Toggle> toggles = new List<Toggle>();
-		// Host-facing: the inspector's "Allow Switch Off".
-		public bool allowSwitchOff;
 
 		public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t != null && t.isOn); }
 
@@ -181,21 +178,10 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[SerializeField] string m_Text = "";
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public SubmitEvent onEndEdit = new SubmitEvent();
 
-		public string text
-		{
-			get { return m_Text; }
-			set
-			{
-				if (m_Text == (value ?? "")) return;
-				m_Text = value ?? "";
-				onValueChanged.Invoke(m_Text);
-			}
-		}
+		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 	}
 }
