@@ -137,7 +137,6 @@ namespace Steamworks
 	public struct AccountID_t
 	{
 		public uint m_AccountID;
-		public AccountID_t(uint value) { m_AccountID = value; }
 	}
 
 	public struct CSteamID

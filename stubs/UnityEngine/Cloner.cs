@@ -14,9 +14,7 @@ namespace UnityEngine
 
         internal static T Clone<T>(T original) where T : Object
         {
-            Component oc = original as Component;
-            GameObject src = oc != null ? oc.gameObject : original as GameObject;
-            if (src == null) { Object o = original.ShallowCopy(); o.name = original.name + "(Clone)"; return (T)o; }
+            GameObject src = (GameObject)(Object)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject root = Build(src, null, map);
             Func<Object, Object> remap = o => { Object c; return (object)o != null && map.TryGetValue(o, out c) ? c : o; };
@@ -24,7 +22,7 @@ namespace UnityEngine
                 if (p.Key is Component) Copy(p.Key, p.Value, remap);
             root.name = src.name + "(Clone)";
             if (root.activeSelf) Engine.Activate(root);
-            return (T)map[original];
+            return (T)(Object)root;
         }
 
         static GameObject Build(GameObject src, Transform parent, Dictionary<Object, Object> map)

@@ -82,7 +82,6 @@ namespace UnityEngine
             Screen.height = 1080;
             Screen.fullScreen = true;
             Cursor.visible = true;
-            Cursor.texture = null;
             QualitySettings.vSyncCount = 1;
         }
 
@@ -141,15 +140,15 @@ namespace UnityEngine
 
         internal static void Deactivate(GameObject go)
         {
-            foreach (Component c in go.comps.ToArray())
-            {
-                MonoBehaviour m = c as MonoBehaviour;
-                if (m == null) continue;
-                m.StopAllCoroutines();
-                if (m.on) SetOn(m, false);
-            }
+            foreach (Component c in go.comps.ToArray()) if (c is MonoBehaviour) Stop((MonoBehaviour)c);
             foreach (Transform t in go.transform.children.ToArray())
                 if (t.gameObject.activeSelf) Deactivate(t.gameObject);
+        }
+
+        static void Stop(MonoBehaviour m)
+        {
+            m.StopAllCoroutines();
+            if (m.on) SetOn(m, false);
         }
 
         static void Kill(Object o)
@@ -168,10 +167,8 @@ namespace UnityEngine
             }
             else if (c is MonoBehaviour)
             {
-                MonoBehaviour m = (MonoBehaviour)c;
-                m.StopAllCoroutines();
-                if (m.on) SetOn(m, false);
-                if (m.awoken) Call(m, "OnDestroy", null);
+                Stop((MonoBehaviour)c);
+                if (((MonoBehaviour)c).awoken) Call(c, "OnDestroy", null);
             }
             if (c is Transform) return;
             if (c != null) c.go.comps.Remove(c);

@@ -65,8 +65,7 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        internal static Texture2D texture;
         public static bool visible { get; set; } = true;
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { Cursor.texture = texture; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }

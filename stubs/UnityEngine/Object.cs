@@ -31,7 +31,5 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return Cloner.Clone(original); }
-
-        internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
     }
 }

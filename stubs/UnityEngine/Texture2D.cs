@@ -6,14 +6,14 @@ using BigGustave;
 namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point = 0, Bilinear = 1 }
+    public enum FilterMode { Point = 0 }
 
     public class Texture : Object
     {
         internal int w, h;
         public int width { get { return w; } }
         public int height { get { return h; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public FilterMode filterMode { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -42,8 +42,7 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return px[Math.Max(0, Math.Min(h - 1, y)) * w + Math.Max(0, Math.Min(w - 1, x))]; }
         public Color[] GetPixels() { return (Color[])px.Clone(); }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps = true) { }
 
         public void ReadPixels(Rect source, int destX, int destY)
         {
