@@ -122,13 +122,13 @@ namespace Steamworks
 
 	public struct SteamAPICall_t
 	{
-		public ulong m_SteamAPICall;
+		internal ulong m_SteamAPICall;
 		public SteamAPICall_t(ulong value) { m_SteamAPICall = value; }
 	}
 
 	public struct AppId_t
 	{
-		public uint m_AppId;
+		internal uint m_AppId;
 		public static readonly AppId_t Invalid = new AppId_t(0);
 		public AppId_t(uint value) { m_AppId = value; }
 		public override string ToString() { return m_AppId.ToString(); }
@@ -136,19 +136,19 @@ namespace Steamworks
 
 	public struct AccountID_t
 	{
-		public uint m_AccountID;
+		internal uint m_AccountID;
 	}
 
 	public struct CSteamID
 	{
-		public ulong m_SteamID;
+		internal ulong m_SteamID;
 		public CSteamID(ulong id) { m_SteamID = id; }
 		public override string ToString() { return m_SteamID.ToString(); }
 	}
 
 	public struct CGameID
 	{
-		public ulong m_GameID;
+		internal ulong m_GameID;
 		public CGameID(AppId_t nAppID) { m_GameID = nAppID.m_AppId; }
 		public static explicit operator ulong(CGameID that) { return that.m_GameID; }
 	}
@@ -162,13 +162,13 @@ namespace Steamworks
 
 	public struct UGCQueryHandle_t
 	{
-		public ulong m_UGCQueryHandle;
+		internal ulong m_UGCQueryHandle;
 		public UGCQueryHandle_t(ulong value) { m_UGCQueryHandle = value; }
 	}
 
 	public struct UGCUpdateHandle_t
 	{
-		public ulong m_UGCUpdateHandle;
+		internal ulong m_UGCUpdateHandle;
 		public UGCUpdateHandle_t(ulong value) { m_UGCUpdateHandle = value; }
 	}
 
@@ -185,11 +185,10 @@ namespace Steamworks
 	public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
 	public struct UserAchievementStored_t { public ulong m_nGameID; public string m_rgchAchievementName; public uint m_nCurProgress; public uint m_nMaxProgress; }
 	public struct CreateItemResult_t { public const int k_iCallback = 3403; public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; }
-	public struct SubmitItemUpdateResult_t { public const int k_iCallback = 3404; public EResult m_eResult; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; public PublishedFileId_t m_nPublishedFileId; }
+	public struct SubmitItemUpdateResult_t { public const int k_iCallback = 3404; public EResult m_eResult; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; }
 	public struct SteamUGCQueryCompleted_t { public EResult m_eResult; public uint m_unNumResultsReturned; }
 	public struct SteamUGCDetails_t
 	{
-		public PublishedFileId_t m_nPublishedFileId;
 		public string m_rgchTitle;
 		public ulong m_ulSteamIDOwner;
 		public uint m_rtimeCreated, m_unVotesUp, m_unVotesDown;

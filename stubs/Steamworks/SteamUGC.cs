@@ -159,7 +159,7 @@ namespace Steamworks
 				it.updated = SteamAPI.Now();
 				Save();
 			}
-			return SteamAPI.Call(new SubmitItemUpdateResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultInvalidParam, m_nPublishedFileId = new PublishedFileId_t(u.id) });
+			return SteamAPI.Call(new SubmitItemUpdateResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultInvalidParam });
 		}
 
 		static void Copy(string from, string to)
@@ -220,7 +220,6 @@ namespace Steamworks
 			Item i = Result(handle, index);
 			pDetails = default(SteamUGCDetails_t);
 			if (i == null) return false;
-			pDetails.m_nPublishedFileId = new PublishedFileId_t(i.id);
 			pDetails.m_rgchTitle = i.title;
 			pDetails.m_ulSteamIDOwner = i.owner;
 			pDetails.m_rtimeCreated = i.created;

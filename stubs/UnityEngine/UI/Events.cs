@@ -24,9 +24,9 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners() { calls.Clear(); dirty = true; }
 
 		// Host-facing: a listener as the scene's inspector binds it; it survives RemoveAllListeners and Instantiate copies it.
-		public void AddPersistentListener(UnityAction call) { persistent.Add(new Call { d = call }); dirty = true; }
-		public void AddPersistentListener<A>(UnityAction<A> call, A arg) { persistent.Add(new Call { d = call, args = new object[] { arg } }); dirty = true; }
-		protected void AddPersistent(Delegate d) { persistent.Add(new Call { d = d }); dirty = true; }
+		public void AddPersistentListener(UnityAction call) { AddPersistent(call, null); }
+		public void AddPersistentListener<A>(UnityAction<A> call, A arg) { AddPersistent(call, new object[] { arg }); }
+		protected void AddPersistent(Delegate d, object[] args) { persistent.Add(new Call { d = d, args = args }); dirty = true; }
 
 		protected void Fire(object[] arg)
 		{
@@ -72,7 +72,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-		public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
+		public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call, null); }
 		public void Invoke(T0 arg0) { Fire(new object[] { arg0 }); }
 	}
 }
