@@ -70,7 +70,7 @@ namespace DG.Tweening
 				Begin();
 			}
 			elapsed += dt;
-			if (duration <= 0f || (loops > 0 && elapsed >= duration * loops)) { Kill(true); return; }
+			if (duration <= 0f || elapsed >= duration * loops) { Kill(true); return; }
 			int cycle = (int)(elapsed / duration);
 			float t = elapsed / duration - cycle;
 			Set(Eval(loopType == LoopType.Yoyo && cycle % 2 == 1 ? 1f - t : t));
@@ -82,7 +82,7 @@ namespace DG.Tweening
 			killed = true;
 			if (!complete) return;
 			if (!started) { started = true; Begin(); }
-			Set(loopType == LoopType.Yoyo && loops > 0 && loops % 2 == 0 ? 0f : 1f);
+			Set(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
 			if (onComplete == null) return;
 			try { onComplete(); }
 			catch (System.Exception e) { Engine.exceptions.Add(e); System.Console.Error.WriteLine(e); }

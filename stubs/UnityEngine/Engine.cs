@@ -38,10 +38,13 @@ namespace UnityEngine
                 IEnumerator r = Call(m, "Start", null) as IEnumerator;
                 if (r != null) m.StartCoroutine(r);
             }
-            Each(all, "Update");
+            foreach (Component c in all)
+            {
+                MonoBehaviour m = c as MonoBehaviour;
+                if (m != null && m.started && m.on) Call(m, "Update", null);
+            }
             foreach (Coroutine r in routines.ToArray()) if (r.Ready(false)) r.Run();
             if (onFrame != null) onFrame(deltaTime);
-            Each(all, "LateUpdate");
             foreach (Coroutine r in routines.ToArray()) if (r.Ready(true)) r.Run();
             eofDone = true;
             while (doomed.Count > 0)
@@ -53,15 +56,6 @@ namespace UnityEngine
             comps.RemoveAll(c => c.destroyed);
             routines.RemoveAll(r => r.done);
             Input.EndFrame();
-        }
-
-        static void Each(Component[] all, string method)
-        {
-            foreach (Component c in all)
-            {
-                MonoBehaviour m = c as MonoBehaviour;
-                if (m != null && m.started && m.on) Call(m, method, null);
-            }
         }
 
         public static void Reset()

@@ -1,7 +1,6 @@
 // Stands in for Unity's engine API: MonoBehaviour and coroutines.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -55,37 +54,26 @@ namespace UnityEngine
         internal bool done, eof;
         internal int frame;
         internal double until;
-        internal Coroutine wait;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; }
 
         internal bool Ready(bool endOfFrame)
         {
-            return !done && eof == endOfFrame && frame <= Engine.frame && Engine.now + 1e-5 >= until && (wait == null || wait.done);
+            return !done && eof == endOfFrame && frame <= Engine.frame && Engine.now + 1e-5 >= until;
         }
 
         internal void Run()
         {
-            while (!done)
-            {
-                if (stack.Count == 0) { done = true; return; }
-                IEnumerator top = stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Engine.Report(e); done = true; return; }
-                if (done) return;
-                if (!more) { stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is IEnumerator) { stack.Push((IEnumerator)y); continue; }
-                frame = Engine.frame + 1;
-                eof = y is WaitForEndOfFrame;
-                if (eof && !Engine.eofDone) frame = Engine.frame;
-                WaitForSeconds w = y as WaitForSeconds;
-                until = w != null ? Engine.now + w.seconds : 0;
-                wait = y as Coroutine;
-                return;
-            }
+            bool more;
+            try { more = root.MoveNext(); }
+            catch (Exception e) { Engine.Report(e); done = true; return; }
+            if (done || !more) { done = true; return; }
+            object y = root.Current;
+            frame = Engine.frame + 1;
+            eof = y is WaitForEndOfFrame;
+            if (eof && !Engine.eofDone) frame = Engine.frame;
+            WaitForSeconds w = y as WaitForSeconds;
+            until = w != null ? Engine.now + w.seconds : 0;
         }
     }
 }

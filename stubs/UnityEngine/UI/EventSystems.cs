@@ -77,7 +77,7 @@ namespace UnityEngine.EventSystems
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
 			if (target == null || !target.activeInHierarchy) return false;
-			var hs = target.GetComponentsInChildren<Component>().Where(c => c.gameObject == target && c is T && (!(c is Behaviour) || ((Behaviour)c).isActiveAndEnabled)).ToList();
+			var hs = target.comps.Where(c => c is T && ((Behaviour)c).isActiveAndEnabled).ToList();
 			foreach (var h in hs) functor((T)(object)h, eventData);
 			return hs.Count > 0;
 		}
