@@ -7,7 +7,6 @@ namespace DG.Tweening
 	public static class ShortcutExtensions
 	{
 		static float L(float a, float b, float p) { return a + (b - a) * p; }
-		static float S(float v, bool snapping) { return snapping ? (float)System.Math.Round(v) : v; }
 
 		static Tweener F(Object target, float duration, System.Func<float> get, System.Action<float> set, float to)
 		{
@@ -30,25 +29,25 @@ namespace DG.Tweening
 			return F(target, duration, () => target.fillAmount, v => target.fillAmount = v, endValue);
 		}
 
-		public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
 		{
-			return F(target, duration, () => target.anchoredPosition.x, x => { Vector2 v = target.anchoredPosition; v.x = S(x, snapping); target.anchoredPosition = v; }, endValue);
+			return F(target, duration, () => target.anchoredPosition.x, x => { Vector2 v = target.anchoredPosition; v.x = x; target.anchoredPosition = v; }, endValue);
 		}
 
-		public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+		public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
 		{
 			return new Tweener<Vector2>(target, duration, () => target.sizeDelta, v => target.sizeDelta = v, endValue,
-				(a, b, p) => new Vector2(S(L(a.x, b.x, p), snapping), S(L(a.y, b.y, p), snapping)));
+				(a, b, p) => new Vector2(L(a.x, b.x, p), L(a.y, b.y, p)));
 		}
 
-		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
 		{
-			return F(target, duration, () => target.localPosition.x, x => { Vector3 v = target.localPosition; v.x = S(x, snapping); target.localPosition = v; }, endValue);
+			return F(target, duration, () => target.localPosition.x, x => { Vector3 v = target.localPosition; v.x = x; target.localPosition = v; }, endValue);
 		}
 
-		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
 		{
-			return F(target, duration, () => target.localPosition.y, y => { Vector3 v = target.localPosition; v.y = S(y, snapping); target.localPosition = v; }, endValue);
+			return F(target, duration, () => target.localPosition.y, y => { Vector3 v = target.localPosition; v.y = y; target.localPosition = v; }, endValue);
 		}
 
 		public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -57,7 +56,7 @@ namespace DG.Tweening
 				(a, b, p) => new Vector3(L(a.x, b.x, p), L(a.y, b.y, p), L(a.z, b.z, p)));
 		}
 
-		public static int DOKill(this Component target, bool complete = false)
+		public static int DOKill(this Component target, bool complete)
 		{
 			return Tween.Kill(target, complete);
 		}

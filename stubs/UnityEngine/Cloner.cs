@@ -66,8 +66,7 @@ namespace UnityEngine
         {
             if (v == null || type.IsValueType || type == typeof(string)) return v;
             if (v is Object) return remap((Object)v);
-            MethodInfo clone = v.GetType().GetMethod("Clone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Func<Object, Object>) }, null);
-            if (clone != null) return clone.Invoke(v, new object[] { remap });
+            if (v is Events.UnityEventBase) return ((Events.UnityEventBase)v).Clone(remap);
             Type el = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (el != null)
             {

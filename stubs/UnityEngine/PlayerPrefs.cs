@@ -24,7 +24,7 @@ namespace UnityEngine
         static object Get(string key) { object v; return Data.TryGetValue(key, out v) ? v : null; }
 
         public static int GetInt(string key, int defaultValue) { object v = Get(key); return v is long || v is int ? System.Convert.ToInt32(v) : defaultValue; }
-        public static float GetFloat(string key, float defaultValue) { object v = Get(key); return v is double || v is float ? System.Convert.ToSingle(v) : defaultValue; }
+        public static float GetFloat(string key, float defaultValue) { object v = Get(key); return v is double ? (float)(double)v : defaultValue; }
         public static string GetString(string key) { return Get(key) as string ?? ""; }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, (double)value); }
