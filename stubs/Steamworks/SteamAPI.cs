@@ -131,7 +131,6 @@ namespace Steamworks
 		internal uint m_AppId;
 		public static readonly AppId_t Invalid = new AppId_t(0);
 		public AppId_t(uint value) { m_AppId = value; }
-		public override string ToString() { return m_AppId.ToString(); }
 	}
 
 	public struct AccountID_t

@@ -59,21 +59,16 @@ namespace Steamworks
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(items, Formatting.Indented));
 		}
 
-		static bool U(UGCUpdateHandle_t h, System.Action<Update> set)
+		static bool Edit<T>(Dictionary<ulong, T> map, ulong h, System.Action<T> set)
 		{
-			Update u;
-			if (!updates.TryGetValue(h.m_UGCUpdateHandle, out u)) return false;
-			set(u);
+			T v;
+			if (!map.TryGetValue(h, out v)) return false;
+			set(v);
 			return true;
 		}
 
-		static bool Q(UGCQueryHandle_t h, System.Action<Query> set)
-		{
-			Query q;
-			if (!queries.TryGetValue(h.m_UGCQueryHandle, out q)) return false;
-			set(q);
-			return true;
-		}
+		static bool U(UGCUpdateHandle_t h, System.Action<Update> set) { return Edit(updates, h.m_UGCUpdateHandle, set); }
+		static bool Q(UGCQueryHandle_t h, System.Action<Query> set) { return Edit(queries, h.m_UGCQueryHandle, set); }
 
 		static UGCQueryHandle_t NewQuery(Query q)
 		{

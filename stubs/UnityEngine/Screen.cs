@@ -27,7 +27,6 @@ namespace UnityEngine
         public int width { get; private set; }
         public int height { get; private set; }
         internal Resolution(int w, int h) : this() { width = w; height = h; }
-        public override string ToString() { return width + " x " + height; }
     }
 
     public static class QualitySettings
