@@ -16,7 +16,6 @@ namespace DG.Tweening
 		static float last;
 
 		internal readonly Object target;
-		readonly bool hasTarget;
 		internal float delay, duration;
 		float waited, elapsed;
 		internal int loops = 1;
@@ -31,7 +30,6 @@ namespace DG.Tweening
 			Engine.onFrame -= Tick;
 			Engine.onFrame += Tick;
 			this.target = target;
-			hasTarget = !ReferenceEquals(target, null);
 			this.duration = duration;
 			running.Add(this);
 		}
@@ -60,7 +58,7 @@ namespace DG.Tweening
 
 		void Advance(float dt)
 		{
-			if (hasTarget && target == null) { killed = true; return; }
+			if (!ReferenceEquals(target, null) && target == null) { killed = true; return; }
 			if (!started)
 			{
 				waited += dt;

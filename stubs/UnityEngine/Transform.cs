@@ -47,10 +47,8 @@ namespace UnityEngine
 
         public void SetSiblingIndex(int index)
         {
-            if (_parent == null) { Engine.roots.Remove(go); Engine.roots.Insert(Math.Max(0, Math.Min(index, Engine.roots.Count)), go); return; }
-            List<Transform> s = _parent.children;
-            s.Remove(this);
-            s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
+            _parent.children.Remove(this);
+            _parent.children.Insert(index, this);
         }
 
         internal Transform Replace(Type type)
