@@ -16,7 +16,6 @@ namespace DG.Tweening
 		static float last;
 
 		internal readonly Object target;
-		readonly bool hasTarget;
 		internal float delay, duration;
 		float waited, elapsed;
 		internal int loops = 1;
@@ -31,7 +30,6 @@ namespace DG.Tweening
 			Engine.onFrame -= Tick;
 			Engine.onFrame += Tick;
 			this.target = target;
-			hasTarget = !ReferenceEquals(target, null);
 			this.duration = duration;
 			running.Add(this);
 		}
@@ -60,7 +58,7 @@ namespace DG.Tweening
 
 		void Advance(float dt)
 		{
-			if (hasTarget && target == null) { killed = true; return; }
+			if (!ReferenceEquals(target, null) && target == null) { killed = true; return; }
 			if (!started)
 			{
 				waited += dt;
@@ -70,7 +68,7 @@ namespace DG.Tweening
 				Begin();
 			}
 			elapsed += dt;
-			if (duration <= 0f || (loops > 0 && elapsed >= duration * loops)) { Kill(true); return; }
+			if (duration <= 0f || elapsed >= duration * loops) { Kill(true); return; }
 			int cycle = (int)(elapsed / duration);
 			float t = elapsed / duration - cycle;
 			Set(Eval(loopType == LoopType.Yoyo && cycle % 2 == 1 ? 1f - t : t));
@@ -82,7 +80,7 @@ namespace DG.Tweening
 			killed = true;
 			if (!complete) return;
 			if (!started) { started = true; Begin(); }
-			Set(loopType == LoopType.Yoyo && loops > 0 && loops % 2 == 0 ? 0f : 1f);
+			Set(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
 			if (onComplete == null) return;
 			try { onComplete(); }
 			catch (System.Exception e) { Engine.exceptions.Add(e); System.Console.Error.WriteLine(e); }

@@ -59,21 +59,16 @@ namespace Steamworks
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(items, Formatting.Indented));
 		}
 
-		static bool U(UGCUpdateHandle_t h, System.Action<Update> set)
+		static bool Edit<T>(Dictionary<ulong, T> map, ulong h, System.Action<T> set)
 		{
-			Update u;
-			if (!updates.TryGetValue(h.m_UGCUpdateHandle, out u)) return false;
-			set(u);
+			T v;
+			if (!map.TryGetValue(h, out v)) return false;
+			set(v);
 			return true;
 		}
 
-		static bool Q(UGCQueryHandle_t h, System.Action<Query> set)
-		{
-			Query q;
-			if (!queries.TryGetValue(h.m_UGCQueryHandle, out q)) return false;
-			set(q);
-			return true;
-		}
+		static bool U(UGCUpdateHandle_t h, System.Action<Update> set) { return Edit(updates, h.m_UGCUpdateHandle, set); }
+		static bool Q(UGCQueryHandle_t h, System.Action<Query> set) { return Edit(queries, h.m_UGCQueryHandle, set); }
 
 		static UGCQueryHandle_t NewQuery(Query q)
 		{
@@ -159,7 +154,7 @@ namespace Steamworks
 				it.updated = SteamAPI.Now();
 				Save();
 			}
-			return SteamAPI.Call(new SubmitItemUpdateResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultInvalidParam, m_nPublishedFileId = new PublishedFileId_t(u.id) });
+			return SteamAPI.Call(new SubmitItemUpdateResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultInvalidParam });
 		}
 
 		static void Copy(string from, string to)
@@ -211,9 +206,8 @@ namespace Steamworks
 		{
 			Query q;
 			if (!queries.TryGetValue(handle.m_UGCQueryHandle, out q)) return default(SteamAPICall_t);
-			List<Item> found = items.Where(i => Matches(q, i)).OrderByDescending(i => i.created).ToList();
-			q.results = q.totalOnly ? new List<Item>() : found.Skip((int)(System.Math.Max(q.page, 1) - 1) * 50).Take(50).ToList();
-			return SteamAPI.Call(new SteamUGCQueryCompleted_t { m_handle = handle, m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = (uint)q.results.Count, m_unTotalMatchingResults = (uint)found.Count });
+			q.results = q.totalOnly ? new List<Item>() : items.Where(i => Matches(q, i)).OrderByDescending(i => i.created).Skip((int)(System.Math.Max(q.page, 1) - 1) * 50).Take(50).ToList();
+			return SteamAPI.Call(new SteamUGCQueryCompleted_t { m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = (uint)q.results.Count });
 		}
 
 		public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
@@ -221,10 +215,7 @@ namespace Steamworks
 			Item i = Result(handle, index);
 			pDetails = default(SteamUGCDetails_t);
 			if (i == null) return false;
-			pDetails.m_nPublishedFileId = new PublishedFileId_t(i.id);
 			pDetails.m_rgchTitle = i.title;
-			pDetails.m_rgchDescription = i.description;
-			pDetails.m_rgchTags = string.Join(",", i.tags);
 			pDetails.m_ulSteamIDOwner = i.owner;
 			pDetails.m_rtimeCreated = i.created;
 			pDetails.m_unVotesUp = i.votesUp;

@@ -38,10 +38,13 @@ namespace UnityEngine
                 IEnumerator r = Call(m, "Start", null) as IEnumerator;
                 if (r != null) m.StartCoroutine(r);
             }
-            Each(all, "Update");
+            foreach (Component c in all)
+            {
+                MonoBehaviour m = c as MonoBehaviour;
+                if (m != null && m.started && m.on) Call(m, "Update", null);
+            }
             foreach (Coroutine r in routines.ToArray()) if (r.Ready(false)) r.Run();
             if (onFrame != null) onFrame(deltaTime);
-            Each(all, "LateUpdate");
             foreach (Coroutine r in routines.ToArray()) if (r.Ready(true)) r.Run();
             eofDone = true;
             while (doomed.Count > 0)
@@ -53,15 +56,6 @@ namespace UnityEngine
             comps.RemoveAll(c => c.destroyed);
             routines.RemoveAll(r => r.done);
             Input.EndFrame();
-        }
-
-        static void Each(Component[] all, string method)
-        {
-            foreach (Component c in all)
-            {
-                MonoBehaviour m = c as MonoBehaviour;
-                if (m != null && m.started && m.on) Call(m, method, null);
-            }
         }
 
         public static void Reset()
@@ -82,7 +76,6 @@ namespace UnityEngine
             Screen.height = 1080;
             Screen.fullScreen = true;
             Cursor.visible = true;
-            Cursor.texture = null;
             QualitySettings.vSyncCount = 1;
         }
 
@@ -141,15 +134,15 @@ namespace UnityEngine
 
         internal static void Deactivate(GameObject go)
         {
-            foreach (Component c in go.comps.ToArray())
-            {
-                MonoBehaviour m = c as MonoBehaviour;
-                if (m == null) continue;
-                m.StopAllCoroutines();
-                if (m.on) SetOn(m, false);
-            }
+            foreach (Component c in go.comps.ToArray()) if (c is MonoBehaviour) Stop((MonoBehaviour)c);
             foreach (Transform t in go.transform.children.ToArray())
                 if (t.gameObject.activeSelf) Deactivate(t.gameObject);
+        }
+
+        static void Stop(MonoBehaviour m)
+        {
+            m.StopAllCoroutines();
+            if (m.on) SetOn(m, false);
         }
 
         static void Kill(Object o)
@@ -168,10 +161,8 @@ namespace UnityEngine
             }
             else if (c is MonoBehaviour)
             {
-                MonoBehaviour m = (MonoBehaviour)c;
-                m.StopAllCoroutines();
-                if (m.on) SetOn(m, false);
-                if (m.awoken) Call(m, "OnDestroy", null);
+                Stop((MonoBehaviour)c);
+                if (((MonoBehaviour)c).awoken) Call(c, "OnDestroy", null);
             }
             if (c is Transform) return;
             if (c != null) c.go.comps.Remove(c);

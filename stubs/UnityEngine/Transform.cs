@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
@@ -41,7 +40,6 @@ namespace UnityEngine
             if (p != null) p.children.Add(this); else Engine.roots.Add(go);
         }
 
-
         public int GetSiblingIndex()
         {
             return _parent != null ? _parent.children.IndexOf(this) : Engine.roots.IndexOf(go);
@@ -49,10 +47,8 @@ namespace UnityEngine
 
         public void SetSiblingIndex(int index)
         {
-            if (_parent == null) { Engine.roots.Remove(go); Engine.roots.Insert(Math.Max(0, Math.Min(index, Engine.roots.Count)), go); return; }
-            List<Transform> s = _parent.children;
-            s.Remove(this);
-            s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
+            _parent.children.Remove(this);
+            _parent.children.Insert(index, this);
         }
 
         internal Transform Replace(Type type)

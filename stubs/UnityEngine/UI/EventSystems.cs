@@ -53,7 +53,7 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left, Right }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button { get; set; }
 		public int clickCount { get; set; }
@@ -72,13 +72,12 @@ namespace UnityEngine.EventSystems
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 		public static EventFunction<IMoveHandler> moveHandler { get; } = (h, e) => h.OnMove((AxisEventData)e);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick((PointerEventData)e);
-		public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
 		public static EventFunction<ISelectHandler> selectHandler { get; } = (h, e) => h.OnSelect(e);
 
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
 			if (target == null || !target.activeInHierarchy) return false;
-			var hs = target.GetComponentsInChildren<Component>().Where(c => c.gameObject == target && c is T && (!(c is Behaviour) || ((Behaviour)c).isActiveAndEnabled)).ToList();
+			var hs = target.comps.Where(c => c is T && ((Behaviour)c).isActiveAndEnabled).ToList();
 			foreach (var h in hs) functor((T)(object)h, eventData);
 			return hs.Count > 0;
 		}
