@@ -1,4 +1,4 @@
-// Stands in for Unity's engine API: Screen (size the host sets), Resolution, QualitySettings.
+// Stands in for Unity's engine API: Screen (1920 x 1080 until SetResolution, which the host can call), Resolution, QualitySettings.
 namespace UnityEngine
 {
     public static class Screen
