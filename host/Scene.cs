@@ -164,11 +164,13 @@ public static class Scene
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
         // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
+        // The web build's scene holds ScreenMainWeb as its main screen, the object named ScreenMain.
+        bool web = platform == RuntimePlatform.WebGLPlayer;
         var types = typeof(SteamManager).Assembly.GetTypes().Concat(game.GetTypes())
-            .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t))
+            .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t) && !(web && t == typeof(ScreenMain)))
             .Concat(new[] { typeof(EventSystem) }).ToList();
         foreach (var t in types)
-            singles[t] = Add(new GameObject(t.Name), t, root.transform);
+            singles[t] = Add(new GameObject(web && t == typeof(ScreenMainWeb) ? "ScreenMain" : t.Name), t, root.transform);
         foreach (var c in singles.Values.ToList())
             Fill(c, 0);
         foreach (var g in groups)
@@ -220,6 +222,17 @@ public static class Scene
             if (c is TScreen) ((TScreen)c).buttons = ((TScreen)c).buttons.Concat(made).Concat(c.GetType().GetFields().Select(f => f.GetValue(c)).OfType<PButtonLock>()).ToArray();
         }
         foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
+        // The logo holds its cells (a blank placeholder grid), scaled in by index.
+        for (int i = 0; i < 25; i++)
+        {
+            LogoCell cell = (LogoCell)Add(new GameObject("LogoCell" + i), typeof(LogoCell), ((PanelLogo)singles[typeof(PanelLogo)]).logo.transform);
+            cell.index = i;
+            Fill(cell, 1);
+        }
+        // The level browser's puzzle buttons navigate only once their page is selected (ScreenLevels.SelectGroup);
+        // the tutorial menu's navigation starts on the beginner lesson.
+        ((GameObject)Field("ScreenLevels.prefabButtonPuzzle")).GetComponent<Button>().navigation = new Navigation();
+        Commands.Find("ScreenTutorial/buttonBeginner").transform.SetSiblingIndex(0);
         root.SetActive(true);
     }
 

@@ -166,10 +166,10 @@ public class GameCell : Cell
             {
                 if (cell.state == CellState.Cleared || cell.state == CellState.Marked)
                 {
-                    cell.Color();
-
                     if (grid != null)
-                        grid.undoManager.Add(cell.x, cell.y, CellState.Cleared, CellState.Colored);
+                        grid.undoManager.Add(cell.x, cell.y, cell.state, CellState.Colored);
+
+                    cell.Color();
 
                     if (onClickCell != null)
                         onClickCell(cell, 0);
@@ -188,10 +188,10 @@ public class GameCell : Cell
             {
                 if (cell.state == CellState.Cleared || cell.state == CellState.Marked)
                 {
-                    cell.Cross();
-
                     if (grid != null)
-                        grid.undoManager.Add(cell.x, cell.y, CellState.Cleared, CellState.Crossed);
+                        grid.undoManager.Add(cell.x, cell.y, cell.state, CellState.Crossed);
+
+                    cell.Cross();
 
                     if (onClickCell != null)
                         onClickCell(cell, 1);
@@ -300,10 +300,10 @@ public class GameCell : Cell
                         firstSlideCoord = new Vector2(x, y);
 
                         mouseState = MouseState.Color;
-                        Color();
-
                         if (grid != null)
-                            grid.undoManager.Add(x, y, CellState.Cleared, CellState.Colored);
+                            grid.undoManager.Add(x, y, state, CellState.Colored);
+
+                        Color();
                     }
                     else if(state == CellState.Colored)
                     {
@@ -326,10 +326,10 @@ public class GameCell : Cell
                         firstSlideCoord = new Vector2(x, y);
 
                         mouseState = MouseState.Cross;
-                        Cross();
-
                         if (grid != null)
-                            grid.undoManager.Add(x, y, CellState.Cleared, CellState.Crossed);
+                            grid.undoManager.Add(x, y, state, CellState.Crossed);
+
+                        Cross();
                     }
                     else if(state == CellState.Crossed)
                     {

@@ -144,7 +144,9 @@ public class Grid : MonoBehaviour
                 return;
         }
 
+        // The press that solves ends here: its release reaches no cell.
         GameCell.interactive = false;
+        Cell.mouseState = Cell.MouseState.Idle;
         if (onGridSolved != null)
             onGridSolved();
     }

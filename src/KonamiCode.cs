@@ -40,7 +40,8 @@ public class KonamiCode : Singleton<KonamiCode>
 		if (keys.SequenceEqual(code))
 		{
 			keys.Clear();
-			done = true;
+			// The joypad's A that ends the code also presses the selected button: the menus swallow that press.
+			done = Input.GetKeyDown(KeyCode.JoystickButton0);
 
 			if (onCode != null)
 			{

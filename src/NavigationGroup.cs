@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -44,10 +45,17 @@ public class NavigationGroup : MonoBehaviour
 		else if (Input.GetKeyDown(KeyCode.LeftArrow)) axis.moveDir = MoveDirection.Left;
 		else if (Input.GetKeyDown(KeyCode.RightArrow)) axis.moveDir = MoveDirection.Right;
 
+		// The move comes at the end of the frame, once UIController has taken the key's input type.
 		if (axis.moveDir != MoveDirection.None)
 		{
-			ExecuteEvents.Execute(current, axis, ExecuteEvents.moveHandler);
+			StartCoroutine(Move(current, axis));
 		}
+	}
+
+	IEnumerator Move(GameObject current, AxisEventData axis)
+	{
+		yield return new WaitForEndOfFrame();
+		ExecuteEvents.Execute(current, axis, ExecuteEvents.moveHandler);
 	}
 
 	public void SelectFirst()

@@ -555,6 +555,8 @@ public class PanelEdit : MonoBehaviour
         fileSaved = false;
         newChangesSinceLastSave = false;
         Main.Get.currentWork = new WorkData("Untitled", "Unthemed", "Sample Studio", minColumns, minRows);
+        Clean();
+        Open();
         ResetData();
         uiPicture.grid.Paint(Color.clear);
         uiPuzzle.grid.Paint(Color.clear);
@@ -565,6 +567,8 @@ public class PanelEdit : MonoBehaviour
     {
       fileSaved = false;
       Main.Get.currentWork = new WorkData("Untitled", "Unthemed", "Sample Studio", minColumns, minRows);
+      Clean();
+      Open();
       ResetData();
       uiPicture.grid.Paint(Color.clear);
       uiPuzzle.grid.Paint(Color.clear);

@@ -4,6 +4,7 @@ public class WebData : MonoBehaviour
 {
 	public static void Save(PlayerData playerData)
 	{
+		PlayerPrefs.SetInt("WebThemeShown", playerData.profiles[0].themeShown ? 1 : 0);
 		PlayerPrefs.SetInt("WebHintsEnabled", playerData.profiles[0].hintsEnabled ? 1 : 0);
 		PlayerPrefs.SetInt("WebNumbersEnabled", playerData.profiles[0].numbersEnabled ? 1 : 0);
 		PlayerPrefs.SetInt("WebUndoEnabled", playerData.profiles[0].undoEnabled ? 1 : 0);
@@ -28,6 +29,7 @@ public class WebData : MonoBehaviour
 	{
 		PlayerData playerData = new PlayerData();
 		
+		playerData.profiles[0].themeShown = PlayerPrefs.GetInt("WebThemeShown", 1) > 0;
 		playerData.profiles[0].hintsEnabled = PlayerPrefs.GetInt("WebHintsEnabled", 1) > 0;
 		playerData.profiles[0].numbersEnabled =  PlayerPrefs.GetInt("WebNumbersEnabled", 1) > 0;
 		playerData.profiles[0].undoEnabled = PlayerPrefs.GetInt("WebUndoEnabled", 1) > 0;

@@ -10,8 +10,14 @@ public class BootTests
             game.Run("wait 0.5");
             Assert.Contains("<ScreenLogo1>", game.Show());
             game.Run("wait 3");
-            Assert.Contains("<ScreenLogo2>", game.Show());
+            string logo = game.Show();
+            Assert.Contains("<ScreenLogo2>", logo);
+            Assert.DoesNotContain("labelVersion", logo);
             game.Run("key Return", "wait 2");
+            // The skip completes the logo's cells scaling in.
+            var cells = Scene.root.GetComponentsInChildren<LogoCell>(true);
+            Assert.NotEmpty(cells);
+            Assert.All(cells, c => Assert.Equal(UnityEngine.Vector3.one, c.cellColored.transform.localScale));
             string shown = game.Show();
             Assert.Contains("<ScreenProfiles>", shown);
             Assert.Contains("SLOT A/label \"No Save\"", shown);

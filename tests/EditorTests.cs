@@ -66,6 +66,9 @@ public class EditorTests
             Assert.Contains("Workshop will be available soon", game.Show("PanelMessage"));
             game.Run("click OK", "set PanelEdit/menu 0");
             Assert.Equal(Empty, Grid(game, Puz + "grid"));
+            // NEW leaves the grids on its new work: the size set after it is the work's.
+            game.Run("set PanelEdit/sliderColumns 7");
+            Assert.Equal(7, Main.Get.currentWork.gridWidth);
             game.Run("set PanelEdit/menu 9", "wait 2");
             Assert.Contains("<ScreenWorkshop>", game.Show());
         }
@@ -196,9 +199,12 @@ public class EditorTests
             foreach (string cell in new[] { "2_0", "0_1", "1_1", "2_1", "3_1", "4_1", "2_2", "2_3" }) game.Drag(0, play + "cell_" + cell);
             game.Run("wait 3");
             Assert.Contains("buttonPause [button] [off]", game.Show("PanelTest"));
-            game.Run("click PanelTest/grid/buttonBack", "set PanelEdit/menu 6", "wait 3", "click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "click YES");
+            // Back in the editor, the first click after a test play solved with the mouse paints.
+            game.Run("click PanelTest/grid/buttonBack");
+            game.Drag(0, Puz + "grid/cell_0_4");
+            game.Run("set PanelEdit/menu 6", "wait 3", "click PanelTest/buttonPause", "wait 1", "click PanelPause/buttonGiveUp", "click YES");
             Assert.DoesNotContain("PanelTest", game.Show());
-            Assert.Equal(string.Join(" ", plus), Grid(game, Puz + "grid"));
+            Assert.Equal(string.Join(" ", plus.Take(4)) + " #....", Grid(game, Puz + "grid"));
         }
     }
 }

@@ -105,11 +105,17 @@ public class ExtrasTests
             game.Run("click ScreenCredits/buttonBack", "wait 2", "click ScreenExtra/buttonBack", "wait 2");
             Assert.Contains("<ScreenMain>", game.Show());
 
-            game.Run("key UpArrow", "key UpArrow", "key DownArrow", "key DownArrow", "key LeftArrow", "key RightArrow", "key LeftArrow", "key RightArrow", "key B", "key A", "wait 1");
+            string[] arrows = { "key UpArrow", "key UpArrow", "key DownArrow", "key DownArrow", "key LeftArrow", "key RightArrow", "key LeftArrow", "key RightArrow" };
+            game.Run(arrows.Concat(new[] { "key B", "key A", "wait 1" }).ToArray());
             Assert.Contains("ACH_SCANNER", File.ReadAllText(Path.Combine(game.data, "steam", "stats.json")));
+            // A keyboard's A presses nothing, so the next click counts; the joypad's A that ends the code is swallowed.
+            game.Run("click ScreenMain/buttonExtra", "wait 2");
+            Assert.Contains("<ScreenExtra>", game.Show());
             game.Restart();
             Assert.True(PlayerManager.profile.bonusLevelsUnlocked);
             Assert.Contains(game.Get<AchievementManager>().achievementsProgress, a => a.id == "ACH_SCANNER" && a.completed);
+            game.Run(arrows.Concat(new[] { "key JoystickButton1", "key JoystickButton0", "wait 2" }).ToArray());
+            Assert.DoesNotContain("<PanelSetup>", game.Show());
             game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1");
             Assert.Contains("\"Find the secret code.\"", game.Show("PanelAchievements"));
         }

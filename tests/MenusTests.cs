@@ -50,10 +50,11 @@ public class MenusTests
             Assert.True(Engine.quitRequested);
 
             game.Restart(RuntimePlatform.WebGLPlayer);
-            game.Run("call ScreenManager.Close ScreenMain", "call ScreenManager.Open ScreenMainWeb", "wait 1", "click ScreenMainWeb/buttonPlay", "wait 1");
+            Assert.Contains("ScreenMain <ScreenMainWeb>", game.Show());
+            game.Run("click ScreenMain/buttonPlay", "wait 1");
             Assert.Contains("ScreenPlay/buttonClassic", game.Show());
             game.Run("click ScreenPlay/buttonBack", "wait 1");
-            Assert.Contains("<ScreenMain>", game.Show());
+            Assert.Contains("ScreenMain <ScreenMainWeb>", game.Show());
         }
     }
 
@@ -114,12 +115,12 @@ public class MenusTests
     {
         using (var game = new Play(RuntimePlatform.WebGLPlayer))
         {
-            game.Run("click ScreenMain/buttonPlay", "wait 1", "click PanelSetup/buttonExpert", "wait 2", "click ScreenLevels/buttonPlay", "wait 3",
+            game.Run("click ScreenMain/buttonPlay", "wait 1", "click ScreenPlay/buttonClassic", "wait 1", "click PanelSetup/buttonExpert", "wait 2", "click ScreenLevels/buttonPlay", "wait 3",
                 "click ScreenPuzzle/buttonPause", "wait 1", "click PanelPause/buttonSuspend", "wait 0.5", "click PanelMessage/button1", "wait 2");
             Assert.False(File.Exists(Path.Combine(game.data, "player.sav")));
             game.Restart(RuntimePlatform.WebGLPlayer);
             Profile p = PlayerManager.profile;
-            Assert.Equal(new[] { false, false, false }, new[] { p.hintsEnabled, p.numbersEnabled, p.undoEnabled });
+            Assert.Equal(new[] { false, false, false, false }, new[] { p.themeShown, p.hintsEnabled, p.numbersEnabled, p.undoEnabled });
             PuzzleStatus status = Assert.Single(p.puzzles);
             Assert.Equal("0001", status.id);
             Assert.InRange(status.time, 2f, 3f);

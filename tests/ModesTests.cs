@@ -28,9 +28,9 @@ public class ModesTests
         using (var game = new Play().Levels())
         {
             game.Run("click ScreenLevels/buttonShuffle", "wait 1");
-            Assert.Contains("labelPuzzlesAvailable \"30 puzzles available\"", game.Show("PanelShuffle"));
+            Assert.Contains("labelPuzzlesAvailable \"60 puzzles available\"", game.Show("PanelShuffle"));
             game.Run("set PanelShuffle/sliderSizeMin 10");
-            Assert.Contains("\"15 puzzles available\"", game.Show("PanelShuffle"));
+            Assert.Contains("\"45 puzzles available\"", game.Show("PanelShuffle"));
             game.Run("set PanelShuffle/sliderSizeMax 5");
             Assert.Contains("labelSizeMinValue \"5\"\nPanelShuffle/labelSizeMaxValue \"5\"", game.Show("PanelShuffle"));
             game.Run("click PanelShuffle/buttonPlay", "wait 2");
@@ -75,8 +75,8 @@ public class ModesTests
             game.Run("click PanelMessage/button1");
             PlayerManager.profile.puzzles.AddRange(Enumerable.Range(1, 60).Select(i => new PuzzleStatus(i.ToString("0000")) { resolved = true }));
             game.Run("click ScreenPlay/buttonRandom", "wait 1");
-            Assert.Contains("\"30 puzzles available\"", game.Show("PanelRandom"));
-            game.Run("set PanelRandom/sliderSizeMin 10", "click PanelRandom/buttonPlay", "wait 2");
+            Assert.Contains("\"60 puzzles available\"", game.Show("PanelRandom"));
+            game.Run("set PanelRandom/sliderSizeMin 10", "set PanelRandom/sliderSizeMax 10", "click PanelRandom/buttonPlay", "wait 2");
             Assert.Equal(10, PuzzleManager.currentSPuzzle.width);
             Assert.Contains("<ScreenPuzzle>", game.Show());
         }
@@ -149,7 +149,9 @@ public class ModesTests
             Input.SetAxis("VerticalDpad", 0);
             Assert.Equal(UIController.InputType.Joypad, UIController.Get.inputType);
             Assert.Equal("buttonPlay", EventSystem.current.currentSelectedGameObject.name);
-            game.Run("click ScreenMain/buttonTutorial", "wait 2", "key JoystickButton1", "wait 2");
+            game.Run("click ScreenMain/buttonTutorial", "wait 2");
+            Assert.Equal("buttonBeginner", EventSystem.current.currentSelectedGameObject.name);
+            game.Run("key JoystickButton1", "wait 2");
             Assert.Contains("<ScreenMain>", game.Show());
             game.Run("click ScreenMain/buttonTutorial", "wait 2");
             Lesson(game);

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class PuzzleTests
@@ -66,7 +67,7 @@ public class PuzzleTests
             Assert.Contains("textTitle \"Heart\"", info);
             Assert.Contains("textTime \"00:00:0", info);
             Transform pages = levels.panelPuzzles.transform;
-            Assert.Equal(2, pages.childCount);
+            Assert.Equal(4, pages.childCount);
             game.Run("click ScreenLevels/buttonNextGroup", "wait 1");
             Assert.Equal(-1920, pages.localPosition.x);
             Input.SetAxis("Mouse ScrollWheel", 1);
@@ -84,19 +85,32 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void ArrowKeysMoveTheSelectionAndItsInfoWithinThePage()
+    {
+        using (var game = Start(open: false))
+        {
+            game.Run("hover ScreenLevels/buttonPlay", "click ScreenLevels/panelPuzzles/prefabPuzzlesGroup(Clone)/prefabButtonPuzzle(Clone)", "key RightArrow", "wait 1");
+            Assert.Contains("textTag \"" + PuzzleManager.puzzles[1].tag, game.Show("ScreenLevels/prefabPanelPuzzleInfo(Clone)"));
+            PlayerManager.profile.bonusLevelsUnlocked = true;
+            game.Run("click ScreenLevels/buttonBack", "wait 2", "click ScreenMain/buttonPlay", "click PanelSetup/buttonBeginner", "wait 3", "call ScreenLevels.OnClickPuzzlesGroup 4", "wait 1", "key LeftArrow", "wait 1");
+            Assert.Equal("0151", EventSystem.current.currentSelectedGameObject.GetComponent<ButtonPuzzle>().data.id);
+        }
+    }
+
+    [Fact]
     public void LockRuleKeepsTenPuzzlesAheadOfTheSolvedCount()
     {
         using (var game = Start(open: false))
         {
             ScreenLevels levels = game.Get<ScreenLevels>();
-            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 10), levels.GetComponentsInChildren<ButtonPuzzle>().Select(b => b.iconLock.activeSelf));
+            Assert.Equal(Enumerable.Range(0, 60).Select(i => i >= 10), levels.GetComponentsInChildren<ButtonPuzzle>().Select(b => b.iconLock.activeSelf));
             game.Run("call ScreenLevels.OnClickButtonPuzzle 10");
             Assert.Contains("buttonPlay [button] [off]", game.Show("ScreenLevels"));
             foreach (string id in new[] { "0001", "0002", "0020" })
                 PlayerManager.profile.puzzles.Add(new PuzzleStatus(id) { resolved = true });
             game.Run("click ScreenLevels/buttonBack", "wait 2", "click ScreenMain/buttonPlay", "wait 3");
             ButtonPuzzle[] buttons = levels.GetComponentsInChildren<ButtonPuzzle>();
-            Assert.Equal(Enumerable.Range(0, 30).Select(i => i >= 13 && i != 19), buttons.Select(b => b.iconLock.activeSelf));
+            Assert.Equal(Enumerable.Range(0, 60).Select(i => i >= 13 && i != 19), buttons.Select(b => b.iconLock.activeSelf));
             Assert.True(buttons[19].picture.activeSelf);
         }
     }
@@ -226,6 +240,11 @@ public class PuzzleTests
             Assert.Contains("buttonRedo [button] [off]", game.Show("ScreenPuzzle"));
             game.Run("click ScreenPuzzle/buttonUndo", "click ScreenPuzzle/buttonRedo");
             Assert.Equal(".....|##...|.....|.....|....m|", Rows(game));
+            // Filling marked cells, by a press and by a drag, then undoing brings the marks back.
+            Click(game, 2, "3,4");
+            Click(game, 0, "4,4-3,4");
+            game.Run("click ScreenPuzzle/buttonUndo");
+            Assert.Equal(".....|##...|.....|.....|...mm|", Rows(game));
         }
     }
 }
