@@ -163,9 +163,9 @@ public static class Scene
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
         // The web build's scene holds ScreenMainWeb as its main screen, the object named ScreenMain.
         bool web = platform == RuntimePlatform.WebGLPlayer;
+        // SteamManager first, so that Steam is up when the others' OnEnable registers its callbacks.
         var types = typeof(SteamManager).Assembly.GetTypes().Concat(game.GetTypes())
             .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && InScene(t) && !(web && t == typeof(ScreenMain)))
             .Concat(new[] { typeof(EventSystem) }).ToList();
@@ -223,9 +223,10 @@ public static class Scene
         }
         foreach (var c in colors) Commands.Find(c.Key).GetComponent<Graphic>().color = c.Value;
         // The logo holds its cells (a blank placeholder grid), scaled in by index.
+        Transform logo = ((Logo)Field("PanelLogo.logo")).transform;
         for (int i = 0; i < 25; i++)
         {
-            LogoCell cell = (LogoCell)Add(new GameObject("LogoCell" + i), typeof(LogoCell), ((PanelLogo)singles[typeof(PanelLogo)]).logo.transform);
+            LogoCell cell = (LogoCell)Add(new GameObject("LogoCell" + i), typeof(LogoCell), logo);
             cell.index = i;
             Fill(cell, 1);
         }
