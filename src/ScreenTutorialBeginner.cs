@@ -121,7 +121,9 @@ public class ScreenTutorialBeginner : TScreen
 
     public void OnClickNextStep()
     {
-        GoNextStep();
+        // The fader blocks clicks, not a submit on the selected button, while it covers a step.
+        if (!fader.raycastTarget)
+            GoNextStep();
     }
 
     // -------------------------------------------------------------------------
@@ -166,6 +168,12 @@ public class ScreenTutorialBeginner : TScreen
         // Init makes the fader opaque and resets to step 0; InitStep then builds that step and
         // fades back in.
         PanelPause.Get.Close();
+
+        // Navigation comes back on here (cell input when the next grid is built) and, as in
+        // GoNextStep, pause stays off and the old grid is destroyed before step 0 is built.
+        navGroup.SetNavigation(true);
+        buttonPause.button.interactable = false;
+        grid.Destroy();
 
         Init();
         InitStep();

@@ -118,7 +118,9 @@ public class ScreenTutorialExpert : TScreen
 
     public void OnClickNextStep()
     {
-        GoNextStep();
+        // The fader blocks clicks, not a submit on the selected button, while it covers a step.
+        if (!fader.raycastTarget)
+            GoNextStep();
     }
 
     // -------------------------------------------------------------------------
@@ -164,6 +166,12 @@ public class ScreenTutorialExpert : TScreen
         // Restarting reloads the step list, returns to step 0 and rebuilds it behind a fresh
         // opaque fader.
         PanelPause.Get.Close();
+
+        // Navigation comes back on here (cell input when the next grid is built) and, as in
+        // GoNextStep, pause stays off and the old grid is destroyed before step 0 is built.
+        navGroup.SetNavigation(true);
+        buttonPause.button.interactable = false;
+        grid.Destroy();
 
         Init();
         InitStep();

@@ -96,6 +96,11 @@ public class ModesTests
             Assert.Contains("##...", game.Show(S + "/grid"));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonRestart", "wait 2");
             Assert.Contains("STEP</color> 01/06", game.Show(S));
+            // Restart leaves no old grid and gives the arrows back; a second submit during the fade is not a second step.
+            Assert.Empty(game.Get<ScreenTutorialBeginner>().grid.cells);
+            Assert.Equal(UnityEngine.UI.Navigation.Mode.Automatic, game.Get<ScreenTutorialBeginner>().buttonPause.button.navigation.mode);
+            game.Run("key Return", "key Return", "wait 2.5");
+            Assert.Contains("STEP</color> 02/06", game.Show(S));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
             Assert.Contains("<ScreenTutorial>", game.Show());
             Lesson(game);
@@ -108,6 +113,12 @@ public class ModesTests
             Assert.Contains("buttonExpert [button]\n", game.Show("ScreenTutorial"));
             game.Restart();
             Assert.True(PlayerManager.profile.tutoBeginnerFinished);
+            game.Run("click ScreenMain/buttonTutorial", "wait 2", "click ScreenTutorial/buttonExpert", "wait 2", "key Return", "key Return", "wait 2.5");
+            Assert.Contains("STEP</color> 02/06", game.Show("ScreenTutorialExpert"));
+            game.Run("key Escape", "wait 1", "click PanelPause/buttonRestart", "wait 2");
+            ScreenTutorialExpert expert = game.Get<ScreenTutorialExpert>();
+            Assert.Empty(expert.grid.cells);
+            Assert.Equal(UnityEngine.UI.Navigation.Mode.Automatic, expert.buttonPause.button.navigation.mode);
         }
     }
 
