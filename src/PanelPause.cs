@@ -1,8 +1,9 @@
 /*
  * Pause menu shared by the game and the tutorial screens. Opening it turns on navigation, selects
  * the first button and sizes the background according to the current screen. Settings and
- * achievements open on top of it, and their close or back buttons get a listener that turns this
- * panel's navigation back on and reselects the remembered button. Resume only closes the panel;
+ * achievements open on top of it, and closing them (the settings' close button, or the achievements
+ * panel by any way) runs a listener, removed as it runs, that turns this panel's navigation back on
+ * and reselects the remembered button. Resume only closes the panel;
  * screens that open it attach their own listeners to the public buttons to react to resume,
  * restart and give-up.
  */
@@ -112,6 +113,7 @@ public class PanelPause : TPanel
 
     public void OnCloseSettings()
     {
+        PanelGeneral.Get.buttonClose.onClick.RemoveListener(OnCloseSettings);
         navGroup.SetNavigation(true);
         navGroup.selected.Select();
     }
@@ -121,7 +123,7 @@ public class PanelPause : TPanel
     public void OnClickAchievements()
     {
         navGroup.SetNavigation(false);
-        PanelAchievements.Get.buttonBack.onClick.AddListener(OnCloseAchievements);
+        PanelAchievements.Get.onClose += OnCloseAchievements;
         PanelAchievements.Get.Open();
     }
 
@@ -129,6 +131,7 @@ public class PanelPause : TPanel
 
     public void OnCloseAchievements()
     {
+        PanelAchievements.Get.onClose -= OnCloseAchievements;
         navGroup.SetNavigation(true);
         navGroup.selected.Select();
     }

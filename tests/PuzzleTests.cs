@@ -213,6 +213,11 @@ public class PuzzleTests
             game.Run("click ScreenPuzzle/buttonPause", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
             Assert.Contains("<ScreenLevels>", game.Show());
             Assert.Null(Status("0001").grid);
+            // Achievements and settings closed later from other screens no longer reach the pause panel.
+            game.Run("click ScreenLevels/buttonBack", "wait 2", "click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1", "click PanelAchievements/buttonBack");
+            Assert.Equal(game.Get<ScreenExtra>().transform, EventSystem.current.currentSelectedGameObject.transform.parent);
+            game.Run("click ScreenExtra/buttonBack", "wait 2", "click ScreenMain/buttonEditor", "wait 2", "set PanelEdit/menu 8", "click PanelGeneral/buttonClose");
+            Assert.NotEqual(game.Get<PanelPause>().transform, EventSystem.current.currentSelectedGameObject.transform.parent);
         }
     }
 
