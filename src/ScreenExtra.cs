@@ -109,6 +109,7 @@ public class ScreenExtra : TScreen
 	public void OnClickSettings()
 	{
 		navGroup.SetNavigation(false);
+		UIController.Get.onPressB -= OnPressB;
 		PanelGeneral.Get.buttonClose.onClick.AddListener(OnCloseSettings);
 		PanelGeneral.Get.Open();
 	}
@@ -119,5 +120,6 @@ public class ScreenExtra : TScreen
 		
 		navGroup.SetNavigation(true);
 		navGroup.selected.Select();
+		UIController.Get.onPressB += OnPressB;
 	}
 }

@@ -104,6 +104,7 @@ public class ScreenPlay : TScreen {
 
 	public void OnClickSettings () {
 		navGroup.SetNavigation (false);
+		Singleton<UIController>.Get.onPressB -= OnPressB;
 		PanelGeneral.Get.buttonClose.onClick.AddListener(OnCloseSettings);
 		PanelGeneral.Get.Open ();
 	}
@@ -112,5 +113,6 @@ public class ScreenPlay : TScreen {
 		PanelGeneral.Get.buttonClose.onClick.RemoveListener(OnCloseSettings);
 		navGroup.SetNavigation (true);
 		navGroup.selected.Select();
+		Singleton<UIController>.Get.onPressB += OnPressB;
 	}
 }

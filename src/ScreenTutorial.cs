@@ -103,6 +103,7 @@ public class ScreenTutorial : TScreen
     public void OnClickSettings()
     {
         navGroup.SetNavigation(false);
+        Singleton<UIController>.Get.onPressB -= OnPressB;
         PanelGeneral.Get.buttonClose.onClick.AddListener(OnCloseSettings);
         PanelGeneral.Get.Open();
     }
@@ -116,6 +117,7 @@ public class ScreenTutorial : TScreen
         PanelGeneral.Get.buttonClose.onClick.RemoveListener(OnCloseSettings);
         navGroup.SetNavigation(true);
         navGroup.selected.Select();
+        Singleton<UIController>.Get.onPressB += OnPressB;
     }
 
 }

@@ -119,6 +119,7 @@ public class ScreenWorkshop : TScreen
     public void OnClickSettings()
     {
         navGroup.SetNavigation(false);
+        Singleton<UIController>.Get.onPressB -= OnPressB;
         PanelGeneral.Get.buttonClose.onClick.AddListener(OnCloseSettings);
         PanelGeneral.Get.Open();
     }
@@ -131,6 +132,7 @@ public class ScreenWorkshop : TScreen
         PanelGeneral.Get.buttonClose.onClick.RemoveListener(OnCloseSettings);
         navGroup.SetNavigation(true);
         navGroup.selected.Select();
+        Singleton<UIController>.Get.onPressB += OnPressB;
     }
 
 }

@@ -102,7 +102,9 @@ public class ExtrasTests
             float y = content.localPosition.y;
             game.Run("wait 2");
             Assert.InRange(content.localPosition.y - y, 55, 65);
-            game.Run("click ScreenCredits/buttonBack", "wait 2", "click ScreenExtra/buttonBack", "wait 2");
+            game.Run("click ScreenCredits/buttonBack", "wait 2", "click ScreenExtra/buttonSettings", "key JoystickButton1", "wait 2");
+            Assert.Contains("<ScreenExtra>", game.Show());
+            game.Run("click PanelGeneral/buttonClose", "click ScreenExtra/buttonBack", "wait 2");
             Assert.Contains("<ScreenMain>", game.Show());
 
             string[] arrows = { "key UpArrow", "key UpArrow", "key DownArrow", "key DownArrow", "key LeftArrow", "key RightArrow", "key LeftArrow", "key RightArrow" };

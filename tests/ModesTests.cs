@@ -89,6 +89,7 @@ public class ModesTests
         {
             game.Run("click ScreenMain/buttonTutorial", "wait 2");
             Assert.Contains("buttonExpert [button] [off]", game.Show("ScreenTutorial"));
+            game.Run("click ScreenTutorial/buttonSettings", "key JoystickButton1", "wait 2", "click PanelGeneral/buttonClose");
             Lesson(game);
             Assert.Contains("STEP</color> 03/06", game.Show(S));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonResume", "wait 1");
