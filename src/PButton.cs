@@ -103,7 +103,14 @@ public class PButton : MonoBehaviour
 		background.DOFade(0, duration);
 		lighted.DOFade(0, duration);
 		border.DOFade(0, duration);
-		text.DOFade(0, duration);
+		if (text != null)
+		{
+			text.DOFade(0, duration);
+		}
+		if (textAlt != null)
+		{
+			textAlt.DOFade(0, duration);
+		}
 	}
 
 	public void ShiftIn(float duration, float delay = 0, TweenCallback action = null)
@@ -195,6 +202,14 @@ public class PButton : MonoBehaviour
 					action();
 				}
 			});
+		}
+	}
+
+	public void OnDestroy()
+	{
+		if (Singleton<ColorManager>.Get != null)
+		{
+			Singleton<ColorManager>.Get.onMainColorChangedEvent.RemoveListener(ColorChanged);
 		}
 	}
 

@@ -12,6 +12,7 @@ public class MenusTests
         {
             game.Run("click SLOT B", "wait 2");
             Assert.Contains("ScreenMain/buttonSlot/textAlt \"SLOT B\"", game.Show());
+            Assert.Equal(0, game.Get<ScreenProfiles>().buttonSlots[1].textAlt.color.a);
             game.Restart();
             Assert.Contains("ScreenMain/buttonSlot/textAlt \"SLOT B\"", game.Show());
             game.Run("click ScreenMain/buttonProfiles", "wait 2", "click SLOT B/buttonErase");
