@@ -137,6 +137,13 @@ public class ButtonPuzzle : MonoBehaviour
 		imageBorder.rectTransform.sizeDelta = new Vector2(p * data.width + 2, p * data.height + 2);
 	}
 
+	void OnDestroy()
+	{
+		if (ColorManager.Get != null)
+			ColorManager.Get.onMainColorChangedEvent.RemoveListener(ColorChanged);
+		Destroy(texture);
+	}
+
 	void ColorChanged(Color newColor)
 	{
 		background.color = newColor;

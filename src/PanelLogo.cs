@@ -18,6 +18,8 @@ public class PanelLogo : TPanel
 
 	public AudioClip sound;
 
+	private Coroutine logoDisplayed;
+
 	public override void Init()
 	{
 		Get = this;
@@ -46,7 +48,7 @@ public class PanelLogo : TPanel
 
 			logo.Show(animateLogo);
 
-			StartCoroutine(LogoDisplayed());
+			logoDisplayed = StartCoroutine(LogoDisplayed());
 		}
 	}
 
@@ -77,7 +79,7 @@ public class PanelLogo : TPanel
 
 	public void EndAnimation()
 	{
-		StopCoroutine(LogoDisplayed());
+		StopCoroutine(logoDisplayed);
 		logo.EndAnimation();
 		MoveLogo();
 	}

@@ -110,6 +110,9 @@ public class PanelPuzzleInfo : MonoBehaviour
 		textTime.DOFade( 0, duration).SetEase(Ease.InCubic).SetDelay(delay);
 		textTag.DOFade(  0, duration).SetEase(Ease.InCubic).SetDelay(delay);
 
+		colorTag.DOFade(       0, duration).SetEase(Ease.InCubic).SetDelay(delay);
+		colorTagBorder.DOFade( 0, duration).SetEase(Ease.InCubic).SetDelay(delay);
+
 		background.DOFade( 0, duration).SetEase(Ease.InCubic).SetDelay(delay);
 		border.DOFade(     0, duration).SetEase(Ease.InCubic).SetDelay(delay).OnComplete(() => { if (action != null) action(); });
 	}
@@ -222,6 +225,7 @@ public class PanelPuzzleInfo : MonoBehaviour
 	{
 		data = null;
 		puzzleState = null;
+		Destroy(texture);
 		texture = null;
 
 		(PanelGeneral.Get.groupSettings.tabs[0].panel as TabHints).onUpdateHints -= OnUpdateHints;

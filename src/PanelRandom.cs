@@ -57,10 +57,10 @@ public class PanelRandom : TPanel
             }
         }
 
-        sliderSizeMin.value = PlayerPrefs.GetInt("RandomSizeMin", 5);
         sliderSizeMin.maxValue = maxSize;
-        sliderSizeMax.value = PlayerPrefs.GetInt("RandomSizeMax", maxSize);
+        sliderSizeMin.value = PlayerPrefs.GetInt("RandomSizeMin", 5);
         sliderSizeMax.maxValue = maxSize;
+        sliderSizeMax.value = PlayerPrefs.GetInt("RandomSizeMax", maxSize);
 
         labelSizeMinValue.text = sliderSizeMin.value + "";
         labelSizeMaxValue.text = sliderSizeMax.value + "";

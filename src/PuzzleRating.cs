@@ -17,10 +17,10 @@ public class PuzzleRating : MonoBehaviour
     {
         int starsNumber = Mathf.CeilToInt(percent * 5);
 
-        stars[0].color = starsNumber == 1 ? colorOn : colorOff;
-        stars[1].color = starsNumber == 2 ? colorOn : colorOff;
-        stars[2].color = starsNumber == 3 ? colorOn : colorOff;
-        stars[3].color = starsNumber == 4 ? colorOn : colorOff;
-        stars[4].color = starsNumber == 5 ? colorOn : colorOff;
+        stars[0].color = starsNumber >= 1 ? colorOn : colorOff;
+        stars[1].color = starsNumber >= 2 ? colorOn : colorOff;
+        stars[2].color = starsNumber >= 3 ? colorOn : colorOff;
+        stars[3].color = starsNumber >= 4 ? colorOn : colorOff;
+        stars[4].color = starsNumber >= 5 ? colorOn : colorOff;
     }
 }
