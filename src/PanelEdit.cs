@@ -406,8 +406,9 @@ public class PanelEdit : MonoBehaviour
   {
     PanelMessage.Get.Open("Do you want to clear the picture?", "Confirm clear ", "YES", "NO", () =>
     {
-      newChangesSinceLastSave = false;
+      newChangesSinceLastSave = true;
       Main.Get.currentWork.ResetColors();
+      actionManager.Add(Main.Get.currentWork.colors);
       uiPicture.grid.Paint(Color.clear);
       if (activeUI == uiPicture) { preview.SetPixels(activeUI.grid.nbVisibleCols, activeUI.grid.nbVisibleRows, activeUI.grid.cells); }
     });
@@ -417,8 +418,9 @@ public class PanelEdit : MonoBehaviour
   {
     PanelMessage.Get.Open("Do you want to clear the puzzle?", "Confirm clear", "YES", "NO", () =>
     {
-      newChangesSinceLastSave = false;
+      newChangesSinceLastSave = true;
       Main.Get.currentWork.ResetValues();
+      actionManager.Add(Main.Get.currentWork.values);
       uiPuzzle.grid.Paint(Color.clear);
       if (activeUI == uiPuzzle) { preview.SetPixels(activeUI.grid.nbVisibleCols, activeUI.grid.nbVisibleRows, activeUI.grid.cells); }
     });

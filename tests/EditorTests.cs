@@ -61,10 +61,15 @@ public class EditorTests
             game.Run("click PanelEdit/buttonToolInvert");
             Assert.Equal(".##### ###### ###### ###### ######", Grid(game, Puz + "grid"));
             Assert.Equal(0, ((Texture2D)edit.preview.image.texture).GetPixel(0, 4).a);
-            game.Run("click PanelEdit/buttonClearPicture", "click YES", "set PanelEdit/menu 7");
+            // The clear is undone and redone, and NEW warns that it is not saved.
+            game.Run("click PanelEdit/buttonClearPicture", "click YES", "keydown LeftControl", "key Z", "keyup LeftControl");
+            Assert.Equal("...... .##### .##### .##### .#####", Grid(game, Pic + "grid"));
+            game.Run("keydown LeftControl", "key Y", "keyup LeftControl", "set PanelEdit/menu 7");
             Assert.Equal("...... ...... ...... ...... ......", Grid(game, Pic + "grid"));
             Assert.Contains("Workshop will be available soon", game.Show("PanelMessage"));
             game.Run("click OK", "set PanelEdit/menu 0");
+            Assert.Contains("create a new puzzle", game.Show("PanelMessage"));
+            game.Run("click YES");
             Assert.Equal(Empty, Grid(game, Puz + "grid"));
             // NEW leaves the grids on its new work: the size set after it is the work's.
             game.Run("set PanelEdit/sliderColumns 7");
