@@ -782,8 +782,6 @@ public class PanelEdit : MonoBehaviour
         PanelBrowser.Get.executeFile = null;
         PanelBrowser.Get.Close();
         this.dirpath = dirpath;
-        workFilename = filename;
-        newChangesSinceLastSave = false;
       });
     }
     else
@@ -806,8 +804,6 @@ public class PanelEdit : MonoBehaviour
       PanelBrowser.Get.executeFile = null;
       PanelBrowser.Get.Close();
       this.dirpath = dirpath;
-      workFilename = filename;
-      newChangesSinceLastSave = false;
     }
     return false;
   }

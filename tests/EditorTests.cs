@@ -91,10 +91,15 @@ public class EditorTests
             Browse(game);
             game.Run("click PanelBrowser/works");
             Assert.Contains("buttonAction/text \"OPEN\"", game.Show("PanelBrowser"));
-            game.Run("click PanelBrowser/buttonAction", "click PanelBrowser/buttonAction", "set PanelEdit/menu 4", "click PanelBrowser/buttonAction");
+            game.Run("click PanelBrowser/buttonAction", "click PanelBrowser/buttonAction");
+            Paint(game, Pic, ".....", ".....", "..#..");
+            game.Run("set PanelEdit/menu 4", "click PanelBrowser/buttonAction");
             Assert.True(File.Exists(Path.Combine(works, "new project.ppw")));
             Assert.True(File.Exists(Path.Combine(works, "image.png")));
-            game.Run("set PanelEdit/menu 0", "set PanelEdit/menu 1", "click PanelBrowser/buttonLevelUp");
+            // The PNG export leaves the work's name and its unsaved change.
+            game.Run("set PanelEdit/menu 2");
+            Assert.Contains("[new project.ppw]", game.Show("PanelBrowser/inputFileName"));
+            game.Run("click PanelBrowser/buttonClose", "set PanelEdit/menu 0", "click YES", "set PanelEdit/menu 1", "click PanelBrowser/buttonLevelUp");
             Assert.Contains("[" + game.data + "]", game.Show("PanelBrowser/inputDirPath"));
             game.Run("click PanelBrowser/works", "click PanelBrowser/works", "click PanelBrowser/new project.ppw", "click PanelBrowser/buttonAction");
             Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
@@ -102,7 +107,7 @@ public class EditorTests
             game.Run("set PanelEdit/menu 2", "click PanelBrowser/buttonClose", "set PanelEdit/menu 0", "set PanelEdit/menu 3");
             Assert.Equal(Empty, Grid(game, Pic + "grid"));
             game.Run("click PanelBrowser/image.png", "click PanelBrowser/image.png");
-            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
+            Assert.Equal("#.... .#... ..#.. ..... .....", Grid(game, Pic + "grid"));
         }
     }
 
