@@ -234,7 +234,7 @@ public class PanelBrowser : MonoBehaviour
 
     void CheckExtension(ref string filename)
     {
-        if (filename.IndexOf(fileExtension) != filename.Length - 4)
+        if (!filename.EndsWith(fileExtension))
         {
             filename += fileExtension;
         }
