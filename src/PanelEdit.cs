@@ -715,6 +715,7 @@ public class PanelEdit : MonoBehaviour
       if (png.width > maxColumns || png.height > maxRows)
       {
         PanelMessage.Get.Open("The image is too big.\n\nThe size can not exceed 25 x 25 pixels.", "Import PNG", "OK", null, null, null, false);
+        Destroy(png);
         return false;
       }
       else

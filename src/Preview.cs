@@ -58,6 +58,7 @@ public class Preview : MonoBehaviour
 
 	public void SetPixels(int width, int height, List<EditorCell> cells)
 	{
+		Destroy(texture);
 		texture = new Texture2D(width, height);
 
 		for (int y = 0 ; y < height ; y++)
@@ -86,6 +87,7 @@ public class Preview : MonoBehaviour
 
 	public void Destroy()
 	{
+		Destroy(texture);
 		texture = null;
 		image.texture = null;
 	}
