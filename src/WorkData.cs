@@ -229,9 +229,10 @@ public class WorkData
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             binaryFormatter.Binder = new WorkDataBinder();
-            FileStream fileStream = File.Open(filepath, FileMode.Open);
-            data = (WorkData)binaryFormatter.Deserialize(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = File.Open(filepath, FileMode.Open))
+            {
+                data = (WorkData)binaryFormatter.Deserialize(fileStream);
+            }
         }
 
         return data;
