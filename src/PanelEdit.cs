@@ -663,8 +663,7 @@ public class PanelEdit : MonoBehaviour
         PanelBrowser.Get.Close();
         PanelPublishSettings.Get.Hide();
         this.dirpath = dirpath;
-        workFilename = filename;
-        newChangesSinceLastSave = false;
+        puzzleFilename = filename;
       });
     }
     else
@@ -674,8 +673,7 @@ public class PanelEdit : MonoBehaviour
       PanelBrowser.Get.Close();
       PanelPublishSettings.Get.Hide();
       this.dirpath = dirpath;
-      workFilename = filename;
-      newChangesSinceLastSave = false;
+      puzzleFilename = filename;
     }
     return false;
   }
