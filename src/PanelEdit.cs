@@ -873,6 +873,7 @@ public class PanelEdit : MonoBehaviour
 
     menu.ClearOptions();
     menu.AddOptions(menuOptions.ToList());
+    menu.onValueChanged.RemoveListener(OnClickMenuOption);
     menu.onValueChanged.AddListener(OnClickMenuOption);
   }
 
