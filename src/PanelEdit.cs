@@ -460,6 +460,7 @@ public class PanelEdit : MonoBehaviour
 
   public void OnClickToolInvert()
   {
+    newChangesSinceLastSave = true;
     for (int y = 0; y < activeUI.grid.nbVisibleRows; y++)
     {
       for (int x = 0; x < activeUI.grid.nbVisibleCols; x++)

@@ -74,7 +74,9 @@ public class EditorTests
             // NEW leaves the grids on its new work: the size set after it is the work's.
             game.Run("set PanelEdit/sliderColumns 7");
             Assert.Equal(7, Main.Get.currentWork.gridWidth);
-            game.Run("set PanelEdit/menu 9", "wait 2");
+            game.Run("click PanelEdit/toggleLayerPuzzle", "click PanelEdit/buttonToolInvert", "set PanelEdit/menu 9", "wait 1");
+            Assert.Contains("quit the editor", game.Show("PanelMessage"));
+            game.Run("click YES", "wait 2");
             Assert.Contains("<ScreenWorkshop>", game.Show());
         }
     }
