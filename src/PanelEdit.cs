@@ -406,8 +406,9 @@ public class PanelEdit : MonoBehaviour
   {
     PanelMessage.Get.Open("Do you want to clear the picture?", "Confirm clear ", "YES", "NO", () =>
     {
-      newChangesSinceLastSave = false;
+      newChangesSinceLastSave = true;
       Main.Get.currentWork.ResetColors();
+      actionManager.Add(Main.Get.currentWork.colors);
       uiPicture.grid.Paint(Color.clear);
       if (activeUI == uiPicture) { preview.SetPixels(activeUI.grid.nbVisibleCols, activeUI.grid.nbVisibleRows, activeUI.grid.cells); }
     });
@@ -417,8 +418,9 @@ public class PanelEdit : MonoBehaviour
   {
     PanelMessage.Get.Open("Do you want to clear the puzzle?", "Confirm clear", "YES", "NO", () =>
     {
-      newChangesSinceLastSave = false;
+      newChangesSinceLastSave = true;
       Main.Get.currentWork.ResetValues();
+      actionManager.Add(Main.Get.currentWork.values);
       uiPuzzle.grid.Paint(Color.clear);
       if (activeUI == uiPuzzle) { preview.SetPixels(activeUI.grid.nbVisibleCols, activeUI.grid.nbVisibleRows, activeUI.grid.cells); }
     });
@@ -458,6 +460,7 @@ public class PanelEdit : MonoBehaviour
 
   public void OnClickToolInvert()
   {
+    newChangesSinceLastSave = true;
     for (int y = 0; y < activeUI.grid.nbVisibleRows; y++)
     {
       for (int x = 0; x < activeUI.grid.nbVisibleCols; x++)
@@ -661,8 +664,7 @@ public class PanelEdit : MonoBehaviour
         PanelBrowser.Get.Close();
         PanelPublishSettings.Get.Hide();
         this.dirpath = dirpath;
-        workFilename = filename;
-        newChangesSinceLastSave = false;
+        puzzleFilename = filename;
       });
     }
     else
@@ -672,8 +674,7 @@ public class PanelEdit : MonoBehaviour
       PanelBrowser.Get.Close();
       PanelPublishSettings.Get.Hide();
       this.dirpath = dirpath;
-      workFilename = filename;
-      newChangesSinceLastSave = false;
+      puzzleFilename = filename;
     }
     return false;
   }
@@ -713,6 +714,7 @@ public class PanelEdit : MonoBehaviour
       if (png.width > maxColumns || png.height > maxRows)
       {
         PanelMessage.Get.Open("The image is too big.\n\nThe size can not exceed 25 x 25 pixels.", "Import PNG", "OK", null, null, null, false);
+        Destroy(png);
         return false;
       }
       else
@@ -780,8 +782,6 @@ public class PanelEdit : MonoBehaviour
         PanelBrowser.Get.executeFile = null;
         PanelBrowser.Get.Close();
         this.dirpath = dirpath;
-        workFilename = filename;
-        newChangesSinceLastSave = false;
       });
     }
     else
@@ -804,8 +804,6 @@ public class PanelEdit : MonoBehaviour
       PanelBrowser.Get.executeFile = null;
       PanelBrowser.Get.Close();
       this.dirpath = dirpath;
-      workFilename = filename;
-      newChangesSinceLastSave = false;
     }
     return false;
   }
@@ -876,6 +874,7 @@ public class PanelEdit : MonoBehaviour
 
     menu.ClearOptions();
     menu.AddOptions(menuOptions.ToList());
+    menu.onValueChanged.RemoveListener(OnClickMenuOption);
     menu.onValueChanged.AddListener(OnClickMenuOption);
   }
 

@@ -61,15 +61,22 @@ public class EditorTests
             game.Run("click PanelEdit/buttonToolInvert");
             Assert.Equal(".##### ###### ###### ###### ######", Grid(game, Puz + "grid"));
             Assert.Equal(0, ((Texture2D)edit.preview.image.texture).GetPixel(0, 4).a);
-            game.Run("click PanelEdit/buttonClearPicture", "click YES", "set PanelEdit/menu 7");
+            // The clear is undone and redone, and NEW warns that it is not saved.
+            game.Run("click PanelEdit/buttonClearPicture", "click YES", "keydown LeftControl", "key Z", "keyup LeftControl");
+            Assert.Equal("...... .##### .##### .##### .#####", Grid(game, Pic + "grid"));
+            game.Run("keydown LeftControl", "key Y", "keyup LeftControl", "set PanelEdit/menu 7");
             Assert.Equal("...... ...... ...... ...... ......", Grid(game, Pic + "grid"));
             Assert.Contains("Workshop will be available soon", game.Show("PanelMessage"));
             game.Run("click OK", "set PanelEdit/menu 0");
+            Assert.Contains("create a new puzzle", game.Show("PanelMessage"));
+            game.Run("click YES");
             Assert.Equal(Empty, Grid(game, Puz + "grid"));
             // NEW leaves the grids on its new work: the size set after it is the work's.
             game.Run("set PanelEdit/sliderColumns 7");
             Assert.Equal(7, Main.Get.currentWork.gridWidth);
-            game.Run("set PanelEdit/menu 9", "wait 2");
+            game.Run("click PanelEdit/toggleLayerPuzzle", "click PanelEdit/buttonToolInvert", "set PanelEdit/menu 9", "wait 1");
+            Assert.Contains("quit the editor", game.Show("PanelMessage"));
+            game.Run("click YES", "wait 2");
             Assert.Contains("<ScreenWorkshop>", game.Show());
         }
     }
@@ -86,10 +93,15 @@ public class EditorTests
             Browse(game);
             game.Run("click PanelBrowser/works");
             Assert.Contains("buttonAction/text \"OPEN\"", game.Show("PanelBrowser"));
-            game.Run("click PanelBrowser/buttonAction", "click PanelBrowser/buttonAction", "set PanelEdit/menu 4", "click PanelBrowser/buttonAction");
+            game.Run("click PanelBrowser/buttonAction", "click PanelBrowser/buttonAction");
+            Paint(game, Pic, ".....", ".....", "..#..");
+            game.Run("set PanelEdit/menu 4", "click PanelBrowser/buttonAction");
             Assert.True(File.Exists(Path.Combine(works, "new project.ppw")));
             Assert.True(File.Exists(Path.Combine(works, "image.png")));
-            game.Run("set PanelEdit/menu 0", "set PanelEdit/menu 1", "click PanelBrowser/buttonLevelUp");
+            // The PNG export leaves the work's name and its unsaved change.
+            game.Run("set PanelEdit/menu 2");
+            Assert.Contains("[new project.ppw]", game.Show("PanelBrowser/inputFileName"));
+            game.Run("click PanelBrowser/buttonClose", "set PanelEdit/menu 0", "click YES", "set PanelEdit/menu 1", "click PanelBrowser/buttonLevelUp");
             Assert.Contains("[" + game.data + "]", game.Show("PanelBrowser/inputDirPath"));
             game.Run("click PanelBrowser/works", "click PanelBrowser/works", "click PanelBrowser/new project.ppw", "click PanelBrowser/buttonAction");
             Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
@@ -97,7 +109,7 @@ public class EditorTests
             game.Run("set PanelEdit/menu 2", "click PanelBrowser/buttonClose", "set PanelEdit/menu 0", "set PanelEdit/menu 3");
             Assert.Equal(Empty, Grid(game, Pic + "grid"));
             game.Run("click PanelBrowser/image.png", "click PanelBrowser/image.png");
-            Assert.Equal("#.... .#... ..... ..... .....", Grid(game, Pic + "grid"));
+            Assert.Equal("#.... .#... ..#.. ..... .....", Grid(game, Pic + "grid"));
         }
     }
 
