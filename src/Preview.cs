@@ -16,6 +16,7 @@ public class Preview : MonoBehaviour
 
 	public void Init(int width, int height)
 	{
+		Destroy(texture);
 		texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
 		for (int y = 0 ; y < height ; y++)
 			for (int x = 0 ; x < width ; x++)
@@ -28,6 +29,7 @@ public class Preview : MonoBehaviour
 
 	public void Init(PuzzleData data)
 	{
+		Destroy(texture);
 		texture = new Texture2D(data.width, data.height, TextureFormat.ARGB32, false);
 		for (int y = 0 ; y < data.height ; y++)
 			for (int x = 0 ; x < data.width ; x++)
@@ -40,6 +42,7 @@ public class Preview : MonoBehaviour
 
 	public void Init(SPuzzleData data)
 	{
+		Destroy(texture);
 		texture = new Texture2D(data.width, data.height, TextureFormat.ARGB32, false);
 		for (int y = 0 ; y < data.height ; y++)
 			for (int x = 0 ; x < data.width ; x++)
