@@ -187,15 +187,15 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_150_AWARDS"):
-					if (numAwards == 150)
+					if (numAwards >= 150)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_300_AWARDS"):
-					if (numAwards == 300)
+					if (numAwards >= 300)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_450_AWARDS"):
-					if (numAwards == 450)
+					if (numAwards >= 450)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_SOLVE_5X5_WITH_NO_X"):

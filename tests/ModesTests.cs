@@ -117,6 +117,8 @@ public class ModesTests
         using (var game = new Play().Levels())
         {
             game.Run("click ScreenLevels/buttonPlay", "wait 2");
+            // 149 awards already earned: this solve's two step over 150 at once.
+            PlayerManager.profile.puzzles.AddRange(Enumerable.Range(100, 50).Select(i => new PuzzleStatus("0" + i) { resolved = true, nbAwards = i < 149 ? 3 : 2 }));
             Assert.False(game.Get<MouseBlocker>().image.raycastTarget);
             Solve(game, "ScreenPuzzle", PuzzleManager.currentSPuzzle.values, 5);
             game.Run("wait 1");
@@ -125,6 +127,7 @@ public class ModesTests
             string stats = File.ReadAllText(Path.Combine(game.data, "steam", "stats.json"));
             Assert.Contains("\"ACH_FIRST_PUZZLE\"", stats);
             Assert.Contains("\"NumPuzzles5x5\": 1", stats);
+            Assert.Contains("\"ACH_EARN_150_AWARDS\"", stats);
             game.Restart();
             game.Run("click ScreenMain/buttonExtra", "wait 2", "click ScreenExtra/buttonAchievements", "wait 1");
             Assert.Contains("labelProgress \"1/15\"", game.Show("PanelAchievements"));
