@@ -361,8 +361,9 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unknown IDs do nothing. This path does not check m_bStatsValid, but the store it requests
-	/// waits in Update until the stats are valid.
+	/// Unknown IDs do nothing. This path does not check m_bStatsValid: before the stats arrive Steam
+	/// refuses the unlock, and OnUserStatsReceived makes it again; the store it requests waits in
+	/// Update until the stats are valid.
 	/// </summary>
 	private void UnlockAchievement(string achievementId) {
 		Achievement_t a = GetAchievementByID(achievementId);
@@ -400,9 +401,13 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 			
 			// load achievements
 			foreach (Achievement_t achievement in m_Achievements) {
-				// The out argument writes Steam's unlock state straight into the cached flag; name
-				// and description are read only when the lookup succeeds.
+				// The out argument writes Steam's unlock state straight into the cached flag; an unlock
+				// Steam refused before its stats arrived is made again. Name and description are read
+				// only when the lookup succeeds.
+				bool unlocked = achievement.m_bAchieved;
 				bool ret = SteamUserStats.GetAchievement(achievement.m_eAchievementID.ToString(), out achievement.m_bAchieved);
+				if (unlocked && !achievement.m_bAchieved)
+					UnlockAchievement(achievement);
 				
 				if (ret) {
 					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID.ToString(), "name");

@@ -133,6 +133,10 @@ public class ModesTests
             Assert.Contains("labelProgress \"1/15\"", game.Show("PanelAchievements"));
             AchievementPopup first = game.Get<PanelAchievements>().content.GetComponentsInChildren<AchievementPopup>().First(p => p.labelTitle.text == "First picture");
             Assert.True(first.imageOn.activeSelf);
+            // An unlock the game makes before Steam's stats have arrived is kept.
+            game.Restart(boot: false);
+            game.Run("call SteamStatsAndAchievements.OnTutoBeginnerComplete", "wait 1");
+            Assert.Contains("\"ACH_TUTO_BEGINNER\"", File.ReadAllText(Path.Combine(game.data, "steam", "stats.json")));
         }
     }
 

@@ -53,10 +53,11 @@ namespace Steamworks
 			return d == null || (d.Target is UnityEngine.Object && (UnityEngine.Object)d.Target == null);
 		}
 
-		internal static void Post<T>(T data)
+		internal static void Post<T>(T data, System.Action delivered = null)
 		{
 			queue.Add(() =>
 			{
+				if (delivered != null) delivered();
 				foreach (object o in callbacks.ToArray())
 				{
 					Callback<T> c = o as Callback<T>;

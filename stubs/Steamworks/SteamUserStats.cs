@@ -1,4 +1,5 @@
 // Stand-in for Steamworks.NET's SteamUserStats: the local user's stats and achievements, stored in steam/stats.json.
+// As Steam's, SetAchievement fails until the callback of a stats request has been delivered.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -15,6 +16,7 @@ namespace Steamworks
 
 		static Data data = new Data();
 		static HashSet<string> stored = new HashSet<string>();
+		static bool received;
 
 		static string FilePath { get { return Path.Combine(SteamAPI.root, "stats.json"); } }
 		static ulong Game { get { return (ulong)new CGameID(SteamAPI.app); } }
@@ -23,12 +25,13 @@ namespace Steamworks
 		{
 			data = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Data>(File.ReadAllText(FilePath)) : new Data();
 			stored = new HashSet<string>(data.achievements.Keys);
+			received = false;
 		}
 
 		public static bool RequestCurrentStats()
 		{
 			if (!SteamAPI.inited) return false;
-			SteamAPI.Post(new UserStatsReceived_t { m_nGameID = Game, m_eResult = EResult.k_EResultOK });
+			SteamAPI.Post(new UserStatsReceived_t { m_nGameID = Game, m_eResult = EResult.k_EResultOK }, () => received = true);
 			return true;
 		}
 
@@ -55,7 +58,7 @@ namespace Steamworks
 
 		public static bool SetAchievement(string pchName)
 		{
-			if (!SteamAPI.inited) return false;
+			if (!SteamAPI.inited || !received) return false;
 			if (!data.achievements.ContainsKey(pchName)) data.achievements[pchName] = SteamAPI.Now();
 			return true;
 		}
