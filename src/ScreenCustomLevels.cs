@@ -92,7 +92,7 @@ public class ScreenCustomLevels : TScreen
 
         DebugLog.Get.Log("results: " + resultCount);
 
-        for (uint i = 0; i < resultCount; i++)
+        for (uint i = 0; i < resultCount && i < elements.Count; i++)
         {
             SteamUGCDetails_t details;
             string metaData;

@@ -88,6 +88,8 @@ public class ExtrasTests
                 + "ScreenCustomLevels/elements0/labelAuthor \"" + Environment.UserName + "\"\nScreenCustomLevels/elements0/labelDate \""
                 + string.Format("{0:d MMM yyyy}", DateTime.UtcNow) + "\"", shown);
             Assert.DoesNotContain("elements1", shown);
+            game.Get<ScreenCustomLevels>().elements.Clear();
+            game.Run("call ScreenCustomLevels.OnClickBack", "wait 2", "call ScreenManager.Open ScreenCustomLevels", "wait 2");
         }
     }
 
