@@ -87,7 +87,7 @@ public class AchievementPopup : MonoBehaviour
 			imageOff.SetActive(!achievementProgress.completed);
 			imageOn.SetActive(achievementProgress.completed);
 
-			if (data.type == AchievementDefinition.Type.Int)
+			if (data.type != AchievementDefinition.Type.Bool)
 			{
 				sliderProgress.value = achievementProgress.value;
 				sliderProgress.maxValue = data.endValue;

@@ -133,6 +133,10 @@ public class ModesTests
             Assert.Contains("labelProgress \"1/15\"", game.Show("PanelAchievements"));
             AchievementPopup first = game.Get<PanelAchievements>().content.GetComponentsInChildren<AchievementPopup>().First(p => p.labelTitle.text == "First picture");
             Assert.True(first.imageOn.activeSelf);
+            // An achievement counted in floats shows its progress as well.
+            game.Get<AchievementManager>().achievementsDefinition.Find(d => d.id == "ACH_SOLVE_ALL_5X5").type = AchievementDefinition.Type.Float;
+            game.Run("click PanelAchievements/buttonBack", "click ScreenExtra/buttonAchievements", "wait 1");
+            Assert.Contains("labelProgress \"1/15\"", game.Show("PanelAchievements"));
             // An unlock the game makes before Steam's stats have arrived is kept.
             game.Restart(boot: false);
             game.Run("call SteamStatsAndAchievements.OnTutoBeginnerComplete", "wait 1");
