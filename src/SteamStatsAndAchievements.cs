@@ -393,7 +393,8 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		if ((ulong) m_GameID != pCallback.m_nGameID) 
 			return;
 			
-		// On a failed result only a log is written, and m_bStatsValid keeps its value.
+		// On a failed result a log is written, m_bStatsValid keeps its value, and Update requests
+		// the stats again.
 		if (pCallback.m_eResult == EResult.k_EResultOK) {
 			Debug.Log("Received stats and achievements from Steam\n");
 			
@@ -432,6 +433,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		}
 		else {
 			Debug.Log("RequestStats - failed, " + pCallback.m_eResult);
+			m_bRequestedStats = false;
 		}
 	}
 

@@ -186,13 +186,13 @@ public class SteamWorkshop: MonoBehaviour
 		SteamAPICall_t hSteamAPICall = SteamUGC.SendQueryUGCRequest(m_UGCQueryHandle);
 		OnSteamUGCQueryCompletedCallResult.Set(hSteamAPICall);
 	}
-	public void GetQueryUGCResult(uint index, out SteamUGCDetails_t pDetails)
+	public bool GetQueryUGCResult(uint index, out SteamUGCDetails_t pDetails)
 	{
-		bool result = SteamUGC.GetQueryUGCResult(m_UGCQueryHandle, index, out pDetails);
+		return SteamUGC.GetQueryUGCResult(m_UGCQueryHandle, index, out pDetails);
 	}
-	public void GetQueryUGCPreviewURL(uint index, out string pchURL, uint cchURLSize)
+	public bool GetQueryUGCPreviewURL(uint index, out string pchURL, uint cchURLSize)
 	{
-		bool result = SteamUGC.GetQueryUGCPreviewURL(m_UGCQueryHandle, index, out pchURL, cchURLSize);
+		return SteamUGC.GetQueryUGCPreviewURL(m_UGCQueryHandle, index, out pchURL, cchURLSize);
 	}
 	public bool GetQueryUGCMetadata(uint index, out string pchMetadata, uint cchMetadatasize)
 	{
