@@ -187,15 +187,15 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_150_AWARDS"):
-					if (numAwards == 150)
+					if (numAwards >= 150)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_300_AWARDS"):
-					if (numAwards == 300)
+					if (numAwards >= 300)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_EARN_450_AWARDS"):
-					if (numAwards == 450)
+					if (numAwards >= 450)
 						UnlockAchievement(achievement);
 					break;
 				case("ACH_SOLVE_5X5_WITH_NO_X"):
@@ -361,8 +361,9 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unknown IDs do nothing. This path does not check m_bStatsValid, but the store it requests
-	/// waits in Update until the stats are valid.
+	/// Unknown IDs do nothing. This path does not check m_bStatsValid: before the stats arrive Steam
+	/// refuses the unlock, and OnUserStatsReceived makes it again; the store it requests waits in
+	/// Update until the stats are valid.
 	/// </summary>
 	private void UnlockAchievement(string achievementId) {
 		Achievement_t a = GetAchievementByID(achievementId);
@@ -392,7 +393,8 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		if ((ulong) m_GameID != pCallback.m_nGameID) 
 			return;
 			
-		// On a failed result only a log is written, and m_bStatsValid keeps its value.
+		// On a failed result a log is written, m_bStatsValid keeps its value, and Update requests
+		// the stats again.
 		if (pCallback.m_eResult == EResult.k_EResultOK) {
 			Debug.Log("Received stats and achievements from Steam\n");
 			
@@ -400,9 +402,13 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 			
 			// load achievements
 			foreach (Achievement_t achievement in m_Achievements) {
-				// The out argument writes Steam's unlock state straight into the cached flag; name
-				// and description are read only when the lookup succeeds.
+				// The out argument writes Steam's unlock state straight into the cached flag; an unlock
+				// Steam refused before its stats arrived is made again. Name and description are read
+				// only when the lookup succeeds.
+				bool unlocked = achievement.m_bAchieved;
 				bool ret = SteamUserStats.GetAchievement(achievement.m_eAchievementID.ToString(), out achievement.m_bAchieved);
+				if (unlocked && !achievement.m_bAchieved)
+					UnlockAchievement(achievement);
 				
 				if (ret) {
 					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID.ToString(), "name");
@@ -427,6 +433,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		}
 		else {
 			Debug.Log("RequestStats - failed, " + pCallback.m_eResult);
+			m_bRequestedStats = false;
 		}
 	}
 
