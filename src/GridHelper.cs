@@ -12,7 +12,7 @@ public class GridHelper
             VCell cell = grid.Find(c => c.x == x && c.y == y);
             if ((cell.state & state) != 0)
             {
-                bits |= (1L << (x & 63));
+                bits |= (1L << x);
 
             }
         }
@@ -29,7 +29,7 @@ public class GridHelper
             VCell cell = cells.Find(c => c.x == x && c.y == y);
             if ((cell.state & state) != 0)
             {
-                bits |= (1L << (y & 63));
+                bits |= (1L << y);
 
             }
         }
@@ -46,7 +46,7 @@ public class GridHelper
             GameCell cell = cells.Find(c => c.x == x && c.y == y);
             if ((cell.state & state) != 0)
             {
-                bits |= (1L<<(x&63));
+                bits |= (1L<<x);
 
             }
         }
@@ -63,7 +63,7 @@ public class GridHelper
             GameCell cell = cells.Find(c => c.x == x && c.y == y);
             if ((cell.state & state) != 0)
             {
-                bits |= (1L << (y & 63));
+                bits |= (1L << y);
 
             }
         }
@@ -83,7 +83,7 @@ public class GridHelper
                 GameCell cell = cells.Find(c => c.x == x && c.y == y);
                 if ((cell.state & state) != 0)
                 {
-                    rows[y] |= (1L << (x & 63));
+                    rows[y] |= (1L << x);
                 }
             }
         }
@@ -103,7 +103,7 @@ public class GridHelper
                 GameCell cell = cells.Find(c => c.x == x && c.y == y);
                 if ((cell.state & state) != 0)
                 {
-                    cols[x] |= (1L << (y & 63));
+                    cols[x] |= (1L << y);
                 }
             }
         }
@@ -115,11 +115,11 @@ public class GridHelper
     {
         if (value)
         {
-            rows[y] |= (1L << (x & 63));
+            rows[y] |= (1L << x);
         }
         else
         {
-            rows[y] &= ~(1L << (x & 63));
+            rows[y] &= ~(1L << x);
         }
     }
 
@@ -127,11 +127,11 @@ public class GridHelper
     {
         if (value)
         {
-            cols[x] |= (1L << (y & 63));
+            cols[x] |= (1L << y);
         }
         else
         {
-            cols[x] &= ~(1L << (y & 63));
+            cols[x] &= ~(1L << y);
         }
     }
 
@@ -371,7 +371,7 @@ public class GridHelper
         {
             for (int j = 0; j < rowSize; j++)
             {
-                s += ((row[i] & (1L << (j & 63))) == 0 ? "_" : "x");
+                s += ((row[i] & (1L << j)) == 0 ? "_" : "x");
             }
 
             s += "\n";
@@ -386,7 +386,7 @@ public class GridHelper
         {
             for (int j = 0; j < col.Count; j++)
             {
-                s += ((col[j] & (1L << (i&63))) == 0 ? "_" : "x");
+                s += ((col[j] & (1L << i)) == 0 ? "_" : "x");
             }
 
             s += "\n";
