@@ -34,7 +34,7 @@ public class Number : MonoBehaviour
     public void SetSize(int value)
     {
         GetComponent<RectTransform>().sizeDelta = new Vector2(value, value);
-        text.fontSize = (int)((float)value / (float)maxSize * (float)fontMaxSize);
+        text.fontSize = (int)((float)value / maxSize * fontMaxSize);
     }
 
     public void Update()

@@ -354,7 +354,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		achievement.m_bAchieved = true;
 
 		// Mark as achieved on Steam
-		SteamUserStats.SetAchievement(achievement.m_eAchievementID.ToString());
+		SteamUserStats.SetAchievement(achievement.m_eAchievementID);
 
 		// Force store
 		m_bStoreStats = true;
@@ -406,13 +406,13 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 				// Steam refused before its stats arrived is made again. Name and description are read
 				// only when the lookup succeeds.
 				bool unlocked = achievement.m_bAchieved;
-				bool ret = SteamUserStats.GetAchievement(achievement.m_eAchievementID.ToString(), out achievement.m_bAchieved);
+				bool ret = SteamUserStats.GetAchievement(achievement.m_eAchievementID, out achievement.m_bAchieved);
 				if (unlocked && !achievement.m_bAchieved)
 					UnlockAchievement(achievement);
 				
 				if (ret) {
-					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID.ToString(), "name");
-					achievement.m_strDescription = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID.ToString(), "desc");
+					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID, "name");
+					achievement.m_strDescription = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID, "desc");
 				}
 				else {
 					Debug.LogWarning("SteamUserStats.GetAchievement failed for Achievement " + achievement.m_eAchievementID + "\nIs it registered in the Steam Partner site?");
