@@ -57,7 +57,7 @@ public class ScreenMain : TScreen {
 			Singleton<KonamiCode>.Get.done = false;
 			return;
 		}
-		if(PlayerManager.profile.puzzles.Exists(s => s.resolved == true)) {
+		if(PlayerManager.profile.puzzles.Exists(s => s.resolved)) {
 		    Singleton<Fader>.Get.FadeIn (Singleton<ColorManager>.Get.mainColor, 1f, 0f,
 		        delegate {
 		        	Close ();

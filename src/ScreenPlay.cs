@@ -43,7 +43,7 @@ public class ScreenPlay : TScreen {
 	}
 
 	public void OnClickClassic () {
-		if(PlayerManager.profile.puzzles.Exists(s => s.resolved == true)) {
+		if(PlayerManager.profile.puzzles.Exists(s => s.resolved)) {
 		    Singleton<Fader>.Get.FadeIn (Singleton<ColorManager>.Get.mainColor, 1f, 0f,
 		        delegate {
 		        	Close ();
