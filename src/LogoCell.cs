@@ -25,11 +25,8 @@ public class LogoCell : MonoBehaviour
     {
         if (animate && index > -1)
         {
-            var multiplier = index;
-            var delayBase = 0.5f;
-
             // Index 3 starts after 0.5 + 3 × 0.06 = 0.68 seconds.
-            var delay = delayBase + multiplier * 0.06f;
+            var delay = 0.5f + index * 0.06f;
 
             cellColored.transform.DOScale(1f, 0.3f).SetDelay(delay);
         }

@@ -123,43 +123,43 @@ public class SteamWorkshop: MonoBehaviour
 	}
 	public void SetItemTitle(string title)
 	{
-		bool result = SteamUGC.SetItemTitle(m_UGCUpdateHandle, title);
+		SteamUGC.SetItemTitle(m_UGCUpdateHandle, title);
 	}
 	public void SetItemDescription(string desc)
 	{
-		bool result = SteamUGC.SetItemDescription(m_UGCUpdateHandle, desc);
+		SteamUGC.SetItemDescription(m_UGCUpdateHandle, desc);
 	}
 	public void SetItemUpdateLanguage(string language)
 	{
-		bool result = SteamUGC.SetItemUpdateLanguage(m_UGCUpdateHandle, language);
+		SteamUGC.SetItemUpdateLanguage(m_UGCUpdateHandle, language);
 	}
 	public void SetItemMetadata(string data)
 	{
-		bool result = SteamUGC.SetItemMetadata(m_UGCUpdateHandle, data);
+		SteamUGC.SetItemMetadata(m_UGCUpdateHandle, data);
 	}
 	public void SetItemVisibility(ERemoteStoragePublishedFileVisibility visibility)
 	{
-		bool result = SteamUGC.SetItemVisibility(m_UGCUpdateHandle, visibility);
+		SteamUGC.SetItemVisibility(m_UGCUpdateHandle, visibility);
 	}
 	public void SetItemTags(IList<string> tags)
 	{
-		bool result = SteamUGC.SetItemTags(m_UGCUpdateHandle, tags);
+		SteamUGC.SetItemTags(m_UGCUpdateHandle, tags);
 	}
 	public void AddItemKeyValueTag(string key, string value)
 	{
-		bool result = SteamUGC.AddItemKeyValueTag(m_UGCUpdateHandle, key, value);
+		SteamUGC.AddItemKeyValueTag(m_UGCUpdateHandle, key, value);
 	}
 	public void RemoveItemKeyValueTags(string key, string value)
 	{
-		bool result = SteamUGC.RemoveItemKeyValueTags(m_UGCUpdateHandle, key);
+		SteamUGC.RemoveItemKeyValueTags(m_UGCUpdateHandle, key);
 	}
 	public void SetItemContent(string contentFolder)
 	{
-		bool result = SteamUGC.SetItemContent(m_UGCUpdateHandle, contentFolder);
+		SteamUGC.SetItemContent(m_UGCUpdateHandle, contentFolder);
 	}
 	public void SetItemPreview(string previewFile)
 	{
-		bool result = SteamUGC.SetItemPreview(m_UGCUpdateHandle, previewFile);
+		SteamUGC.SetItemPreview(m_UGCUpdateHandle, previewFile);
 	}
 	public void SubmitItemUpdate(string note)
 	{
@@ -201,19 +201,19 @@ public class SteamWorkshop: MonoBehaviour
 	
 	public void SetCloudFileNameFilter(string pMatchCloudFileName)
 	{
-		bool result = SteamUGC.SetCloudFileNameFilter(m_UGCQueryHandle, pMatchCloudFileName);
+		SteamUGC.SetCloudFileNameFilter(m_UGCQueryHandle, pMatchCloudFileName);
 	}
 	public void SetMatchAnyTag(bool bMatchAnyTag)
 	{
-		bool result = SteamUGC.SetMatchAnyTag(m_UGCQueryHandle, bMatchAnyTag);
+		SteamUGC.SetMatchAnyTag(m_UGCQueryHandle, bMatchAnyTag);
 	}
 	public void SetSearchText(string pSearchText)
 	{
-		bool result = SteamUGC.SetSearchText(m_UGCQueryHandle, pSearchText);
+		SteamUGC.SetSearchText(m_UGCQueryHandle, pSearchText);
 	}
 	public void SetRankedByTrendDays(uint unDays)
 	{
-		bool result = SteamUGC.SetRankedByTrendDays(m_UGCQueryHandle, unDays);
+		SteamUGC.SetRankedByTrendDays(m_UGCQueryHandle, unDays);
 	}
 	public bool AddRequiredTag(string pTagName)
 	{
