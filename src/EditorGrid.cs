@@ -217,8 +217,8 @@ public class EditorGrid : MonoBehaviour
         cellSize = cellMaxSize;
 
         int p = padding ? (int)Mathf.Ceil(nbVisibleRows / 2f) : 0;
-        int rows = (nbVisibleRows + p) * (cellSize + cellGap);
-        if (rows > gridHeight)
+        int rowsHeight = (nbVisibleRows + p) * (cellSize + cellGap);
+        if (rowsHeight > gridHeight)
         {
             cellSize = (gridHeight / (nbVisibleRows + p)) - cellGap;
             if (cellSize % 2 != 0)
@@ -228,8 +228,8 @@ public class EditorGrid : MonoBehaviour
         }
 
         p = padding ? (int)Mathf.Ceil(nbVisibleCols / 2f) : 0;
-        int cols = (nbVisibleCols + p) * (cellSize + cellGap);
-        if (cols > gridWidth)
+        int colsWidth = (nbVisibleCols + p) * (cellSize + cellGap);
+        if (colsWidth > gridWidth)
         {
             cellSize = (gridWidth / (nbVisibleCols + p)) - cellGap;
             if (cellSize % 2 != 0)

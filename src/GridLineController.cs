@@ -7,8 +7,8 @@ public class GridLineController : MonoBehaviour
 
     float timeElapsed;
     float keyDelay;
-    float keyDelay1 = 0.3f;
-    float keyDelay2 = 0.1f;
+    float firstKeyDelay = 0.3f;
+    float repeatKeyDelay = 0.1f;
 
     bool directionalKeyPressed;
     bool actionKeyPressed;
@@ -47,7 +47,7 @@ public class GridLineController : MonoBehaviour
                 grid.UpdateCursor();
 
                 timeElapsed = 0;
-                keyDelay = keyDelay1;
+                keyDelay = firstKeyDelay;
             }
             else if (Input.GetKey(KeyCode.RightArrow) || Input.GetAxis("HorizontalDpad") > 0 || Input.GetAxis("LeftXAxis") > 0)
             {
@@ -56,7 +56,7 @@ public class GridLineController : MonoBehaviour
                 grid.UpdateCursor();
 
                 timeElapsed = 0;
-                keyDelay = keyDelay1;
+                keyDelay = firstKeyDelay;
             }
         }
         else
@@ -71,7 +71,7 @@ public class GridLineController : MonoBehaviour
                     grid.UpdateCursor();
 
                     timeElapsed = 0;
-                    keyDelay = keyDelay2;
+                    keyDelay = repeatKeyDelay;
                 }
             }
             else if (Input.GetKey(KeyCode.RightArrow) || Input.GetAxis("HorizontalDpad") > 0 || Input.GetAxis("LeftXAxis") > 0)
@@ -82,7 +82,7 @@ public class GridLineController : MonoBehaviour
                     grid.UpdateCursor();
 
                     timeElapsed = 0;
-                    keyDelay = keyDelay2;
+                    keyDelay = repeatKeyDelay;
                 }
             }
             else

@@ -672,8 +672,8 @@ public class ScreenPuzzle : TScreen
     {
         int min = PlayerPrefs.GetInt("RandomSizeMin", 5);
         int max = PlayerPrefs.GetInt("RandomSizeMax", 25);
-        bool really = PlayerPrefs.GetInt("RandomSolvedPuzzle", 0) > 0;
-        PuzzleManager.UpdateShufflePuzzles(min, max, really);
+        bool solvedPuzzles = PlayerPrefs.GetInt("RandomSolvedPuzzle", 0) > 0;
+        PuzzleManager.UpdateShufflePuzzles(min, max, solvedPuzzles);
     }
 
     public void StartNextPuzzle()

@@ -19,13 +19,13 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 	/// stops testing it.
 	/// </summary>
 	private class Achievement_t {
-		public readonly string m_eAchievementID;
+		public readonly string m_strAchievementID;
 		public string m_strName;
 		public string m_strDescription;
 		public bool m_bAchieved;
 
 		public Achievement_t(string achievementID) {
-			m_eAchievementID = achievementID;
+			m_strAchievementID = achievementID;
 			m_strName = null;
 			m_strDescription = null;
 			m_bAchieved = false;
@@ -165,7 +165,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 			if (achievement.m_bAchieved)
 				continue;
 
-			switch (achievement.m_eAchievementID) {
+			switch (achievement.m_strAchievementID) {
 				case("ACH_SOLVE_ALL_5X5"):
 					if (numPuzzles5x5 == 15)
 						UnlockAchievement(achievement);
@@ -354,7 +354,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 		achievement.m_bAchieved = true;
 
 		// Mark as achieved on Steam
-		SteamUserStats.SetAchievement(achievement.m_eAchievementID);
+		SteamUserStats.SetAchievement(achievement.m_strAchievementID);
 
 		// Force store
 		m_bStoreStats = true;
@@ -375,7 +375,7 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 	
 	private Achievement_t GetAchievementByID(string id) {
 		foreach (Achievement_t a in m_Achievements) {
-			if (a.m_eAchievementID == id)
+			if (a.m_strAchievementID == id)
 				return a;
 		}
 		return null;
@@ -406,16 +406,16 @@ internal class SteamStatsAndAchievements : MonoBehaviour {
 				// Steam refused before its stats arrived is made again. Name and description are read
 				// only when the lookup succeeds.
 				bool unlocked = achievement.m_bAchieved;
-				bool ret = SteamUserStats.GetAchievement(achievement.m_eAchievementID, out achievement.m_bAchieved);
+				bool ret = SteamUserStats.GetAchievement(achievement.m_strAchievementID, out achievement.m_bAchieved);
 				if (unlocked && !achievement.m_bAchieved)
 					UnlockAchievement(achievement);
 				
 				if (ret) {
-					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID, "name");
-					achievement.m_strDescription = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_eAchievementID, "desc");
+					achievement.m_strName = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_strAchievementID, "name");
+					achievement.m_strDescription = SteamUserStats.GetAchievementDisplayAttribute(achievement.m_strAchievementID, "desc");
 				}
 				else {
-					Debug.LogWarning("SteamUserStats.GetAchievement failed for Achievement " + achievement.m_eAchievementID + "\nIs it registered in the Steam Partner site?");
+					Debug.LogWarning("SteamUserStats.GetAchievement failed for Achievement " + achievement.m_strAchievementID + "\nIs it registered in the Steam Partner site?");
 				}
 			}
 			

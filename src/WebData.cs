@@ -13,15 +13,15 @@ public class WebData : MonoBehaviour
 
 		if(playerData.profiles[0].puzzles != null)
 		{
-			string id = string.Empty;
+			string puzzles = string.Empty;
 			for (int i = 0; i < playerData.profiles[0].puzzles.Count; i++) 
 			{
 				PuzzleStatus status = playerData.profiles[0].puzzles[i];
 				
-				id += status.id + "|" + status.bestTime.ToString() + "|" + status.resolved.ToString() + "|" + status.time.ToString() + "@";
+				puzzles += status.id + "|" + status.bestTime.ToString() + "|" + status.resolved.ToString() + "|" + status.time.ToString() + "@";
 			}
 			
-			PlayerPrefs.SetString("puzzles", id);
+			PlayerPrefs.SetString("puzzles", puzzles);
 		}
 	}
 	
@@ -37,11 +37,11 @@ public class WebData : MonoBehaviour
 		playerData.profiles[0].tutoBeginnerFinished = PlayerPrefs.GetInt("WebTutoBeginnerFinished", 0) > 0;
 		playerData.profiles[0].bonusLevelsUnlocked = PlayerPrefs.GetInt("WebBonusLevelsUnlocked", 0) > 0;
 		
-		string id = PlayerPrefs.GetString("puzzles");
+		string puzzles = PlayerPrefs.GetString("puzzles");
 
-		if(id != null && id.Length > 0)
+		if(puzzles != null && puzzles.Length > 0)
 		{
-			string[] statuses = id.Split('@');
+			string[] statuses = puzzles.Split('@');
 
 			if(statuses != null && statuses.Length > 0)
 			{
