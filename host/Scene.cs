@@ -190,10 +190,10 @@ public static class Scene
         foreach (var g in tabs)
         {
             GroupTabs group = (GroupTabs)Field(g.Key);
-            ToggleGroup toggles = group.gameObject.AddComponent<ToggleGroup>();
+            ToggleGroup toggleGroup = group.gameObject.AddComponent<ToggleGroup>();
             group.tabs = g.Value.Select(n => new Tabs { button = (PToggleTab)Add(new GameObject("PToggle" + n), typeof(PToggleTab), group.transform),
                 panel = (TTab)Add(new GameObject("Tab" + n), game.GetType("Tab" + n) ?? typeof(TTab), group.transform) }).ToArray();
-            foreach (var t in group.tabs) { Fill(t.button, 1); Fill(t.panel, 1); t.button.toggle.group = toggles; }
+            foreach (var t in group.tabs) { Fill(t.button, 1); Fill(t.panel, 1); t.button.toggle.group = toggleGroup; }
             group.tabs[0].button.toggle.isOn = true;
         }
         foreach (var n in navs)

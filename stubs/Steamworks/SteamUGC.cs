@@ -67,8 +67,8 @@ namespace Steamworks
 			return true;
 		}
 
-		static bool U(UGCUpdateHandle_t h, System.Action<Update> set) { return Edit(updates, h.m_UGCUpdateHandle, set); }
-		static bool Q(UGCQueryHandle_t h, System.Action<Query> set) { return Edit(queries, h.m_UGCQueryHandle, set); }
+		static bool EditUpdate(UGCUpdateHandle_t h, System.Action<Update> set) { return Edit(updates, h.m_UGCUpdateHandle, set); }
+		static bool EditQuery(UGCQueryHandle_t h, System.Action<Query> set) { return Edit(queries, h.m_UGCQueryHandle, set); }
 
 		static UGCQueryHandle_t NewQuery(Query q)
 		{
@@ -105,16 +105,16 @@ namespace Steamworks
 			return new UGCUpdateHandle_t(nextHandle);
 		}
 
-		public static bool SetItemTitle(UGCUpdateHandle_t handle, string pchTitle) { return U(handle, u => u.title = pchTitle); }
-		public static bool SetItemDescription(UGCUpdateHandle_t handle, string pchDescription) { return U(handle, u => u.description = pchDescription); }
-		public static bool SetItemUpdateLanguage(UGCUpdateHandle_t handle, string pchLanguage) { return U(handle, u => u.language = pchLanguage); }
-		public static bool SetItemMetadata(UGCUpdateHandle_t handle, string pchMetaData) { return U(handle, u => u.metadata = pchMetaData); }
-		public static bool SetItemVisibility(UGCUpdateHandle_t handle, ERemoteStoragePublishedFileVisibility eVisibility) { return U(handle, u => u.visibility = eVisibility); }
-		public static bool SetItemTags(UGCUpdateHandle_t updateHandle, IList<string> pTags) { return U(updateHandle, u => u.tags = new List<string>(pTags)); }
-		public static bool AddItemKeyValueTag(UGCUpdateHandle_t handle, string pchKey, string pchValue) { return U(handle, u => u.addKeyValues.Add(new[] { pchKey, pchValue })); }
-		public static bool RemoveItemKeyValueTags(UGCUpdateHandle_t handle, string pchKey) { return U(handle, u => u.removeKeys.Add(pchKey)); }
-		public static bool SetItemContent(UGCUpdateHandle_t handle, string pszContentFolder) { return U(handle, u => u.content = pszContentFolder); }
-		public static bool SetItemPreview(UGCUpdateHandle_t handle, string pszPreviewFile) { return U(handle, u => u.preview = pszPreviewFile); }
+		public static bool SetItemTitle(UGCUpdateHandle_t handle, string pchTitle) { return EditUpdate(handle, u => u.title = pchTitle); }
+		public static bool SetItemDescription(UGCUpdateHandle_t handle, string pchDescription) { return EditUpdate(handle, u => u.description = pchDescription); }
+		public static bool SetItemUpdateLanguage(UGCUpdateHandle_t handle, string pchLanguage) { return EditUpdate(handle, u => u.language = pchLanguage); }
+		public static bool SetItemMetadata(UGCUpdateHandle_t handle, string pchMetaData) { return EditUpdate(handle, u => u.metadata = pchMetaData); }
+		public static bool SetItemVisibility(UGCUpdateHandle_t handle, ERemoteStoragePublishedFileVisibility eVisibility) { return EditUpdate(handle, u => u.visibility = eVisibility); }
+		public static bool SetItemTags(UGCUpdateHandle_t updateHandle, IList<string> pTags) { return EditUpdate(updateHandle, u => u.tags = new List<string>(pTags)); }
+		public static bool AddItemKeyValueTag(UGCUpdateHandle_t handle, string pchKey, string pchValue) { return EditUpdate(handle, u => u.addKeyValues.Add(new[] { pchKey, pchValue })); }
+		public static bool RemoveItemKeyValueTags(UGCUpdateHandle_t handle, string pchKey) { return EditUpdate(handle, u => u.removeKeys.Add(pchKey)); }
+		public static bool SetItemContent(UGCUpdateHandle_t handle, string pszContentFolder) { return EditUpdate(handle, u => u.content = pszContentFolder); }
+		public static bool SetItemPreview(UGCUpdateHandle_t handle, string pszPreviewFile) { return EditUpdate(handle, u => u.preview = pszPreviewFile); }
 
 		public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t handle, string pchChangeNote)
 		{
@@ -179,15 +179,15 @@ namespace Steamworks
 			return NewQuery(new Query { ids = new HashSet<ulong>(pvecPublishedFileID.Take((int)unNumPublishedFileIDs).Select(p => p.m_PublishedFileId)) });
 		}
 
-		public static bool AddRequiredTag(UGCQueryHandle_t handle, string pTagName) { return Q(handle, q => q.required.Add(pTagName)); }
-		public static bool AddExcludedTag(UGCQueryHandle_t handle, string pTagName) { return Q(handle, q => q.excluded.Add(pTagName)); }
-		public static bool AddRequiredKeyValueTag(UGCQueryHandle_t handle, string pKey, string pValue) { return Q(handle, q => q.keyValues.Add(new[] { pKey, pValue })); }
-		public static bool SetMatchAnyTag(UGCQueryHandle_t handle, bool bMatchAnyTag) { return Q(handle, q => q.any = bMatchAnyTag); }
-		public static bool SetSearchText(UGCQueryHandle_t handle, string pSearchText) { return Q(handle, q => q.text = pSearchText); }
-		public static bool SetCloudFileNameFilter(UGCQueryHandle_t handle, string pMatchCloudFileName) { return Q(handle, q => q.cloudFile = pMatchCloudFileName); }
-		public static bool SetRankedByTrendDays(UGCQueryHandle_t handle, uint unDays) { return Q(handle, q => { }); }
-		public static bool SetReturnMetadata(UGCQueryHandle_t handle, bool bReturnMetadata) { return Q(handle, q => q.metadata = bReturnMetadata); }
-		public static bool SetReturnTotalOnly(UGCQueryHandle_t handle, bool bReturnTotalOnly) { return Q(handle, q => q.totalOnly = bReturnTotalOnly); }
+		public static bool AddRequiredTag(UGCQueryHandle_t handle, string pTagName) { return EditQuery(handle, q => q.required.Add(pTagName)); }
+		public static bool AddExcludedTag(UGCQueryHandle_t handle, string pTagName) { return EditQuery(handle, q => q.excluded.Add(pTagName)); }
+		public static bool AddRequiredKeyValueTag(UGCQueryHandle_t handle, string pKey, string pValue) { return EditQuery(handle, q => q.keyValues.Add(new[] { pKey, pValue })); }
+		public static bool SetMatchAnyTag(UGCQueryHandle_t handle, bool bMatchAnyTag) { return EditQuery(handle, q => q.any = bMatchAnyTag); }
+		public static bool SetSearchText(UGCQueryHandle_t handle, string pSearchText) { return EditQuery(handle, q => q.text = pSearchText); }
+		public static bool SetCloudFileNameFilter(UGCQueryHandle_t handle, string pMatchCloudFileName) { return EditQuery(handle, q => q.cloudFile = pMatchCloudFileName); }
+		public static bool SetRankedByTrendDays(UGCQueryHandle_t handle, uint unDays) { return EditQuery(handle, q => { }); }
+		public static bool SetReturnMetadata(UGCQueryHandle_t handle, bool bReturnMetadata) { return EditQuery(handle, q => q.metadata = bReturnMetadata); }
+		public static bool SetReturnTotalOnly(UGCQueryHandle_t handle, bool bReturnTotalOnly) { return EditQuery(handle, q => q.totalOnly = bReturnTotalOnly); }
 
 		static bool Matches(Query q, Item i)
 		{

@@ -34,10 +34,10 @@ namespace UnityEngine
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
-            internalSetActive(was);
+            ApplyActivation(was);
         }
 
-        internal void internalSetActive(bool was)
+        internal void ApplyActivation(bool was)
         {
             bool now = activeInHierarchy;
             if (now && !was) Engine.Activate(this);

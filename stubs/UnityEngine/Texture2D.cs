@@ -34,11 +34,11 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= w || y >= h) return;
-            px[y * w + x] = new Color(Q(color.r), Q(color.g), Q(color.b), format == TextureFormat.RGB24 ? 1 : Q(color.a));
+            px[y * w + x] = new Color(Quantize(color.r), Quantize(color.g), Quantize(color.b), format == TextureFormat.RGB24 ? 1 : Quantize(color.a));
         }
 
-        static float Q(float v) { return B(v) / 255f; }
-        static byte B(float v) { return (byte)Math.Round(Math.Max(0, Math.Min(1, v)) * 255); }
+        static float Quantize(float v) { return ToByte(v) / 255f; }
+        static byte ToByte(float v) { return (byte)Math.Round(Math.Max(0, Math.Min(1, v)) * 255); }
 
         public Color GetPixel(int x, int y) { return px[Math.Max(0, Math.Min(h - 1, y)) * w + Math.Max(0, Math.Min(w - 1, x))]; }
         public Color[] GetPixels() { return (Color[])px.Clone(); }
@@ -73,7 +73,7 @@ namespace UnityEngine
                 for (int x = 0; x < w; x++)
                 {
                     Color c = px[(h - 1 - y) * w + x];
-                    b.SetPixel(new Pixel(B(c.r), B(c.g), B(c.b), alpha ? B(c.a) : (byte)255, false), x, y);
+                    b.SetPixel(new Pixel(ToByte(c.r), ToByte(c.g), ToByte(c.b), alpha ? ToByte(c.a) : (byte)255, false), x, y);
                 }
             using (MemoryStream s = new MemoryStream()) { b.Save(s); return s.ToArray(); }
         }

@@ -10,7 +10,7 @@ namespace UnityEngine
         [NonSerialized] internal Transform _parent;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         [SerializeField] Vector3 m_LocalPosition;
-        [SerializeField] Vector3 m_LocalScale = new Vector3(1, 1, 1);
+        [SerializeField] Vector3 m_LocalScale = Vector3.one;
 
         public Transform parent { get { return _parent; } }
         public int childCount { get { return children.Count; } }
@@ -30,7 +30,7 @@ namespace UnityEngine
             bool was = go.activeInHierarchy;
             Link(p);
             position = world;
-            go.internalSetActive(was);
+            go.ApplyActivation(was);
         }
 
         internal void Link(Transform p)
