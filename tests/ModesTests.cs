@@ -14,12 +14,12 @@ public class ModesTests
             game.Drag(0, screen + "/cell_" + i % width + "_" + i / width);
     }
 
-    const string S = "ScreenTutorialBeginner";
+    const string Beginner = "ScreenTutorialBeginner";
 
     // Opens the beginner lesson and continues through its two message steps to the first grid step.
     static void Lesson(Play game)
     {
-        game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + S + "/buttonContinue", "wait 2.5", "click " + S + "/buttonContinue", "wait 2.5");
+        game.Run("click ScreenTutorial/buttonBeginner", "wait 2", "click " + Beginner + "/buttonContinue", "wait 2.5", "click " + Beginner + "/buttonContinue", "wait 2.5");
     }
 
     [Fact]
@@ -91,26 +91,26 @@ public class ModesTests
             Assert.Contains("buttonExpert [button] [off]", game.Show("ScreenTutorial"));
             game.Run("click ScreenTutorial/buttonSettings", "key JoystickButton1", "wait 2", "click PanelGeneral/buttonClose");
             Lesson(game);
-            Assert.Contains("STEP</color> 03/06", game.Show(S));
+            Assert.Contains("STEP</color> 03/06", game.Show(Beginner));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonResume", "wait 1");
             game.Run("key Space", "key RightArrow", "key Space");
-            Assert.Contains("##...", game.Show(S + "/grid"));
+            Assert.Contains("##...", game.Show(Beginner + "/grid"));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonRestart", "wait 2");
-            Assert.Contains("STEP</color> 01/06", game.Show(S));
+            Assert.Contains("STEP</color> 01/06", game.Show(Beginner));
             // Restart leaves no old grid and gives the arrows back; a second submit during the fade is not a second step.
             Assert.Empty(game.Get<ScreenTutorialBeginner>().grid.cells);
             Assert.Equal(UnityEngine.UI.Navigation.Mode.Automatic, game.Get<ScreenTutorialBeginner>().buttonPause.button.navigation.mode);
             game.Run("key Return", "key Return", "wait 2.5");
-            Assert.Contains("STEP</color> 02/06", game.Show(S));
+            Assert.Contains("STEP</color> 02/06", game.Show(Beginner));
             game.Run("key Escape", "wait 1", "click PanelPause/buttonGiveUp", "click PanelMessage/button1", "wait 2");
             Assert.Contains("<ScreenTutorial>", game.Show());
             Lesson(game);
             foreach (STutoStepData step in Resources.LoadAll<STutoStepData>("Tuto/Beginner").Where(s => s.width > 0))
             {
-                Solve(game, S, step.values, step.width);
+                Solve(game, Beginner, step.values, step.width);
                 game.Run("wait 4.5");
             }
-            game.Run("click " + S + "/buttonContinue", "wait 3");
+            game.Run("click " + Beginner + "/buttonContinue", "wait 3");
             Assert.Contains("buttonExpert [button]\n", game.Show("ScreenTutorial"));
             game.Restart();
             Assert.True(PlayerManager.profile.tutoBeginnerFinished);
@@ -182,7 +182,7 @@ public class ModesTests
             Assert.True(hints.textJoypad.activeSelf && !hints.textMouse.activeSelf);
             game.Run("key RightArrow");
             Assert.True(hints.textKeyboard.activeSelf && !hints.textJoypad.activeSelf);
-            game.Run("hover " + S + "/buttonPause", "wait 0.1");
+            game.Run("hover " + Beginner + "/buttonPause", "wait 0.1");
             Assert.True(hints.textMouse.activeSelf && !hints.textKeyboard.activeSelf);
             game.Run("key JoystickButton7", "wait 1");
             Assert.Contains("<PanelPause>", game.Show());
