@@ -156,8 +156,7 @@ public class PanelBrowser : MonoBehaviour
         }
         else
         {
-            FileInfo fileInfo = (FileInfo)f;
-            inputFileName.text = fileInfo.Name;
+            inputFileName.text = f.Name;
             buttonAction.GetComponentInChildren<Text>().text = actionName;
         }
     }

@@ -89,7 +89,7 @@ public class PanelPublishSettings : MonoBehaviour
         yield return new WaitForSeconds(1);
 
         gridChecker   = new GridCheckerA(grid.nbVisibleCols, grid.nbVisibleRows, grid.cells);
-        threadChecker = new Thread(new ThreadStart(gridChecker.Check));
+        threadChecker = new Thread(gridChecker.Check);
         threadChecker.Start();
     }
 

@@ -121,8 +121,8 @@ public class PanelPuzzleInfo : MonoBehaviour
 	{
 		var ease = Ease.OutQuad;
 
-		var pTag = background.color.a;
-		var cAlpha = questionMarkShadow.color.a;
+		var pBackground = background.color.a;
+		var pQuestionMarkShadow = questionMarkShadow.color.a;
 		var pPicture = pictureBackground.color.a;
 
 		textId.color     = new Color(textId.color.r,   textId.color.g,   textId.color.b,   0);
@@ -149,7 +149,7 @@ public class PanelPuzzleInfo : MonoBehaviour
 		pictureBorder.DOFade(1,     duration).SetEase(ease).SetDelay(delay);
 
 		
-		questionMarkShadow.DOFade(cAlpha, duration).SetEase(Ease.InCubic).SetDelay(delay);
+		questionMarkShadow.DOFade(pQuestionMarkShadow, duration).SetEase(Ease.InCubic).SetDelay(delay);
 		questionMarkImage.DOFade(1,       duration).SetEase(ease).SetDelay(delay);
 
 		textId.DOFade(1,   duration).SetEase(ease).SetDelay(delay);
@@ -161,7 +161,7 @@ public class PanelPuzzleInfo : MonoBehaviour
 		colorTag.DOFade(1,       duration).SetEase(ease).SetDelay(delay);
 		colorTagBorder.DOFade(1, duration).SetEase(ease).SetDelay(delay);
 
-		background.DOFade(pTag,   duration).SetEase(ease).SetDelay(delay);
+		background.DOFade(pBackground,   duration).SetEase(ease).SetDelay(delay);
 		border.DOFade(1,    duration).SetEase(ease).SetDelay(delay).OnComplete(() => { if (action != null) action(); });
 	}
 
@@ -173,7 +173,7 @@ public class PanelPuzzleInfo : MonoBehaviour
 
 		var ease = Ease.OutQuad;
 
-		var pTag = background.color.a;
+		var pBackground = background.color.a;
 		var pQuestionMarkShadow = questionMarkShadow.color.a;
 		var pPicture = pictureBackground.color.a;
 
@@ -213,7 +213,7 @@ public class PanelPuzzleInfo : MonoBehaviour
 		colorTag.DOFade(1,       duration).SetEase(ease).SetDelay(delay);
 		colorTagBorder.DOFade(1, duration).SetEase(ease).SetDelay(delay);
 
-		background.DOFade(pTag,   duration).SetEase(ease).SetDelay(delay);
+		background.DOFade(pBackground,   duration).SetEase(ease).SetDelay(delay);
 		border.DOFade(1,    duration).SetEase(ease).SetDelay(delay);
 	}
 

@@ -336,12 +336,12 @@ public class ScreenLevels : TScreen
 		// follows navigation through OnSelectButtonPuzzle.
 		if (UIController.Get.inputType == UIController.InputType.Mouse)
 		{
-			int indexPuzzle = indexButton % nbPuzzlesPerGroup;
-			if (indexSelectedPuzzleInGroup != indexPuzzle)
+			int indexInGroup = indexButton % nbPuzzlesPerGroup;
+			if (indexSelectedPuzzleInGroup != indexInGroup)
 			{
 				lastClickTime = Time.time;
 				DeselectPuzzle(indexSelectedPuzzleInGroup);
-				indexSelectedPuzzleInGroup = indexPuzzle;
+				indexSelectedPuzzleInGroup = indexInGroup;
 				SelectPuzzle(indexSelectedPuzzleInGroup);
 			}
 			else
