@@ -317,7 +317,7 @@ public class EditorGrid : MonoBehaviour
         float startTime = Time.time * 1000;
         print("startTime " + startTime);
 
-        GridCheckerA checker = new GridCheckerA(nbVisibleCols, nbVisibleRows, cells);
+        GridChecker checker = new GridChecker(nbVisibleCols, nbVisibleRows, cells);
         checker.Check();
 
         startTime = Time.time * 1000;

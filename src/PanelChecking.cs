@@ -25,7 +25,7 @@ public class PanelChecking : MonoBehaviour
     /// The worker thread and the main thread share this object: the main thread reads done and
     /// result, and it writes cancel.
     /// </summary>
-    private GridCheckerA gridChecker;
+    private GridChecker gridChecker;
     /// <summary>
     /// True while the editor grid shows the checker's cells instead of the puzzle. Only
     /// OnClickClose resets it.
@@ -114,7 +114,7 @@ public class PanelChecking : MonoBehaviour
         // separate thread, so frames keep updating while it works.
         yield return new WaitForSeconds(1);
 
-        gridChecker = new GridCheckerA(grid.nbVisibleCols, grid.nbVisibleRows, grid.cells);
+        gridChecker = new GridChecker(grid.nbVisibleCols, grid.nbVisibleRows, grid.cells);
 
         threadChecker = new Thread(gridChecker.Check);
         threadChecker.Start();

@@ -37,7 +37,7 @@ public class PanelPublishSettings : MonoBehaviour
 
     EditorGrid            grid;
     Thread                threadChecker;
-    GridCheckerA           gridChecker;
+    GridChecker           gridChecker;
     Coroutine             checkerRoutine;
 
     void Awake()
@@ -88,7 +88,7 @@ public class PanelPublishSettings : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
 
-        gridChecker   = new GridCheckerA(grid.nbVisibleCols, grid.nbVisibleRows, grid.cells);
+        gridChecker   = new GridChecker(grid.nbVisibleCols, grid.nbVisibleRows, grid.cells);
         threadChecker = new Thread(gridChecker.Check);
         threadChecker.Start();
     }

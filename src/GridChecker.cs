@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Lines = System.Collections.Generic.List<System.Collections.Generic.List<GridHelper.Combination>>;
 
-public class GridCheckerA
+public class GridChecker
 {
     const int maxCombinations = 500000;
     const int maxSearchNodes = 2000;
@@ -20,7 +20,7 @@ public class GridCheckerA
     int cols, rows, nodes;
     bool[] filled;
 
-    public GridCheckerA(int cols, int rows, List<EditorCell> cells)
+    public GridChecker(int cols, int rows, List<EditorCell> cells)
     {
         this.cols = cols;
         this.rows = rows;
